@@ -1,0 +1,123 @@
+using System.Collections;
+using System.Collections.Generic; 
+using UnityEngine;
+
+namespace CalbeTor
+{
+    /// <summary>
+    /// Reads remote key/value settings once on Start and writes them into static configuration;
+    /// unknown keys are ignored.
+    /// </summary>
+    public class ZenConfigRequest : MonoBehaviour
+    {
+
+        public static string MarketId = string.Empty;
+        public static string Shutdown = string.Empty;
+
+
+        /// <summary>
+        /// The index here is the index written into Configuration.CrazyTimeScoreRate, so order must
+        /// match that array and its length must not exceed it.
+        /// </summary>
+        string[] crazyTimeScoreRate = new string[]{
+            "CrazyTimeScore_Mode_1",
+            "CrazyTimeScore_Mode_2",
+            "CrazyTimeScore_Mode_3",
+            "CrazyTimeScore_Mode_7",
+            "CrazyTimeScore_Mode_10",
+            "CrazyTimeScore_Mode_2N",
+        };
+
+        IEnumerator GetRequest()
+        {
+            string url = string.Format("https://adconfig.example/client/configitem/{0}/{1}",
+                "crazyplus", 
+                "baban");
+
+            DownloadHandlerJson downloader = new DownloadHandlerJson();
+
+            var request = new UnityEngine.Networking.UnityWebRequest(url, "GET");
+            request.downloadHandler = downloader;
+
+            yield return request.SendWebRequest();
+
+            if (request.isNetworkError || request.isHttpError)
+            {
+                Debug.Log("zen request error " + request.error);
+            }
+            else
+            {
+                string result = DownloadHandlerJson.GetContent(request);
+                // The response is already a JSON array; wrapping it under "Items" is what
+                // JsonArrayHelper expects.
+                result = "{\"Items\":"  + result + "}";
+                 
+                ConfigItem[] items = JsonArrayHelper.getJsonArray<ConfigItem>(result);
+                for (int i = 0; i < items.Length; ++i)
+                {
+                    if (items[i].conKey.Equals("shutdown"))
+                    {
+                        Shutdown = items[i].conValue;
+                    }
+                    else if (items[i].conKey.Equals("marketid"))
+                    {
+                        MarketId = items[i].conValue;
+                    }
+                    else if (items[i].conKey.Equals("InterPeriod"))
+                    {
+                        // float.Parse and int.Parse throw on malformed values, which ends the loop
+                        // and leaves later keys unapplied.
+                        Configuration.InterShowPeriod = float.Parse(items[i].conValue);
+                        Debug.Log(Configuration.InterShowPeriod);
+                    }
+                    else if (items[i].conKey.Equals("AdTest"))
+                    {
+                        Common.instance.adTestOpen = int.Parse(items[i].conValue) > 0;
+                        Debug.Log(Common.instance.adTestOpen);
+                    }
+                    else if (items[i].conKey.Equals("AdTimeStore"))
+                    {
+                        if (int.Parse(items[i].conValue) > 0)
+                        {
+                            InterTiming.Instance.AddTimeStore();
+                        }
+                    }
+                    else if (items[i].conKey.Equals("CrazyAdWaitTimes"))
+                    {
+                        // Only values above 1.0 are accepted; anything else, or an unparsable
+                        // value, keeps the existing setting.
+                        var crazyWaitTimes = 3.0f;
+                        if (float.TryParse(items[i].conValue, out crazyWaitTimes) && crazyWaitTimes > 1.0f)
+                        {
+                            Configuration.CrazyAdWaitTimes = crazyWaitTimes;
+                        }
+                    }
+                    else if(items[i].conKey.Equals("CrazyFirstCheck"))
+                    {
+                        Configuration.CrazyFirstCheck = int.Parse(items[i].conValue);
+                    }
+                    else
+                    {
+                        // A key matching no entry here is skipped; a matching key with an
+                        // unparsable value leaves that rate unchanged.
+                        for (int k = 0; k < crazyTimeScoreRate.Length; ++k)
+                        {
+                            var t = 1.0f;
+                            if (items[i].conKey.Equals(crazyTimeScoreRate[k])
+                                && float.TryParse(items[i].conValue, out t))
+                            {
+                                Configuration.CrazyTimeScoreRate[k] = t;
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        private void Start()
+        {
+            // Keys applied in response order, so a duplicate key ends with its last value.
+            StartCoroutine(GetRequest());
+        }
+    }
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Has no state or behaviour.
+/// </summary>
+public class EmptyMarker
+{
+    public EmptyMarker()
+    {
+
+    }
+
+}

@@ -1,0 +1,98 @@
+using System;
+using Tacticsoft;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>
+/// Supplies table rows from GameData.instance.appInfoList, one row per entry.
+/// </summary>
+public class MoreGameTableViewController : MonoBehaviour, ITableDataSource
+{
+    [SerializeField] public MoreGameCell m_cellPrefab;
+    [SerializeField] public TableView m_tableView;
+    public GameObject moreGameUI;
+
+    public static MoreGameTableViewController data;
+
+    int cellCounter;
+
+    void Awake()
+    {
+    }
+
+    void Start()
+    {
+    }
+
+    public void OpenWebsite()
+    {
+        Application.OpenURL("http://www.studio.example/");
+    }
+
+    public void CloseMoreGame()
+    {
+        moreGameUI.SetActive(false);
+    }
+
+    public void OnCellClicked(GameObject go)
+    {
+        // The clicked button must be a direct child of the object that carries MoreGameCell.
+        MoreGameCell cell = go.transform.parent.gameObject.GetComponent<MoreGameCell>();
+        Debug.LogFormat("--on clicked {0}", cell.appid);
+    }
+
+    #region TableView Data Source
+
+    public int GetNumberOfRows(TableView tableView)
+    {
+        return GameData.instance.appInfoList.Count;
+    }
+
+    public float GetHeightForRow(TableView tableView, int row)
+    {
+        // Every row uses the prefab's own height, so all rows are the same size.
+        float d = ((RectTransform) m_cellPrefab.transform).rect.height;
+        return d;
+    }
+
+    public TableViewCell GetCellForRow(TableView tableView, int row)
+    {
+        TableViewCell cell_temp = tableView.DequeueReusableCellWithIdentifier(m_cellPrefab.reuseIdentifier);
+
+        MoreGameCell cell = cell_temp as MoreGameCell;
+        // Content and the click listener are set only when a new cell is instantiated; a dequeued
+        // cell is returned as it was.
+        if (cell == null)
+        {
+            cell = Instantiate(m_cellPrefab) as MoreGameCell;
+            cell.name = "MoreGameCellInstance_" + ++cellCounter;
+            {
+                // Guards against a row beyond the list; such a cell stays unpopulated.
+                if (row < GameData.instance.appInfoList.Count)
+                {
+                    GameListItem appInfo = (GameListItem) (GameData.instance.appInfoList[row]);
+                    cell.Populate(row, appInfo);
+                }
+
+                Button btn = cell.enterButton;
+                btn.onClick.AddListener(() => OnCellClicked(btn.gameObject));
+            }
+        }
+
+
+        return cell;
+    }
+
+    public void OnRowVisibilityChanged(int appid, bool result)
+    {
+        if (result)
+        {
+            // appid is used as the row index.
+            MoreGameCell cell = (MoreGameCell) m_tableView.GetCellAtRow(appid);
+            cell.ResetCell();
+        }
+    }
+
+    #endregion
+}

@@ -1,0 +1,115 @@
+using DG.Tweening;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Persistent background music player with fade transitions between clips keyed by id.
+/// </summary>
+public class MusicManager : MonoBehaviour
+{
+  public static MusicManager Instance;
+  private Dictionary<int, string> clipPaths;
+  private Dictionary<int, UnityEngine.AudioClip> clipCache;
+  private AudioSource audioSource;
+  private float targetVolume = 1f;
+
+  private void Awake()
+  {
+    // Duplicates are destroyed before setup, so only the surviving instance builds its caches.
+    if ((UnityEngine.Object) MusicManager.Instance != (UnityEngine.Object) null && (UnityEngine.Object) MusicManager.Instance != (UnityEngine.Object) this)
+    {
+      UnityEngine.Object.Destroy((UnityEngine.Object) this.gameObject);
+    }
+    else
+    {
+      MusicManager.Instance = this;
+      UnityEngine.Object.DontDestroyOnLoad((UnityEngine.Object) this.gameObject);
+      this.clipPaths = new Dictionary<int, string>()
+      {
+        {
+          0,
+          "Audio/bgm"
+        },
+        {
+          1,
+          "Audio/crazybgm"
+        }
+      };
+      this.clipCache = new Dictionary<int, UnityEngine.AudioClip>();
+      this.audioSource = this.GetComponent<AudioSource>();
+    }
+  }
+
+  private void Start()
+  {
+    if (!(bool) ((UnityEngine.Object) ((Component) this.transform).GetComponent<AudioSource>()))
+      return;
+    // A first launch defaults Sound to 1 and starts playing.
+    if (!PlayerPrefs.HasKey("Sound"))
+    {
+      PlayerPrefs.SetInt("Sound", 1);
+      ((Component) this.transform).GetComponent<AudioSource>().Play();
+    }
+    else if (PlayerPrefs.GetInt("Sound") == 1)
+    {
+      ((Component) this.transform).GetComponent<AudioSource>().Play();
+    }
+    else
+    {
+      ((Component) this.transform).GetComponent<AudioSource>().Stop();
+    }
+  }
+
+  /// <summary>
+  /// Brings playback in line with the Sound setting without restarting a track already playing.
+  /// </summary>
+  public void SyncPlaybackWithSetting()
+  {
+    if (PlayerPrefs.GetInt("Sound") == 1)
+    {
+      if (((Component) this.transform).GetComponent<AudioSource>().isPlaying)
+        return;
+      ((Component) this.transform).GetComponent<AudioSource>().Play();
+    }
+    else
+    {
+      if (!((Component) this.transform).GetComponent<AudioSource>().isPlaying)
+        return;
+      ((Component) this.transform).GetComponent<AudioSource>().Stop();
+    }
+  }
+
+  public void PlayWithFadeIn(
+    int clipId,
+    bool loop = true,
+    float fadeOutTime = 0.5f,
+    float fadeInTime = 0.5f)
+  {
+    // The clip is swapped only after the fade-out ends, so the old track never cuts off abruptly.
+    DOTween.To(() => this.audioSource.volume, value => this.audioSource.volume = value, 0.0f, fadeOutTime).OnComplete(() =>
+    {
+      // An unknown id yields a null clip, and the following LoadAudioData call then throws.
+      this.audioSource.clip = this.LoadClip(clipId);
+      this.audioSource.clip.LoadAudioData();
+      this.audioSource.loop = loop;
+      // Volume is set to the target before the fade-in tween, so that tween starts and ends at the
+      // same level.
+      this.audioSource.volume = this.targetVolume;
+      this.audioSource.Play();
+      DOTween.To(() => this.audioSource.volume, value => this.audioSource.volume = value, this.targetVolume, fadeInTime);
+    });
+  }
+
+  private AudioClip LoadClip(int clipId)
+  {
+    if (!this.clipCache.ContainsKey(clipId))
+    {
+      if (!this.clipPaths.ContainsKey(clipId))
+        return (UnityEngine.AudioClip) null;
+      UnityEngine.AudioClip audioClip = Resources.Load(this.clipPaths[clipId]) as UnityEngine.AudioClip;
+      // A null from Resources is cached too, so a missing asset is not retried.
+      this.clipCache.Add(clipId, audioClip);
+    }
+    return this.clipCache[clipId];
+  }
+}
