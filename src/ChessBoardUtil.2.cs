@@ -31,8 +31,8 @@ public partial class ChessBoardUtil
             if (i == chessArray.GetLength(0) - 1 && j == 0)//判断最后一个坐标
             {
                 PlayerPrefs.SetInt(key, 1);
-                ChessSaveStorage.SaveExistNet(chessArray, file);
-                GameProgress.GetMode().PreLoad = true;
+                ChessSaveStorage.SaveBoard(chessArray, file);
+                GameProgress.GetInstance().IsReady = true;
                 if (ctrlManager!=null)
                 {
                     ctrlManager.GetComponent<BoxCollider2D>().enabled = true;

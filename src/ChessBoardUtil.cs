@@ -1,6 +1,5 @@
 using DG.Tweening;
 using System.IO;
-using Unity;
 using UnityEngine;
 
 public partial class ChessBoardUtil

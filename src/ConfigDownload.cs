@@ -11,7 +11,13 @@ public class ConfigDownload : MonoBehaviour
 
 	void Awake()
 	{
-
+		// The cached list is used as it is; otherwise it is downloaded first (on its own object,
+		// which the downloader destroys when done).
+		if (WebDataSave.FileExists(fileName)) {
+			LoadMoreGames(null);
+		} else {
+			new GameObject("MoreGameConfigDownload").AddComponent<MoreGameConfigDownload>().StartDownload(path + fileName, fileName, LoadMoreGames);
+		}
 	}
 
 	public static void LoadMoreGames(object arg)
@@ -21,7 +27,7 @@ public class ConfigDownload : MonoBehaviour
 			return;
 		}
 
-		if (WebDataSave.exist(fileName)) {
+		if (WebDataSave.FileExists(fileName)) {
 			
 			// ready
 			MoreGameInfo[] items = getItems(fileName);
@@ -44,7 +50,7 @@ public class ConfigDownload : MonoBehaviour
 				}
 				data.link = items[i].appid;
 
-				if (!WebDataSave.exist(items[i].imgcn)) {
+				if (!WebDataSave.FileExists(items[i].imgcn)) {
 					Debug.LogFormat("{0} not exist local", items[i].imgcn);
 					//not save image yet
 					var downloader = itemObj.AddComponent<MoreGameImageDownload>();
@@ -56,7 +62,7 @@ public class ConfigDownload : MonoBehaviour
 					String localPath = Application.dataPath + "/StreamingAssets/" + items[i].imgcn;
 
 					var imageLoader = itemObj.AddComponent<MoreGameImageLoader>();
-					imageLoader.load(localPath, successCallback, data);
+					imageLoader.StartLoad(localPath, successCallback, data);
 				}
 			}
 		}
@@ -73,7 +79,7 @@ public class ConfigDownload : MonoBehaviour
 	static MoreGameInfo[] getItems(String fileName)
 	{
 
-		String resultString = WebDataSave.Load(fileName);
+		String resultString = WebDataSave.ReadText(fileName);
 		if (resultString != null) {
 			String json = "{\r\n    \"Items\":" + resultString + "\r\n}";
 			return JsonArrayHelper.FromJson<MoreGameInfo>(json);

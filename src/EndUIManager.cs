@@ -118,7 +118,7 @@ public class EndUIManager : MonoBehaviour
                 PlayerPrefs.SetInt("Model3Score", 0);
                 PlayerPrefs.SetInt("Model3PutoffCount", 2);
                 PlayerPrefs.SetInt("Model3FreashCount", 2);
-                GameProgress.GetInstance().ClearModeProgress((GameProgress.Mode.AddThree));
+                GameProgress.GetInstance().ResetRound((GameProgress.Mode.AddThree));
                 break;
             case GameProgress.Mode.MergeSeven:
                 TrackScore("07",PlayerPrefs.GetInt("ModeSevenScore"));
@@ -147,43 +147,43 @@ public class EndUIManager : MonoBehaviour
     /// </summary>
     public void PressAgain()
     {
-        GameProgress.EnterSceneSource = "EndPressAgain";
+        GameProgress.Buyed = "EndPressAgain";
         BtnMusicManager.Instance.PlayClickSound();
 
         // There is no default case. For an unmatched mode the click sound plays and
-        // EnterSceneSource is set, but no scene loads and no count changes.
+        // Buyed is set, but no scene loads and no count changes.
         switch (GameProgress.GetInstance().CurrentMode)
         {
             case GameProgress.Mode.PlusOne:
                 AddPlayCount("Model1PlayCount");
-                // The mode is started before the scene loads. MakeTen and TwoN share the
-                // "OtherMode" scene and differ only by the code passed here.
-                GameProgress.StartMode("01");
+                // The entry is reported before the scene loads. MakeTen and TwoN share the
+                // "OtherMode" scene, which tells them apart by CurrentMode.
+                GameProgress.ReportEntryMode("01");
                 SceneManager.LoadScene("Model1");
                 break;
             case GameProgress.Mode.MatchTwo:
                 AddPlayCount("Model2PlayCount");
-                GameProgress.StartMode("02");
+                GameProgress.ReportEntryMode("02");
                 SceneManager.LoadScene("Model2");
                 break;
             case GameProgress.Mode.AddThree:
                 AddPlayCount("Model3PlayCount");
-                GameProgress.StartMode("03");
+                GameProgress.ReportEntryMode("03");
                 SceneManager.LoadScene("Model3");
                 break;
             case GameProgress.Mode.MergeSeven:
                 AddPlayCount("ModeSevenCount");
-                GameProgress.StartMode("07");
+                GameProgress.ReportEntryMode("07");
                 SceneManager.LoadScene("Model7");
                 break;
             case GameProgress.Mode.MakeTen:
                 AddPlayCount("ModeTenCount");
-                GameProgress.StartMode("10");
+                GameProgress.ReportEntryMode("10");
                 SceneManager.LoadScene("OtherMode");
                 break;
             case GameProgress.Mode.TwoN:
                 AddPlayCount("ModeTwonCount");
-                GameProgress.StartMode("20");
+                GameProgress.ReportEntryMode("20");
                 SceneManager.LoadScene("OtherMode");
                 break;
         }

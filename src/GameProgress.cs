@@ -255,6 +255,11 @@ public class GameProgress
 
 	public float AnimDuration = 0.12f;
 
+	/// <summary>
+	/// Tutorial step. Main sets it to 80 once the menu is set up; nothing reads it.
+	/// </summary>
+	public int NewbieGuideStep;
+
 	private GameProgress()
 	{
 	}

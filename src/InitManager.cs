@@ -103,7 +103,7 @@ public class TwoNInitManager : InitManager
             ResetNeighbor();
             // In this mode neighbours are linked before Load, since Load fills existing pieces and
             // does not replace them.
-            ChessSaveStorage.Load("panel2N.json", ChessArray, spriteArray);
+            ChessSaveStorage.LoadBoard("panel2N.json", ChessArray, spriteArray);
             for (int i = 0; i < ChessArray.GetLength(0); i++)
             {
                 for (int j = 0; j < ChessArray.GetLength(1); j++)
@@ -112,7 +112,7 @@ public class TwoNInitManager : InitManager
                 }
             }
 
-            GameProgress.GetInstance().chessStep2 = true;
+            GameProgress.GetInstance().IsReady = true;
             TwoModeUIManager.Instance.CtrlManager.GetComponent<BoxCollider2D>().enabled = true;
         }
     }
@@ -361,7 +361,7 @@ public class TenInitManager : InitManager
             }
 
             ResetNeighbor();
-            ChessSaveStorage.Load("panel10.json", ChessArray, AtlasSprites);
+            ChessSaveStorage.LoadBoard("panel10.json", ChessArray, AtlasSprites);
             for (int i = 0; i < ChessArray.GetLength(0); i++)
             {
                 for (int j = 0; j < ChessArray.GetLength(1); j++)
@@ -370,7 +370,7 @@ public class TenInitManager : InitManager
                 }
             }
 
-            GameProgress.GetInstance().chessStep2 = true;
+            GameProgress.GetInstance().IsReady = true;
             TwoModeUIManager.Instance.CtrlManager.GetComponent<BoxCollider2D>().enabled = true;
         }
     }

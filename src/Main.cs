@@ -67,9 +67,9 @@ public class Main : MonoBehaviour
             }
         }
 
-        GameProgress.GetInstance().isChinese = Common.instance.isChineseLanguge();
+        GameProgress.GetInstance().Language = Common.instance.isChineseLanguge();
         //语言判断(1为中文,0为英文)
-        if (GameProgress.GetInstance().isChinese == 1)//简体中文
+        if (GameProgress.GetInstance().Language == 1)//简体中文
         {
             for (int i = 0; i < CH_Array.Length; i++)
             {
@@ -126,6 +126,16 @@ public class Main : MonoBehaviour
     // Use this for initialization
     void Start()
     {
+        // The splash logo fades out once per run; later returns to the menu hide it at once.
+        if (sFirstLaunch)
+        {
+            sFirstLaunch = false;
+            ShowLantara();
+        }
+        else
+        {
+            HideLantara();
+        }
 
         if (!PlayerPrefs.HasKey("TotalNextOne"))
         {
@@ -155,7 +165,7 @@ public class Main : MonoBehaviour
             Leaderboard.instance.ReportScore(0, ID);
             ID = Configuration.LEADERBOARD_ID[5];
             Leaderboard.instance.ReportScore(0, ID);
-            GameProgress.GetInstance().modeSelectTxt = GameProgress.Mode.PlusOne;
+            GameProgress.GetInstance().CurrentMode = GameProgress.Mode.PlusOne;
         }
         else
         {
@@ -198,41 +208,40 @@ public class Main : MonoBehaviour
         }
 
         BtnMusicManager.Instance.PlayClickSound();
-        GameProgress.skipModel = "MainStart";
-        switch (GameProgress.GetInstance().modeSelectTxt)
+        GameProgress.Buyed = "MainStart";
+        switch (GameProgress.GetInstance().CurrentMode)
         {
             case GameProgress.Mode.PlusOne:
                 // Counts the game before the scene loads, so the stats on this menu include the
                 // game about to start.
                 GetRecordNumber("SaveModel1Panel", "Count", "Model1PlayCount");
-                GameProgress.PlayModeSelect("01");
+                GameProgress.ReportEntryMode("01");
                 SceneManager.LoadScene("Model1");
                 break;
             case GameProgress.Mode.MatchTwo:
                 GetRecordNumber("SaveModel2Panel", "Count", "Model2PlayCount");
-                GameProgress.PlayModeSelect("02");
+                GameProgress.ReportEntryMode("02");
                 SceneManager.LoadScene("Model2");
                 break;
             case GameProgress.Mode.AddThree:
                 GetRecordNumber("SaveModel3Panel", "Count", "Model3PlayCount");
-                GameProgress.PlayModeSelect("03");
+                GameProgress.ReportEntryMode("03");
                 SceneManager.LoadScene("Model3");
                 break;
             case GameProgress.Mode.MergeSeven:
                 GetRecordNumber("ModeSevenInit", "Count", "ModeSevenCount");
-                GameProgress.PlayModeSelect("07");
+                GameProgress.ReportEntryMode("07");
                 SceneManager.LoadScene("Model7");
                 break;
             case GameProgress.Mode.MakeTen:
                 GetRecordNumber("ModeTenInit", "Count", "ModeTenCount");
-                GameProgress.PlayModeSelect("10");
-                // MakeTen and TwoN share one scene, which tells them apart by the code passed to
-                // PlayModeSelect.
+                GameProgress.ReportEntryMode("10");
+                // MakeTen and TwoN share one scene, which tells them apart by CurrentMode.
                 SceneManager.LoadScene("OtherMode");
                 break;
             case GameProgress.Mode.TwoN:
                 GetRecordNumber("ModeTwonInit", "Count", "ModeTwonCount");
-                GameProgress.PlayModeSelect("20");
+                GameProgress.ReportEntryMode("20");
                 SceneManager.LoadScene("OtherMode");
                 break;
         }
@@ -242,15 +251,15 @@ public class Main : MonoBehaviour
     public void LeftToChooseMode()
     {
         // PlusOne is the first mode, so the left arrow does nothing there and plays no sound.
-        if (GameProgress.GetInstance().modeSelectTxt == GameProgress.Mode.PlusOne)
+        if (GameProgress.GetInstance().CurrentMode == GameProgress.Mode.PlusOne)
         {
             return;
         }
 
         BtnMusicManager.Instance.PlayClickSound();
-        int needValue = (int)GameProgress.GetInstance().modeSelectTxt;
+        int needValue = (int)GameProgress.GetInstance().CurrentMode;
         who_too_choose_mode(true, needValue);
-        if (GameProgress.GetInstance().isChinese == 1)
+        if (GameProgress.GetInstance().Language == 1)
         {
             select_model_text("加一", "配二", "合三", "融七", "串十", "2N");
         }
@@ -262,14 +271,14 @@ public class Main : MonoBehaviour
     public void RightToChooseMode()
     {
         // TwoN is the last mode, so the right arrow does nothing there.
-        if (GameProgress.GetInstance().modeSelectTxt == GameProgress.Mode.TwoN)
+        if (GameProgress.GetInstance().CurrentMode == GameProgress.Mode.TwoN)
         {
             return;
         }
         BtnMusicManager.Instance.PlayClickSound();
-        int needValue = (int)GameProgress.GetInstance().modeSelectTxt;
+        int needValue = (int)GameProgress.GetInstance().CurrentMode;
         who_too_choose_mode(false, needValue);
-        if (GameProgress.GetInstance().isChinese == 1)
+        if (GameProgress.GetInstance().Language == 1)
         {
             select_model_text("加一", "配二", "合三", "融七", "串十", "2N");
         }
@@ -282,14 +291,14 @@ public class Main : MonoBehaviour
     {
         // The caller passes the current mode as needValue, so this comparison always holds when
         // called from the arrow handlers.
-        if ((int)GameProgress.GetInstance().modeSelectTxt == needValue)
+        if ((int)GameProgress.GetInstance().CurrentMode == needValue)
         {
             if (whoIsLeftBtn)//left btn
             {
                 // Mode values are 1 to 6, and the selected mode is also saved under the "Mode" key
                 // so the next launch restores it through GetSaveMode. Stepping left from 2 lands
                 // on PlusOne (1), the first mode, so the left button is disabled there.
-                GameProgress.GetInstance().modeSelectTxt = (GameProgress.Mode)(needValue - 1);
+                GameProgress.GetInstance().CurrentMode = (GameProgress.Mode)(needValue - 1);
                 PlayerPrefs.SetInt("Mode", needValue - 1);
 
                 if (needValue == 2)
@@ -306,7 +315,7 @@ public class Main : MonoBehaviour
                 // Stepping right from 5 lands on TwoN (6), the last mode, so the right button is
                 // disabled there. The callers return early at the ends, so the value never leaves
                 // the range 1 to 6.
-                GameProgress.GetInstance().modeSelectTxt = (GameProgress.Mode)(needValue + 1);
+                GameProgress.GetInstance().CurrentMode = (GameProgress.Mode)(needValue + 1);
                 PlayerPrefs.SetInt("Mode", needValue + 1);
 
                 if (needValue == 5)
@@ -334,30 +343,30 @@ public class Main : MonoBehaviour
             {
                 case 1:
                     ModeTxt.text = plus1;
-                    GameProgress.GetInstance().modeSelectTxt = GameProgress.Mode.PlusOne;
+                    GameProgress.GetInstance().CurrentMode = GameProgress.Mode.PlusOne;
                     // Only the end modes disable an arrow. Both arrows are expected to start
                     // enabled in the scene.
                     LeftBtn.interactable = false;
                     break;
                 case 2:
                     ModeTxt.text = match2;
-                    GameProgress.GetInstance().modeSelectTxt = GameProgress.Mode.MatchTwo;
+                    GameProgress.GetInstance().CurrentMode = GameProgress.Mode.MatchTwo;
                     break;
                 case 3:
                     ModeTxt.text = add3;
-                    GameProgress.GetInstance().modeSelectTxt = GameProgress.Mode.AddThree;
+                    GameProgress.GetInstance().CurrentMode = GameProgress.Mode.AddThree;
                     break;
                 case 4:
                     ModeTxt.text = merge7;
-                    GameProgress.GetInstance().modeSelectTxt = GameProgress.Mode.MergeSeven;
+                    GameProgress.GetInstance().CurrentMode = GameProgress.Mode.MergeSeven;
                     break;
                 case 5:
                     ModeTxt.text = make10;
-                    GameProgress.GetInstance().modeSelectTxt = GameProgress.Mode.MakeTen;
+                    GameProgress.GetInstance().CurrentMode = GameProgress.Mode.MakeTen;
                     break;
                 case 6:
                     ModeTxt.text = p2N;
-                    GameProgress.GetInstance().modeSelectTxt = GameProgress.Mode.TwoN;
+                    GameProgress.GetInstance().CurrentMode = GameProgress.Mode.TwoN;
                     RightBtn.interactable = false;
                     break;
             }
@@ -365,13 +374,13 @@ public class Main : MonoBehaviour
         else
         {
             ModeTxt.text = plus1;
-            GameProgress.GetInstance().modeSelectTxt = GameProgress.Mode.PlusOne;
+            GameProgress.GetInstance().CurrentMode = GameProgress.Mode.PlusOne;
             LeftBtn.interactable = false;
         }
     }
     private void select_model_text(string plus1, string match2, string add3, string merge7, string make10, string p2N)
     {
-        switch (GameProgress.GetInstance().modeSelectTxt)
+        switch (GameProgress.GetInstance().CurrentMode)
         {
             case GameProgress.Mode.PlusOne:
                 ModeTxt.text = plus1;
@@ -396,7 +405,7 @@ public class Main : MonoBehaviour
 
     private void SetImageColor()
     {
-        switch (GameProgress.GetInstance().modeSelectTxt)
+        switch (GameProgress.GetInstance().CurrentMode)
         {
             case GameProgress.Mode.PlusOne:
                 set_current_image(0);
@@ -421,7 +430,7 @@ public class Main : MonoBehaviour
     //完成局数
     private void GetCompleteNum()
     {
-        switch (GameProgress.GetInstance().modeSelectTxt)
+        switch (GameProgress.GetInstance().CurrentMode)
         {
             case GameProgress.Mode.PlusOne:
                 SaveToMyPrefs("Model1BestScore", "Model1MaxNum", "Model1PlayCount");

@@ -23,7 +23,7 @@ public class MoreGameConfigDownload : MonoBehaviour
 			Debug.LogFormat("--download {0} completed!", dstImagePath);
 
 			if (www.bytes.Length > 0) {
-				WebDataSave.Save(dstImagePath, www.bytes);
+				WebDataSave.SaveTextDate(dstImagePath, www.bytes);
 
 				if (callback != null){
 					callback(null);

@@ -29,7 +29,7 @@ public class MoreGameImageDownload : MonoBehaviour
 				www.LoadImageIntoTexture(dstAppCell.icon); //如果是Texture2D这样写就可以了
 			}
 
-			WebDataSave.SaveImage(dstImagePath, www.bytes);
+			WebDataSave.SaveBytes(dstImagePath, www.bytes);
 
 			if (callback != null){
 				callback(dstAppCell);

@@ -9,12 +9,12 @@ public class MoreGameImageLoader : MonoBehaviour {
 	/// </summary>
 	bool isLoading;
 
-	GameListItem item;
+	AppItemCell item;
 	WebDownloadCallback callback;
     /////////////////////////////////////////////////////////
     // Called to download the image
     /////////////////////////////////////////////////////////
-    public void StartLoad(String url, WebDownloadCallback onLoaded, GameListItem gameItem)
+    public void StartLoad(String url, WebDownloadCallback onLoaded, AppItemCell gameItem)
     {
         // Start a download of the given URL
         download = new WWW(url);
@@ -32,10 +32,10 @@ public class MoreGameImageLoader : MonoBehaviour {
         if (isLoading && download.isDone)
         {
             // create a texture to receive
-            item.AAAAAAAAAAAAAAAAAAAAf = new Texture2D(4, 4, TextureFormat.DXT1, false);
+            item.icon = new Texture2D(4, 4, TextureFormat.DXT1, false);
             // LoadImageIntoTexture resizes the 4x4 placeholder to the dimensions of the downloaded
             // image.
-            download.LoadImageIntoTexture(item.AAAAAAAAAAAAAAAAAAAAf);
+            download.LoadImageIntoTexture(item.icon);
 
             // callback to the source
             if (callback != null)

@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>
-/// Supplies table rows from GameData.instance.appInfoList, one row per entry.
+/// Supplies table rows from AppItemManager.instance.cells, one row per entry.
 /// </summary>
 public class MoreGameTableViewController : MonoBehaviour, ITableDataSource
 {
@@ -23,6 +23,7 @@ public class MoreGameTableViewController : MonoBehaviour, ITableDataSource
 
     void Start()
     {
+        m_tableView.dataSource = this;
     }
 
     public void OpenWebsite()
@@ -46,7 +47,7 @@ public class MoreGameTableViewController : MonoBehaviour, ITableDataSource
 
     public int GetNumberOfRows(TableView tableView)
     {
-        return GameData.instance.appInfoList.Count;
+        return AppItemManager.instance.cells.Count;
     }
 
     public float GetHeightForRow(TableView tableView, int row)
@@ -69,9 +70,9 @@ public class MoreGameTableViewController : MonoBehaviour, ITableDataSource
             cell.name = "MoreGameCellInstance_" + ++cellCounter;
             {
                 // Guards against a row beyond the list; such a cell stays unpopulated.
-                if (row < GameData.instance.appInfoList.Count)
+                if (row < AppItemManager.instance.cells.Count)
                 {
-                    GameListItem appInfo = (GameListItem) (GameData.instance.appInfoList[row]);
+                    AppItemCell appInfo = (AppItemCell) (AppItemManager.instance.cells[row]);
                     cell.Populate(row, appInfo);
                 }
 

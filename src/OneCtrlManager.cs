@@ -36,8 +36,8 @@ public class OneCtrlManager : MonoBehaviour
 
     private void OnMouseDown()
     {
-        // canMove is cleared on any press, even when the touch check below fails.
-        GameProgress.GetInstance().canMove = false;
+        // IsReady is cleared on any press, even when the touch check below fails.
+        GameProgress.GetInstance().IsReady = false;
         if (Input.touchCount == 1)
             if (Input.GetTouch(0).phase == TouchPhase.Began)
             {
@@ -58,13 +58,13 @@ public class OneCtrlManager : MonoBehaviour
     {
         touchWorldVec = Camera.main.ScreenToWorldPoint(touchVec);
 
-        if (GameProgress.GetInstance().nowToolSelect != GameProgress.ToolSelect.None)
+        if (GameProgress.GetInstance().CurrentTool != GameProgress.ToolSelect.None)
             return;
 
         GameObject chessObject = ChessBoardUtil.GetPieceAt(touchWorldVec, OneInitManager.Instance.ChessArray);
         if (chessObject == null)
             return; 
-        GameProgress.GetInstance().canMove = false;
+        GameProgress.GetInstance().IsReady = false;
         // The shrink is undone in TryPutOffChess when no tool is selected.
         chessObject.transform.localScale *= 0.95f;
     }
@@ -74,13 +74,13 @@ public class OneCtrlManager : MonoBehaviour
         GameObject chessObject = ChessBoardUtil.GetPieceAt(touchWorldVec, OneInitManager.Instance.ChessArray);
         if (chessObject == null)
         {
-            GameProgress.GetInstance().canMove = true;
+            GameProgress.GetInstance().IsReady = true;
             return;
         }
         // Input is blocked from here until ScanAuto finds no more merges or the tap fails, so taps
         // cannot overlap running animations.
         OneUIManager.Instance.CtrlManager.GetComponent<BoxCollider2D>().enabled = false;
-        if (GameProgress.GetInstance().nowToolSelect == GameProgress.ToolSelect.None)
+        if (GameProgress.GetInstance().CurrentTool == GameProgress.ToolSelect.None)
         {
             chessObject.transform.localScale = Vector3.one;
             // The tapped value rises by one before the merge check, so a tap can both raise and
@@ -93,7 +93,7 @@ public class OneCtrlManager : MonoBehaviour
         {
             // The tool is cleared before the animation starts, so each selection removes exactly
             // one tile.
-            GameProgress.GetInstance().nowToolSelect = GameProgress.ToolSelect.None;
+            GameProgress.GetInstance().CurrentTool = GameProgress.ToolSelect.None;
             // Hiding the tile leaves a hole, which TryMoveFloor then fills from the tiles above
             // it.
             GameObject clone = SetCloneChess(chessObject);
@@ -151,7 +151,7 @@ public class OneCtrlManager : MonoBehaviour
                 // The collider was disabled when the tap landed; re-enabling it here lets the next
                 // tap through after a failed one.
                 OneUIManager.Instance.CtrlManager.GetComponent<BoxCollider2D>().enabled = true;
-                GameProgress.GetInstance().canMove = true;
+                GameProgress.GetInstance().IsReady = true;
             }
         }
         else
@@ -221,11 +221,11 @@ public class OneCtrlManager : MonoBehaviour
             ChessSaveStorage.SaveBoard(OneInitManager.Instance.ChessArray, "panel1.json");
             OneUIManager.Instance.RecordMaxChessNumber(OneInitManager.Instance.ChessArray, "Model1MaxNum");
             bool plusOne =
-            GameProgress.GetInstance().CheckEffect(GameProgress.Mode.PlusOne, OneUIManager.Instance, 0.1f);
+            GameProgress.GetInstance().TryStartCrazyTime(GameProgress.Mode.PlusOne, OneUIManager.Instance, 0.1f);
             if (!plusOne)
                 OneUIManager.Instance.ShowScoreMusic(Combo);
         }
-        GameProgress.GetInstance().canMove = true;
+        GameProgress.GetInstance().IsReady = true;
         OneUIManager.Instance.CtrlManager.GetComponent<BoxCollider2D>().enabled = true;
 
         // Combo counts merges across chained passes and is cleared only when a pass finds nothing.
@@ -422,7 +422,7 @@ public class OneCtrlManager : MonoBehaviour
             return;
         newChess = true;
         int head = 1;
-        if (GameProgress.GetInstance().hammerDelayTime > 0)
+        if (GameProgress.GetInstance().CrazyTimeElapsed > 0)
             head = 2;//含锤子效果则double
         // Score uses the value before the increment: value 3, 4 linked tiles, hammer active gives
         // 3 × 4 × 2 = 24.
@@ -431,7 +431,7 @@ public class OneCtrlManager : MonoBehaviour
         OneInitManager.Instance.UpdateCellSprite(targetObject);//更新逻辑棋子的显示数字
         OneUIManager.Instance.AddScore("Model1Score", "Model1BestScore", Configuration.LEADERBOARD_ID[0], scoreInt);
         OneUIManager.Instance.ShowScorePop(targetObject, scoreInt, head);
-        GameProgress.GetInstance().TriggerEffect(GameProgress.Mode.PlusOne, OneUIManager.Instance, scoreInt);
+        GameProgress.GetInstance().AddRoundScore(GameProgress.Mode.PlusOne, OneUIManager.Instance, scoreInt);
         //暴击判定
         if (IsBiggestScore(targetObject))//产生最大值才有粒子特效
         {

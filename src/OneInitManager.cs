@@ -66,7 +66,7 @@ public class OneInitManager : CommonInitManager
 
             // Pieces are created first and loaded after, so the saved numbers overwrite the new
             // pieces before sprites are refreshed.
-            ChessSaveStorage.ReadPanelToHere("panel1.json", ChessArray, SpriteArray);
+            ChessSaveStorage.LoadBoard("panel1.json", ChessArray, SpriteArray);
 
             for (int i = 0; i < ChessArray.GetLength(0); i++)
             {
@@ -78,7 +78,7 @@ public class OneInitManager : CommonInitManager
 
             TextFontScaler.SetImageColorsByState(OneUIManager.Instance.HealthArr, PlayerPrefs.GetInt("Model1Health"));
 
-            GameProgress.Instance().isCanPlay = true;
+            GameProgress.GetInstance().IsReady = true;
             OneUIManager.Instance.CtrlManager.GetComponent<BoxCollider2D>().enabled = true;
         }
         

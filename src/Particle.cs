@@ -11,12 +11,12 @@ public class Particle : MonoBehaviour
 			base.transform.GetChild(0).gameObject.SetActive(false);
 			// If both children stop in the same frame, the same object is returned to the pool
 			// twice.
-			OneCtrlManager.Instance.ParticlePool.AAAAAAAAAAAAAAAAAAAbu(base.gameObject);
+			OneCtrlManager.Instance.ParticlePool.Despawn(base.gameObject);
 		}
 		if (base.transform.GetChild(1).gameObject.activeInHierarchy && base.transform.GetChild(1).GetComponentInChildren<ParticleSystem>().isStopped)
 		{
 			base.transform.GetChild(1).gameObject.SetActive(false);
-			OneCtrlManager.Instance.ParticlePool.AAAAAAAAAAAAAAAAAAAbu(base.gameObject);
+			OneCtrlManager.Instance.ParticlePool.Despawn(base.gameObject);
 		}
 	}
 }

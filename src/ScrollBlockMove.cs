@@ -15,11 +15,11 @@ public class ScrollBlockMove : MonoBehaviour {
         pos.y += speed * Time.deltaTime;
         transform.position = pos;
 
-        // Alpha fades from 1 to 0 as the ready countdown runs down from 1 to 0, e.g. 0.25 gives
+        // While the crazy-time value is between 0 and 1, alpha is 1 minus it, e.g. 0.25 gives
         // 0.75.
-        if (GameProgress.GetInstance().fReadyStartTime > 0f && GameProgress.GetInstance().fReadyStartTime < 1f)
+        if (GameProgress.GetInstance().CrazyTimeElapsed > 0f && GameProgress.GetInstance().CrazyTimeElapsed < 1f)
         {
-            float changeAlpha = 1 - GameProgress.GetInstance().fReadyStartTime;
+            float changeAlpha = 1 - GameProgress.GetInstance().CrazyTimeElapsed;
             Color asd = GetComponent<SpriteRenderer>().color;
             asd.a = changeAlpha;
             GetComponent<SpriteRenderer>().color = asd;

@@ -20,7 +20,7 @@ public class Setting : MonoBehaviour
     {
         Application.targetFrameRate = 60;
 
-        if (GameProgress.Instance().language == 1)
+        if (GameProgress.GetInstance().Language == 1)
         {
             Setting_CH.SetActive(true);
         }

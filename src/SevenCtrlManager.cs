@@ -100,7 +100,7 @@ public class SevenCtrlManager : MonoBehaviour
     /// </summary>
     void MoveNewCube()
     {
-        if (GameProgress.GetInstance().toolselect == GameProgress.ToolSelect.Sccior)
+        if (GameProgress.GetInstance().CurrentTool == GameProgress.ToolSelect.Sccior)
         {
             if (Input.GetMouseButtonDown(0))
             {
@@ -113,9 +113,9 @@ public class SevenCtrlManager : MonoBehaviour
                 GameObject moveObj = GetTargetObject(mousePos);
                 if (moveObj == null) return;
                 if (string.IsNullOrEmpty(moveObj.GetComponentInChildren<TextMesh>().text)) return;
-                GameProgress.GetInstance().toolselect = GameProgress.ToolSelect.None;
+                GameProgress.GetInstance().CurrentTool = GameProgress.ToolSelect.None;
                 GetComponent<BoxCollider2D>().enabled = false;
-                GameProgress.GetInstance().canMove = false;
+                GameProgress.GetInstance().IsReady = false;
                 // The chosen cell is emptied at once. The shrinking clone only animates the
                 // removal, and the board is saved when it finishes.
                 GameObject clone = CloneObj(moveObj);
@@ -130,9 +130,9 @@ public class SevenCtrlManager : MonoBehaviour
                 };
                 tween.onComplete = delegate
                 {
-                    ChessSaveStorage.SaveObjectArrayToFilesData(SevenInitManager.Instance.ChessArray, "panel7.json");
+                    ChessSaveStorage.SaveBoard(SevenInitManager.Instance.ChessArray, "panel7.json");
                     chessPool.Despawn(clone);
-                    GameProgress.GetInstance().canMove = true;
+                    GameProgress.GetInstance().IsReady = true;
                     GetComponent<BoxCollider2D>().enabled = true;
                     SevenUIManager.Instance.ApplyScissorUse("ModeSevenSccior");
                     ClneObjChildCube();
@@ -209,7 +209,7 @@ public class SevenCtrlManager : MonoBehaviour
         foreach (var item in NewChessArr)
             item.SetActive(false);
 
-        if (GameProgress.GetInstance().ModeSevenCubeCount == GameProgress.ModeSevenFreashCount.Two)
+        if (GameProgress.GetInstance().FreshState == GameProgress.ModeSevenFreashCount.Two)
         {
             SevenInitManager.Instance.Rotate.gameObject.SetActive(false);
         }
@@ -217,9 +217,9 @@ public class SevenCtrlManager : MonoBehaviour
 
     void ClneObjChildCube()
     {
-        if (GameProgress.GetInstance().ModeSevenCubeCount == 0)
+        if (GameProgress.GetInstance().FreshState == 0)
             NewChessArr[0].SetActive(true);
-        else if (GameProgress.GetInstance().ModeSevenCubeCount == GameProgress.ModeSevenFreashCount.Two)
+        else if (GameProgress.GetInstance().FreshState == GameProgress.ModeSevenFreashCount.Two)
         {
             NewChessArr[1].SetActive(true);
             SevenInitManager.Instance.Rotate.gameObject.SetActive(true);
@@ -252,11 +252,11 @@ public class SevenCtrlManager : MonoBehaviour
 
     void OnMouseDown()
     {
-        if (GameProgress.GetInstance().toolselect != GameProgress.ToolSelect.None) return;
+        if (GameProgress.GetInstance().CurrentTool != GameProgress.ToolSelect.None) return;
 
-        GameProgress.GetInstance().canMove = false;
+        GameProgress.GetInstance().IsReady = false;
 
-        // Only a single touch in the Began phase starts a drag, but canMove is cleared on any
+        // Only a single touch in the Began phase starts a drag, but IsReady is cleared on any
         // press.
         Vector3 touch_begin_point = Camera.main.ScreenToWorldPoint(Input.mousePosition);
         if (Input.touchCount == 1)
@@ -282,7 +282,7 @@ public class SevenCtrlManager : MonoBehaviour
     /// <param name="touch_begin_point"></param>
     private void MoveObj(Vector3 touch_begin_point)
     {
-        if (GameProgress.GetInstance().ModeSevenCubeCount == 0)
+        if (GameProgress.GetInstance().FreshState == 0)
         {
             // The collider stays off for the 0.1 s move so a second press cannot start during it.
             GetComponent<BoxCollider2D>().enabled = false;
@@ -305,7 +305,7 @@ public class SevenCtrlManager : MonoBehaviour
             };
             _tween.Play();
         }
-        else if (GameProgress.GetInstance().ModeSevenCubeCount == GameProgress.ModeSevenFreashCount.Two)
+        else if (GameProgress.GetInstance().FreshState == GameProgress.ModeSevenFreashCount.Two)
         {
             if (this.testToggle != Toggle.Off) return;
 
@@ -334,7 +334,7 @@ public class SevenCtrlManager : MonoBehaviour
 
     void OnMouseDrag()
     {
-        if (GameProgress.GetInstance().toolselect != GameProgress.ToolSelect.None) return;
+        if (GameProgress.GetInstance().CurrentTool != GameProgress.ToolSelect.None) return;
         var drag_dis = Camera.main.ScreenToWorldPoint(Input.mousePosition);
         if (Input.touchCount == 1)
             if (Input.GetTouch(0).phase == TouchPhase.Moved)
@@ -345,7 +345,7 @@ public class SevenCtrlManager : MonoBehaviour
 
     private void MoveObjDrag(Vector3 drag_dis)
     {
-        if (GameProgress.GetInstance().ModeSevenCubeCount == 0)
+        if (GameProgress.GetInstance().FreshState == 0)
         {
             drag_dis.z = 0;
             drag_dis.y += time_rate;
@@ -353,7 +353,7 @@ public class SevenCtrlManager : MonoBehaviour
             if (movingObj == null) return;
             movingObj.transform.position = drag_dis;
         }
-        else if (GameProgress.GetInstance().ModeSevenCubeCount == GameProgress.ModeSevenFreashCount.Two)
+        else if (GameProgress.GetInstance().FreshState == GameProgress.ModeSevenFreashCount.Two)
         {
             if (this.testToggle != Toggle.Off) return;
 
@@ -408,7 +408,7 @@ public class SevenCtrlManager : MonoBehaviour
     /// <returns></returns>
     private GameObject GetMoveChild()
     {
-        switch (GameProgress.GetInstance().ModeSevenCubeCount)
+        switch (GameProgress.GetInstance().FreshState)
         {
             case GameProgress.ModeSevenFreashCount.One:
                 return cloneObj.GetChild(0).gameObject;
@@ -421,7 +421,7 @@ public class SevenCtrlManager : MonoBehaviour
 
     void OnMouseUp()
     {
-        if (GameProgress.GetInstance().toolselect != GameProgress.ToolSelect.None) return;
+        if (GameProgress.GetInstance().CurrentTool != GameProgress.ToolSelect.None) return;
         if (Input.touchCount == 1)
             if (Input.GetTouch(0).phase == TouchPhase.Ended)
             {
@@ -436,9 +436,9 @@ public class SevenCtrlManager : MonoBehaviour
     private void UpGesture(Vector3 touch_up_point)
     {
         GetComponent<BoxCollider2D>().enabled = false;
-        GameProgress.GetInstance().canMove = false;
+        GameProgress.GetInstance().IsReady = false;
 
-        if (GameProgress.GetInstance().ModeSevenCubeCount == 0)
+        if (GameProgress.GetInstance().FreshState == 0)
         {
             Vector3 up = GetMoveChild().transform.GetChild(0).position;
             //拿到目标方块
@@ -465,7 +465,7 @@ public class SevenCtrlManager : MonoBehaviour
                 BackMoveingObj();
             }
         }
-        else if (GameProgress.GetInstance().ModeSevenCubeCount == GameProgress.ModeSevenFreashCount.Two)
+        else if (GameProgress.GetInstance().FreshState == GameProgress.ModeSevenFreashCount.Two)
         {
             if (SevenInitManager.Instance.Rotate.gameObject.activeInHierarchy)
             {
@@ -577,12 +577,12 @@ public class SevenCtrlManager : MonoBehaviour
         }
         if (_hasData) return;
         canCheckCubeList = true;
-        GameProgress.GetInstance().canMove = true;
+        GameProgress.GetInstance().IsReady = true;
         SevenUIManager.Instance.CtrlManager.GetComponent<BoxCollider2D>().enabled = true;
-        GameProgress.GetInstance().toolselect = GameProgress.ToolSelect.None;
+        GameProgress.GetInstance().CurrentTool = GameProgress.ToolSelect.None;
         combo = 0;
-        ChessSaveStorage.SaveObjectArrayToFilesData(SevenInitManager.Instance.ChessArray, "panel7.json");
-        if (GameProgress.GetInstance().ModeSevenCubeCount == 0)
+        ChessSaveStorage.SaveBoard(SevenInitManager.Instance.ChessArray, "panel7.json");
+        if (GameProgress.GetInstance().FreshState == 0)
         {
             SevenInitManager.Instance.NewChessArray[0].SetActive(true);
         }
@@ -596,7 +596,7 @@ public class SevenCtrlManager : MonoBehaviour
             else
             {
                 SevenInitManager.Instance.DrawNewChess(GetMaxValue());
-                if (GameProgress.GetInstance().ModeSevenCubeCount == 0)
+                if (GameProgress.GetInstance().FreshState == 0)
                 {
                     if (SevenInitManager.Instance.Rotate.gameObject.activeInHierarchy)
                     {
@@ -620,12 +620,12 @@ public class SevenCtrlManager : MonoBehaviour
         GetObjCloneList(cubeObj, _arr);
         if (_arr.Count < 3)
         {
-            bool _isFreash = GameProgress.GetInstance().IsFreashMode(GameProgress.Mode.MergeSeven);
+            bool _isFreash = GameProgress.GetInstance().IsRoundPassed(GameProgress.Mode.MergeSeven);
             if (!_isFreash)
                 SevenUIManager.Instance.ShowGoodEffect(combo, null);
             combo = 0;
             SelectScciorModeIsError();
-            GameProgress.GetInstance().Play(GameProgress.Mode.MergeSeven, SevenUIManager.Instance, 0.1f);
+            GameProgress.GetInstance().TryStartCrazyTime(GameProgress.Mode.MergeSeven, SevenUIManager.Instance, 0.1f);
         }
         else
         {
@@ -677,10 +677,10 @@ public class SevenCtrlManager : MonoBehaviour
         {
             ResetStep();
             ClearListen();
-            ChessSaveStorage.SaveObjectArrayToFilesData(SevenInitManager.Instance.ChessArray, "panel7.json");
+            ChessSaveStorage.SaveBoard(SevenInitManager.Instance.ChessArray, "panel7.json");
             SevenUIManager.Instance.RecordMaxChessNumber(SevenInitManager.Instance.ChessArray, "ModeSevenNumber");
             GetComponent<BoxCollider2D>().enabled = true;
-            GameProgress.GetInstance().canMove = true;
+            GameProgress.GetInstance().IsReady = true;
             SevenInitManager.Instance.DrawNewChess(GetMaxValue());
             TextFontScaler.UpdateButtonInteractable("ModeSevenSccior", SevenUIManager.Instance.ScciorBtn, SevenInitManager.Instance.ChessArray);
             TextFontScaler.UpdateButtonInteractable("ModeSevenFreash", SevenUIManager.Instance.FreashBtn, SevenInitManager.Instance.ChessArray);
@@ -887,7 +887,7 @@ public class SevenCtrlManager : MonoBehaviour
         int score = int.Parse(targetObj.GetComponentInChildren<TextMesh>().text) * _listCount;
         int _num = int.Parse(targetObj.GetComponentInChildren<TextMesh>().text) + 1;
         int _tmpCombo = 1;
-        if (GameProgress.GetInstance().multipleAgencyTime > 0f)
+        if (GameProgress.GetInstance().CrazyTimeElapsed > 0f)
             _tmpCombo = 2;
         score = score * _tmpCombo;
         // Values 1 to 6 use atlas sprites. 7 uses its own sprite, and anything past 7 clears the
@@ -898,7 +898,7 @@ public class SevenCtrlManager : MonoBehaviour
             targetObj.GetComponentInChildren<SpriteRenderer>().sprite = ResourcesManager.FindSpriteByName(chessSprites, _num);
 
             SetValueByClone(targetObj, score, _tmpCombo);
-            GameProgress.GetInstance().PlayBoxScore(GameProgress.Mode.MergeSeven, SevenUIManager.Instance, score);
+            GameProgress.GetInstance().AddRoundScore(GameProgress.Mode.MergeSeven, SevenUIManager.Instance, score);
 
             combo++;
             SevenUIManager.Instance.PlayComboClip(1 + combo);
@@ -909,7 +909,7 @@ public class SevenCtrlManager : MonoBehaviour
             targetObj.GetComponentInChildren<TextMesh>().text = _num.ToString();
             targetObj.GetComponentInChildren<SpriteRenderer>().sprite = Resources.Load<Sprite>("Sprites/BG/y");
             SetValueByClone(targetObj, score, _tmpCombo);
-            GameProgress.GetInstance().PlayBoxScore(GameProgress.Mode.MergeSeven, SevenUIManager.Instance, score);
+            GameProgress.GetInstance().AddRoundScore(GameProgress.Mode.MergeSeven, SevenUIManager.Instance, score);
             combo++;
             SevenUIManager.Instance.PlayComboClip(1 + combo);
             Invoke("InvokeScan", 0.1f);
@@ -935,7 +935,7 @@ public class SevenCtrlManager : MonoBehaviour
         int score = int.Parse(targetObj.GetComponentInChildren<TextMesh>().text) * _listCount;
         int _num = int.Parse(targetObj.GetComponentInChildren<TextMesh>().text) + 1;
         int _tmpCombo = 1;
-        if (GameProgress.GetInstance().multipleAgencyTime > 0f)
+        if (GameProgress.GetInstance().CrazyTimeElapsed > 0f)
             _tmpCombo = 2;
         score = score * _tmpCombo;
         if (_num < 7)
@@ -944,7 +944,7 @@ public class SevenCtrlManager : MonoBehaviour
             targetObj.GetComponentInChildren<SpriteRenderer>().sprite = ResourcesManager.FindSpriteByName(chessSprites, _num);
 
             SetValueByClone(targetObj, score, _tmpCombo);
-            GameProgress.GetInstance().PlayBoxScore(GameProgress.Mode.MergeSeven, SevenUIManager.Instance, score);
+            GameProgress.GetInstance().AddRoundScore(GameProgress.Mode.MergeSeven, SevenUIManager.Instance, score);
             combo++;
             SevenUIManager.Instance.PlayComboClip(1 + combo);
             StartCoroutine(PlaceChessRoutine(targetObj));
@@ -954,7 +954,7 @@ public class SevenCtrlManager : MonoBehaviour
             targetObj.GetComponentInChildren<TextMesh>().text = _num.ToString();
             targetObj.GetComponentInChildren<SpriteRenderer>().sprite = Resources.Load<Sprite>("Sprites/BG/y");
             SetValueByClone(targetObj, score, _tmpCombo);
-            GameProgress.GetInstance().PlayBoxScore(GameProgress.Mode.MergeSeven, SevenUIManager.Instance, score);
+            GameProgress.GetInstance().AddRoundScore(GameProgress.Mode.MergeSeven, SevenUIManager.Instance, score);
             combo++;
             SevenUIManager.Instance.PlayComboClip(1 + combo);
             StartCoroutine(PlaceChessRoutine(targetObj));
@@ -969,7 +969,7 @@ public class SevenCtrlManager : MonoBehaviour
             merge_timing.TimingHandler += ResetSevenMode;
             StartCoroutine(ScoreMergeRoutine(targetObj, score));
             ClearListen();
-            ChessSaveStorage.SaveObjectArrayToFilesData(SevenInitManager.Instance.ChessArray, "panel7.json");
+            ChessSaveStorage.SaveBoard(SevenInitManager.Instance.ChessArray, "panel7.json");
         }
     }
 
@@ -993,13 +993,13 @@ public class SevenCtrlManager : MonoBehaviour
         int _tmpTotal = _value + score;
         ResetTargetCube(targetObj);
         int _tmpCombo = 1;
-        if (GameProgress.GetInstance().multipleAgencyTime > 0f)
+        if (GameProgress.GetInstance().CrazyTimeElapsed > 0f)
             _tmpCombo = 2;
         _tmpTotal = _tmpTotal * _tmpCombo;
         SetValueByClone(targetObj, _tmpTotal, _tmpCombo);
-        GameProgress.GetInstance().PlayBoxScore(GameProgress.Mode.MergeSeven, SevenUIManager.Instance, _tmpTotal);
+        GameProgress.GetInstance().AddRoundScore(GameProgress.Mode.MergeSeven, SevenUIManager.Instance, _tmpTotal);
         Debug.Log("---------------------------------merge seven");
-        GameProgress.GetInstance().Play(GameProgress.Mode.MergeSeven, SevenUIManager.Instance, 0.5f);
+        GameProgress.GetInstance().TryStartCrazyTime(GameProgress.Mode.MergeSeven, SevenUIManager.Instance, 0.5f);
 
         // In the rescan path the waiting pieces and the rotate button are hidden so nothing can be
         // placed until ScanAndMerge hands control back.
@@ -1198,13 +1198,13 @@ public class SevenCtrlManager : MonoBehaviour
         {
             int score = int.Parse(targetObj.GetComponentInChildren<TextMesh>().text) * _listCount;
             int _tmpComb = 1;
-            if (GameProgress.GetInstance().multipleAgencyTime > 0f)
+            if (GameProgress.GetInstance().CrazyTimeElapsed > 0f)
             {
                 _tmpComb = 2;
             }
             score = score * _tmpComb;
             SetValueByClone(targetObj, score, 1);
-            GameProgress.GetInstance().PlayBoxScore(GameProgress.Mode.MergeSeven, SevenUIManager.Instance, score);
+            GameProgress.GetInstance().AddRoundScore(GameProgress.Mode.MergeSeven, SevenUIManager.Instance, score);
             int _num = int.Parse(targetObj.GetComponentInChildren<TextMesh>().text);
             if (_num <= 5)
             {
@@ -1265,10 +1265,10 @@ public class SevenCtrlManager : MonoBehaviour
                 moveObject.SetActive(false);
                 targetObject.SetActive(true);
                 GetComponent<BoxCollider2D>().enabled = true;
-                GameProgress.GetInstance().canMove = true;
+                GameProgress.GetInstance().IsReady = true;
                 // The tray pair takes over the drag copy's rotation, so the orientation the player
                 // chose is kept.
-                if (GameProgress.GetInstance().ModeSevenCubeCount == GameProgress.ModeSevenFreashCount.Two)
+                if (GameProgress.GetInstance().FreshState == GameProgress.ModeSevenFreashCount.Two)
                 {
                     targetObject.transform.GetChild(0).transform.localPosition = moveObject.transform.GetChild(0).transform.localPosition;
                     targetObject.transform.GetChild(1).transform.localPosition = moveObject.transform.GetChild(1).transform.localPosition;
@@ -1285,7 +1285,7 @@ public class SevenCtrlManager : MonoBehaviour
     /// </summary>
     private GameObject GetNextObject()
     {
-        switch (GameProgress.GetInstance().ModeSevenCubeCount)
+        switch (GameProgress.GetInstance().FreshState)
         {
             case GameProgress.ModeSevenFreashCount.One:
                 return NewChessArr[0];
@@ -1303,7 +1303,7 @@ public class SevenCtrlManager : MonoBehaviour
     {
         ClearPrefab.SetActive(false);
         GetComponent<BoxCollider2D>().enabled = true;
-        GameProgress.GetInstance().canMove = true;
+        GameProgress.GetInstance().IsReady = true;
         combo = 0;
         if (canCheckCubeList)
             SevenInitManager.Instance.DrawNewChess(GetMaxValue());
@@ -1354,7 +1354,7 @@ public class SevenCtrlManager : MonoBehaviour
                 {
                     testToggle = Toggle.Off;
                 }
-                GameProgress.GetInstance().canMove = true;
+                GameProgress.GetInstance().IsReady = true;
                 GetComponent<BoxCollider2D>().enabled = true;
             };
         };
@@ -1417,6 +1417,15 @@ public class SevenCtrlManager : MonoBehaviour
         RotateAni(NewChessArr[0].transform.GetChild(0).gameObject);
         RotateAni(NewChessArr[1].transform.GetChild(0).gameObject);
         RotateAni(NewChessArr[1].transform.GetChild(1).gameObject);
+    }
+
+    /// <summary>
+    /// Reward of the "RewardNewBlock" video: a new waiting block is dealt, as a refresh does,
+    /// without using a refresh.
+    /// </summary>
+    public void OpenNewBlock()
+    {
+        ToMenuRotateAni();
     }
 
     private void RotateAni(GameObject _object)

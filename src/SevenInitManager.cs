@@ -61,7 +61,7 @@ public class SevenInitManager : CommonInitManager
             // The empty board is saved right away, so the next launch reads panel7.json instead of
             // building a new one.
             ChessSaveStorage.SaveBoard(ChessArray, "panel7.json");
-            GameProgress.GetInstance().CanOperate = true;
+            GameProgress.GetInstance().IsReady = true;
             // The flag is set only after the save, so a crash before this point leads to a fresh
             // build next time, not a load of a missing file.
             PlayerPrefs.SetInt("ModeSevenInit", 1);
@@ -82,7 +82,7 @@ public class SevenInitManager : CommonInitManager
             // The saved data only fills RealNum, and this turns it into the label text and sprite
             // the player sees.
             ApplySavedNumbers();
-            GameProgress.GetInstance().CanOperate = true;
+            GameProgress.GetInstance().IsReady = true;
         }
     }
     private void CreateCell(int x, int y)
@@ -130,19 +130,19 @@ public class SevenInitManager : CommonInitManager
             
             if (vs >=0 && vs <= 48)
             {
-                GameProgress.GetInstance().NewChessCount = GameProgress.ModeSevenFreashCount.One;
-                ShowNewChess(GameProgress.GetInstance().NewChessCount, maxNumber);
+                GameProgress.GetInstance().FreshState = GameProgress.ModeSevenFreashCount.One;
+                ShowNewChess(GameProgress.GetInstance().FreshState, maxNumber);
             }
             else
             {
-                GameProgress.GetInstance().NewChessCount = GameProgress.ModeSevenFreashCount.Two;
-                ShowNewChess(GameProgress.GetInstance().NewChessCount, maxNumber);
+                GameProgress.GetInstance().FreshState = GameProgress.ModeSevenFreashCount.Two;
+                ShowNewChess(GameProgress.GetInstance().FreshState, maxNumber);
             }
         }
         else
         {
-            GameProgress.GetInstance().NewChessCount = GameProgress.ModeSevenFreashCount.One;
-            ShowNewChess(GameProgress.GetInstance().NewChessCount, maxNumber);
+            GameProgress.GetInstance().FreshState = GameProgress.ModeSevenFreashCount.One;
+            ShowNewChess(GameProgress.GetInstance().FreshState, maxNumber);
         }
     }
     /// <summary>

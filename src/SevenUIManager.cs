@@ -32,7 +32,7 @@ public class SevenUIManager : CommonUIManager
         m_neverSprite = Resources.Load<Sprite>("Sprites/icon/soundoff");
         InitializeUi(m_remainingSprite, m_neverSprite);
 
-        if (GameProgress.Instance().language == 1)
+        if (GameProgress.GetInstance().Language == 1)
         {
             m_teachOne = Resources.Load<Sprite>(m_chTeachOneSpritePath);
             m_teachTwo = Resources.Load<Sprite>(m_chTeachTwoSpritePath);
@@ -58,10 +58,10 @@ public class SevenUIManager : CommonUIManager
             // registered only for returning players, the same as the first-open ad.
             InterTiming.Instance.SetAdBreakBefore(BlockAdBreakBefore);
             InterTiming.Instance.SetAdBreakAfter(BlockAdBreakAfter);
-            if (GameProgress.Instance().IsFirstOpen())
+            if (GameProgress.GetInstance().IsFirstEnterMode())
             {
                 AdBridge.instance.UnlockAding();
-                InterTiming.Instance.InterShowTiming(GameProgress.AdBreakOnOpen);
+                InterTiming.Instance.InterShowTiming(GameProgress.Buyed);
             }
         }
         else
@@ -82,7 +82,7 @@ public class SevenUIManager : CommonUIManager
         if (PlayerPrefs.GetInt("ModeSevenInit") == 1)
         {
             ScoreTxt.text = PlayerPrefs.GetInt("ModeSevenScore").ToString();
-            GameProgress.Instance().SetMode(mode);	//设置游戏模式
+            GameProgress.GetInstance().LoadRound(mode);	//设置游戏模式
         }
         else//Start new game
         {
@@ -90,7 +90,7 @@ public class SevenUIManager : CommonUIManager
             ScoreTxt.text = PlayerPrefs.GetInt("ModeSevenScore").ToString();
             PlayerPrefs.SetInt("ModeSevenSccior", 2);	//放弃
             PlayerPrefs.SetInt("ModeSevenFreash", 2);	//刷新
-            GameProgress.Instance().StartNewGame(mode);	//添加初始游戏模式
+            GameProgress.GetInstance().ResetRound(mode);	//添加初始游戏模式
         }
 
 
@@ -134,7 +134,7 @@ public class SevenUIManager : CommonUIManager
         UpdateCrazyTimer();
 
         LogCrazyTimeStats();
-        if (GameProgress.Instance().totalScore > 0)
+        if (GameProgress.GetInstance().CrazyTimeElapsed > 0)
         {
             UpdateProgressColors();
             if (!ScciorCamera.GetComponent<Camera>().enabled)
@@ -160,7 +160,7 @@ public class SevenUIManager : CommonUIManager
         LantaraSetup.instance.HiddenFeedAd();
         LantaraSetup.instance.ShowBanner();
 
-        if (GameProgress.Instance().totalScore > 0)
+        if (GameProgress.GetInstance().CrazyTimeElapsed > 0)
         {
             MusicManager.Instance.PlayWithFadeIn(0, true, 0.5f, 0.5f);
         }

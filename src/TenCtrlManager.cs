@@ -103,8 +103,8 @@ public class TenCtrlManager : MonoBehaviour
     private void OnMoseDownTouch(Vector3 inputVector3)
     {
         // 点击时关闭其他输入
-        GameProgress.GetInstance().CanTriggerOtherInput = false;
-        var toolSelect = GameProgress.GetInstance().Type;
+        GameProgress.GetInstance().IsReady = false;
+        var toolSelect = GameProgress.GetInstance().CurrentTool;
 
         switch (toolSelect)
         {
@@ -144,7 +144,7 @@ public class TenCtrlManager : MonoBehaviour
         eet.startColor = particleColor;
         obj.transform.GetChild(0).GetComponent<Renderer>().material = Resources.Load<Material>("Materials/qq");
         obj.transform.GetChild(0).gameObject.SetActive(true);
-        TwoModeUIManager.Instance.PlaySoundEffect(0);
+        TwoModeUIManager.Instance.PlayOperationClip(0);
     }
 
     private void OnMouseDrag()
@@ -157,13 +157,13 @@ public class TenCtrlManager : MonoBehaviour
     }
     private void OnMoseDragTouch(Vector3 inputVector3)
     {
-        if (GameProgress.GetInstance().Type != GameProgress.ToolSelect.None) return;
+        if (GameProgress.GetInstance().CurrentTool != GameProgress.ToolSelect.None) return;
         if (chessList.Count == 0) return;
         //确定连接数字时，移动鼠标作用
         //  防止超过十（用总数算）
         int totalValue = GetTotallValue(chessList);
         // The display shows the chain's total from before this drag step.
-        TwoModeUIManager.Instance.UpdateNextNumAndColor(totalValue, chessBg);
+        TwoModeUIManager.Instance.ShowSumNumber(totalValue, chessBg);
         //获取下一个和目标方块
         GameObject nextTarget = ChessBoardUtil.GetPieceAt(inputVector3, TenInitManager.Instance.ChessArray);
         if (nextTarget == null) return;
@@ -260,22 +260,22 @@ public class TenCtrlManager : MonoBehaviour
         // All glow effects are cleared on release, whatever the outcome.
         pool_Two.DespawnAll();
 
-        GameProgress.ToolSelect toolSelect = GameProgress.GetInstance().Type;
+        GameProgress.ToolSelect toolSelect = GameProgress.GetInstance().CurrentTool;
         {
             switch (toolSelect)
             {
                 case GameProgress.ToolSelect.None:
 
-                    TwoModeUIManager.Instance.StopScoreIndicator();
+                    TwoModeUIManager.Instance.HideSumNumber();
 
                     switch (chessList.Count)
                     {
                         case 0:
-                            GameProgress.GetInstance().CanTriggerOtherInput = true;
+                            GameProgress.GetInstance().IsReady = true;
                             break;
                         case 1:
 
-                            GameProgress.GetInstance().CanTriggerOtherInput = true;
+                            GameProgress.GetInstance().IsReady = true;
                             chessList[0].transform.localScale = oldScale;
                             TenInitManager.Instance.RefreshChessView(chessList[0]);
                             chessList.Remove(chessList[0]);
@@ -310,19 +310,19 @@ public class TenCtrlManager : MonoBehaviour
                                             chessList[1].GetComponent<Chess>().RealNum = end;
                                             TenInitManager.Instance.RefreshChessView(chessList[1]);
                                             int seconds = 1;
-                                            if (GameProgress.GetInstance().Doubling > 0)
+                                            if (GameProgress.GetInstance().CrazyTimeElapsed > 0)
                                             {
                                                 seconds = 2;
                                             }
                                             // The score is the merged value, doubled again while
-                                            // Doubling is active. Example: 16 doubles to 32, or 64
-                                            // with Doubling.
+                                            // crazy time runs. Example: 16 doubles to 32, or 64
+                                            // in crazy time.
                                             end = start * 2 * seconds;
-                                            GameProgress.GetInstance().AddCoinScore(GameProgress.Mode.MakeTen, TwoModeUIManager.Instance, end);//双倍计算
-                                            TwoModeUIManager.Instance.ShowCoinSocreAnim(chessList[1], end, seconds);
-                                            TwoModeUIManager.Instance.TryUpdateLeaderboard("ModeTenScore", "ModeTenBest", CalbeTor.Configuration.LEADERBOARD_ID[4], end);
+                                            GameProgress.GetInstance().AddRoundScore(GameProgress.Mode.MakeTen, TwoModeUIManager.Instance, end);//双倍计算
+                                            TwoModeUIManager.Instance.ShowScorePop(chessList[1], end, seconds);
+                                            TwoModeUIManager.Instance.AddScore("ModeTenScore", "ModeTenBest", CalbeTor.Configuration.LEADERBOARD_ID[4], end);
                                             TryToExplode(false);
-                                            TwoModeUIManager.Instance.PlaySoundEffect(1);
+                                            TwoModeUIManager.Instance.PlayOperationClip(1);
                                         };
                                 }
                                 else //和为十触发
@@ -352,7 +352,7 @@ public class TenCtrlManager : MonoBehaviour
                                         }
 
                                         chessList.Clear();
-                                        GameProgress.GetInstance().CanTriggerOtherInput = true;
+                                        GameProgress.GetInstance().IsReady = true;
                                     }
                                 }
                                 break;
@@ -367,7 +367,7 @@ public class TenCtrlManager : MonoBehaviour
                     if (targetObj == null) return;
 
                     // The scissors apply once and switch the tool back to None.
-                    GameProgress.GetInstance().Type = GameProgress.ToolSelect.None;
+                    GameProgress.GetInstance().CurrentTool = GameProgress.ToolSelect.None;
                     transform.GetComponent<BoxCollider2D>().enabled = false;
                     GameObject cloneSccior = CloneFromPool(targetObj);
                     ResetTransform(targetObj, cloneSccior);
@@ -377,7 +377,7 @@ public class TenCtrlManager : MonoBehaviour
                     {
                         pool.Despawn(cloneSccior);
 
-                        TwoModeUIManager.Instance.UseTool("ModeTenSccior");
+                        TwoModeUIManager.Instance.ApplyScissorUse("ModeTenSccior");
 
                         TryToExplode(true);
                     };
@@ -464,13 +464,13 @@ public class TenCtrlManager : MonoBehaviour
         cloneObj.transform.localScale = oldScale;
 
         // Only the clone arriving at the last tile of the chain scores. That tile becomes 10 and
-        // the score is 10, or 20 while Doubling is active.
+        // the score is 10, or 20 during crazy time.
         if ((index + 1) == chessList.Count - 1)
         {
             int num = 10;
 
             // 播放音效
-            TwoModeUIManager.Instance.PlaySoundEffect(1);
+            TwoModeUIManager.Instance.PlayOperationClip(1);
 
             int count = chessList.Count;
 
@@ -481,27 +481,27 @@ public class TenCtrlManager : MonoBehaviour
 
             // 双倍机制
             int seconds = 1;
-            if (GameProgress.GetInstance().Doubling > 0)
+            if (GameProgress.GetInstance().CrazyTimeElapsed > 0)
             {
                 seconds = 2;
             }
             num *= seconds;
 
             // 累加分数
-            GameProgress.GetInstance().AddCoinScore(GameProgress.Mode.MakeTen, TwoModeUIManager.Instance, num);
+            GameProgress.GetInstance().AddRoundScore(GameProgress.Mode.MakeTen, TwoModeUIManager.Instance, num);
 
-            bool isNow = GameProgress.GetInstance().IsNowMode(GameProgress.Mode.MakeTen);
+            bool isNow = GameProgress.GetInstance().IsRoundPassed(GameProgress.Mode.MakeTen);
             if (isNow == false)
             {
-                TwoModeUIManager.Instance.ColorJudgmenterShake(count);
+                TwoModeUIManager.Instance.PlayModeScoreEffect(count);
             }
 
             //展示得分动画
-            TwoModeUIManager.Instance.ShowCoinSocreAnim(chessList[index + 1], num, seconds);
+            TwoModeUIManager.Instance.ShowScorePop(chessList[index + 1], num, seconds);
 
             //刷新分数排行榜
             //  尝试更新分数
-            TwoModeUIManager.Instance.TryUpdateLeaderboard("ModeTenScore", "ModeTenBest", CalbeTor.Configuration.LEADERBOARD_ID[4], num);
+            TwoModeUIManager.Instance.AddScore("ModeTenScore", "ModeTenBest", CalbeTor.Configuration.LEADERBOARD_ID[4], num);
             TryToExplode(false);
         }
     }
@@ -746,23 +746,23 @@ public class TenCtrlManager : MonoBehaviour
             // IsHaveMove returning true here means the scan found no playable group.
             if (IsHaveMove())
             {
-                TwoModeUIManager.Instance.ShowInitNumber("ModeTenInit", "ModeTenNumber", "ModeTenScore", "ModeTenBest", TenInitManager.Instance.ChessArray, CalbeTor.Configuration.LEADERBOARD_ID[4]);
-                TwoModeUIManager.Instance.ForceShowInitNumber(TenInitManager.Instance.ChessArray);
+                TwoModeUIManager.Instance.SaveGameResult("ModeTenInit", "ModeTenNumber", "ModeTenScore", "ModeTenBest", TenInitManager.Instance.ChessArray, CalbeTor.Configuration.LEADERBOARD_ID[4]);
+                TwoModeUIManager.Instance.ScorePopMatches(TenInitManager.Instance.ChessArray);
                 StopUIDance();
             }
             else
             {
                 // Reached when a playable group exists: the board is stored, input is re-enabled
                 // and the idle hint timer restarts.
-                ChessSaveStorage.ComputationRestAndLoad(TenInitManager.Instance.ChessArray, "panel10.json");
-                TwoModeUIManager.Instance.ShowInitNumber(TenInitManager.Instance.ChessArray, "ModeTenNumber");
+                ChessSaveStorage.SaveBoard(TenInitManager.Instance.ChessArray, "panel10.json");
+                TwoModeUIManager.Instance.RecordMaxChessNumber(TenInitManager.Instance.ChessArray, "ModeTenNumber");
                 transform.GetComponent<BoxCollider2D>().enabled = true;
 
-                GameProgress.GetInstance().CanTriggerOtherInput = true;
+                GameProgress.GetInstance().IsReady = true;
 
                 StartUIDance();
 
-                GameProgress.GetInstance().DoubleCoinConfig(GameProgress.Mode.MakeTen, TwoModeUIManager.Instance, 0.1f);
+                GameProgress.GetInstance().TryStartCrazyTime(GameProgress.Mode.MakeTen, TwoModeUIManager.Instance, 0.1f);
             }
         }
 

@@ -72,7 +72,7 @@ public class ThreeCtrlManager : MonoBehaviour {
     }
 
     void ReceiveFingerDown() {
-        if (GameProgress.GetInstance().ToolSelectMode == GameProgress.ToolSelect.None) {
+        if (GameProgress.GetInstance().CurrentTool == GameProgress.ToolSelect.None) {
             fingerStart = Input.mousePosition;
             canMove = true;
         } else {
@@ -83,7 +83,7 @@ public class ThreeCtrlManager : MonoBehaviour {
     }
 
     void ReceiveFingerMove() {
-        if (GameProgress.GetInstance().ToolSelectMode != GameProgress.ToolSelect.None) {
+        if (GameProgress.GetInstance().CurrentTool != GameProgress.ToolSelect.None) {
             return;
         }
 
@@ -114,24 +114,24 @@ public class ThreeCtrlManager : MonoBehaviour {
     }
 
     void ReceiveFingerUp() {
-        if (GameProgress.GetInstance().ToolSelectMode != GameProgress.ToolSelect.Putoff) {
+        if (GameProgress.GetInstance().CurrentTool != GameProgress.ToolSelect.Sccior) {
             return;
         }
-        GameProgress.GetInstance().Operating = false;
+        GameProgress.GetInstance().IsReady = false;
         GameObject chooseObj = ChessBoardUtil.GetPieceAt(originFingerStart, ThreeInitManager.Instance.ChessArray);
         // Tapping an empty cell leaves the scissors tool selected, so the player can choose
         // another tile.
         if (string.IsNullOrEmpty(chooseObj.GetComponentInChildren<TextMesh>().text)) {
             return;
         }
-        GameProgress.GetInstance().ToolSelectMode = GameProgress.ToolSelect.None;
+        GameProgress.GetInstance().CurrentTool = GameProgress.ToolSelect.None;
         (transform.GetComponent<BoxCollider2D>()).enabled = false;
         GameObject putoffChess = CopyFlyAndRmBefore(chooseObj);
         var tweener = putoffChess.transform.DOScale(Vector3.zero, 0.2f);
         tweener.onComplete = () => {
             chessPool.Despawn(putoffChess);
             ThreeUIManager.Instance.ApplyScissorUse("Model3PutoffCount");
-            GameProgress.GetInstance().Operating = true;
+            GameProgress.GetInstance().IsReady = true;
 
             (transform.GetComponent<BoxCollider2D>()).enabled = true;
             ChessSaveStorage.SaveBoard(ThreeInitManager.Instance.ChessArray, "panel3.json");
@@ -175,7 +175,7 @@ public class ThreeCtrlManager : MonoBehaviour {
 
     private void MoveChess(MoveDir? moveDir) {
         (transform.GetComponent<BoxCollider2D>()).enabled = false;
-        GameProgress.GetInstance().Operating = false;
+        GameProgress.GetInstance().IsReady = false;
         if (moveDir != null) {
             switch (moveDir) {
                 case MoveDir.Up:
@@ -400,13 +400,13 @@ public class ThreeCtrlManager : MonoBehaviour {
     /// <param name="twoNumber"></param>
     private void AddResult(GameObject begin, int oneNumber, int twoNumber) {
         // The merged value is the sum. Sums of 6 or more earn points equal to the sum, doubled
-        // while DoubleScoreTime is above zero. For example, 6+6 with double time scores 24.
+        // while CrazyTimeElapsed is above zero. For example, 6+6 with double time scores 24.
         begin.GetComponent<Chess>().RealNum = oneNumber + twoNumber;
         ThreeInitManager.Instance.RevealCell(begin);
 
         if (oneNumber + twoNumber >= 6) {
             int Multiple = 1;
-            if (GameProgress.GetInstance().DoubleScoreTime > 0f) {
+            if (GameProgress.GetInstance().CrazyTimeElapsed > 0f) {
                 Multiple = 2;
             }
             int AddedScore = (oneNumber + twoNumber) * Multiple;
@@ -415,10 +415,10 @@ public class ThreeCtrlManager : MonoBehaviour {
             // This records every scoring merge in the swipe. CompareScoreThan later shows the
             // largest one.
             moreThreeScoreList.Add(AddedScore);
-            GameProgress.GetInstance().ExecuteMode(GameProgress.Mode.AddThree, ThreeUIManager.Instance, AddedScore);
+            GameProgress.GetInstance().AddRoundScore(GameProgress.Mode.AddThree, ThreeUIManager.Instance, AddedScore);
             // isToolPlayOver takes the result of the last scoring merge in this move. It can stay
             // true from an earlier move, because it is not reset here.
-            isToolPlayOver = GameProgress.GetInstance().ExecuteModeWithTime(GameProgress.Mode.AddThree, ThreeUIManager.Instance, .4f);
+            isToolPlayOver = GameProgress.GetInstance().TryStartCrazyTime(GameProgress.Mode.AddThree, ThreeUIManager.Instance, .4f);
         }
 
         begin.SetActive(true);
@@ -475,7 +475,7 @@ public class ThreeCtrlManager : MonoBehaviour {
         TextFontScaler.UpdateButtonInteractable("Model3PutoffCount", ThreeUIManager.Instance.ScciorBtn, ThreeInitManager.Instance.ChessArray);
         TextFontScaler.UpdateButtonInteractable("Model3FreashCount", ThreeUIManager.Instance.FreashBtn, ThreeInitManager.Instance.ChessArray);
         // CheckOver runs 0.3 seconds later, after the spawn animation. Until then the collider
-        // stays off and Operating stays false, which blocks further input.
+        // stays off and IsReady stays false, which blocks further input.
         Invoke("CheckOver", .3f);
 
     }
@@ -518,7 +518,7 @@ public class ThreeCtrlManager : MonoBehaviour {
             ChessSaveStorage.SaveBoard(ThreeInitManager.Instance.ChessArray, "panel3.json");
             ThreeUIManager.Instance.RecordMaxChessNumber(ThreeInitManager.Instance.ChessArray, "Model3MaxNum");
             (transform.GetComponent<BoxCollider2D>()).enabled = true;
-            GameProgress.GetInstance().Operating = true;
+            GameProgress.GetInstance().IsReady = true;
         } else {
             ThreeUIManager.Instance.SaveGameResult("SaveModel3Panel", "Model3MaxNum", "Model3Score",
                  "Model3BestScore", ThreeInitManager.Instance.ChessArray, CalbeTor.Configuration.LEADERBOARD_ID[2]);

@@ -242,6 +242,6 @@ public class ThreeInitManager : CommonInitManager
     }
     private void CanPress()
     {
-        GameProgress.GetInstance().CanOperate = true;
+        GameProgress.GetInstance().IsReady = true;
     }
 }

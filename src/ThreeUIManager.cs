@@ -90,7 +90,7 @@ public class ThreeUIManager : CommonUIManager
         if (PlayerPrefs.GetInt("SaveModel3Panel") == 1)
         {
             ScoreTxt.text = PlayerPrefs.GetInt("Model3Score").ToString();
-            GameProgress.GetInstance().LoadSavedGame(_mode);
+            GameProgress.GetInstance().LoadRound(_mode);
         }
         else
         {
@@ -99,7 +99,7 @@ public class ThreeUIManager : CommonUIManager
 
             PlayerPrefs.SetInt("Model3PutoffCount", 2);
             PlayerPrefs.SetInt("Model3FreashCount", 2);
-            GameProgress.GetInstance().StartNewGame(_mode);
+            GameProgress.GetInstance().ResetRound(_mode);
         }
 
 
@@ -107,10 +107,10 @@ public class ThreeUIManager : CommonUIManager
     }
     void Start()
     {
-        if (GameProgress.GetInstance().ShouldShowAds())
+        if (GameProgress.GetInstance().IsFirstEnterMode())
         {
             CalbeTor.AdBridge.instance.UnlockAding();
-            CalbeTor.InterTiming.Instance.InterShowTiming(GameProgress.AdPlacement);
+            CalbeTor.InterTiming.Instance.InterShowTiming(GameProgress.Buyed);
         }
         InitializePanels();
         // With the board hidden on a first visit the next tile comes from the local 1/2/3 roll and
@@ -158,7 +158,7 @@ public class ThreeUIManager : CommonUIManager
         LogCrazyTimeStats();
         // Progress colours are redrawn every frame only while crazy time is running, and scroll
         // decor spawns only while ScciorCamera is off.
-        if (GameProgress.GetInstance().CrazyTimeRemaining > 0)
+        if (GameProgress.GetInstance().CrazyTimeElapsed > 0)
         {
             UpdateProgressColors();
             if (!ScciorCamera.GetComponent<Camera>().enabled)
@@ -195,7 +195,7 @@ public class ThreeUIManager : CommonUIManager
     }
     public void PressReStart()
     {
-        if (GameProgress.GetInstance().CrazyTimeRemaining > 0)
+        if (GameProgress.GetInstance().CrazyTimeElapsed > 0)
         {
             // If crazy time is still running, track 0 fades back in before the restart.
             MusicManager.Instance.PlayWithFadeIn(0, true, 0.5f, 0.5f);

@@ -128,7 +128,7 @@ public class TwoCtrlManager : MonoBehaviour
     /// <param name="touchPoint"></param>
     void LetMeSeeSeeAboutTouch(Vector3 touchPoint)
     {
-        if( GameProgress.GetInstance().ToolState 
+        if( GameProgress.GetInstance().CurrentTool 
             == GameProgress.ToolSelect.None)
         {
             moveChess = ChessBoardUtil.GetPieceAt(touchPoint, TwoInitManager.Instance.ChessArray);
@@ -142,12 +142,12 @@ public class TwoCtrlManager : MonoBehaviour
             // DOTween.Kill(-1) without touching the neighbour tweens, which are keyed by tile
             // name.
             moveChess.transform.DOScale(ORIGINALSIZE, 0.1f).SetId(-1);
-            GameProgress.GetInstance().AffectedByTool = false;
+            GameProgress.GetInstance().IsReady = false;
         }
         else
         {
-            if(GameProgress.GetInstance().ToolState 
-            == GameProgress.ToolSelect.Scissor)
+            if(GameProgress.GetInstance().CurrentTool 
+            == GameProgress.ToolSelect.Sccior)
             {
                 scissorPos = touchPoint;
             }
@@ -169,7 +169,7 @@ public class TwoCtrlManager : MonoBehaviour
 
         chessParticle.transform.GetChild(0).gameObject.SetActive(true);
 
-        TwoUIManager.Instance.PlayChessSound(0);
+        TwoUIManager.Instance.PlayOperationClip(0);
     }
 
     /// <summary>
@@ -178,7 +178,7 @@ public class TwoCtrlManager : MonoBehaviour
     /// <param name="touchPoint"></param>
     void CheckChessDrag(Vector3 touchPoint)
     {
-        if( GameProgress.GetInstance().ToolState 
+        if( GameProgress.GetInstance().CurrentTool 
             == GameProgress.ToolSelect.None
             && moveChess != null)
         {
@@ -241,7 +241,7 @@ public class TwoCtrlManager : MonoBehaviour
                     if(!isGreaterNow)
                     {
                         isGreaterNow = true;
-                        TwoUIManager.Instance.PlayChessSound(0);
+                        TwoUIManager.Instance.PlayOperationClip(0);
                     }
                     
 
@@ -332,7 +332,7 @@ public class TwoCtrlManager : MonoBehaviour
     void OnMouseUpLogic()
     {
         //正常狀態
-        if(GameProgress.GetInstance().ToolState 
+        if(GameProgress.GetInstance().CurrentTool 
             == GameProgress.ToolSelect.None)
         {
             //將所有卡片還原
@@ -349,7 +349,7 @@ public class TwoCtrlManager : MonoBehaviour
 
             // Reset to true by default. It is cleared only when a merge actually starts, and
             // restored when the refill finishes.
-            GameProgress.GetInstance().AffectedByTool = true;
+            GameProgress.GetInstance().IsReady = true;
 
             //如果有抓到卡片
             if(moveChess != null)
@@ -360,7 +360,7 @@ public class TwoCtrlManager : MonoBehaviour
                     //是否可以移動
                     if(CheckNeighbor(lastChess))
                     {
-                        GameProgress.GetInstance().AffectedByTool = false;
+                        GameProgress.GetInstance().IsReady = false;
 
                         GetComponent<BoxCollider2D>().enabled = false;
 
@@ -408,11 +408,11 @@ public class TwoCtrlManager : MonoBehaviour
                 }
             }
         }
-        else if(GameProgress.GetInstance().ToolState
-            == GameProgress.ToolSelect.Scissor)
+        else if(GameProgress.GetInstance().CurrentTool
+            == GameProgress.ToolSelect.Sccior)
         {
-            GameProgress.GetInstance().ToolState = GameProgress.ToolSelect.None;
-            GameProgress.GetInstance().AffectedByTool = false;
+            GameProgress.GetInstance().CurrentTool = GameProgress.ToolSelect.None;
+            GameProgress.GetInstance().IsReady = false;
 
             GetComponentInChildren<BoxCollider2D>().enabled = false;
 
@@ -429,7 +429,7 @@ public class TwoCtrlManager : MonoBehaviour
 
                 chessPool.Despawn(clone);
 
-                TwoUIManager.Instance.ToolOperationCount("Model2PutoffCount");
+                TwoUIManager.Instance.ApplyScissorUse("Model2PutoffCount");
 
                 string chessName = scciorObj.name;
                 char[] splitter = {','}; 
@@ -466,7 +466,7 @@ public class TwoCtrlManager : MonoBehaviour
 
         clone.transform.localScale = ORIGINALSIZE;
 
-        TwoUIManager.Instance.PlayChessSound(1);
+        TwoUIManager.Instance.PlayOperationClip(1);
 
         // The merge is applied only after the 0.2s slide lands, so the target's value changes when
         // the clone arrives.
@@ -521,7 +521,7 @@ public class TwoCtrlManager : MonoBehaviour
 
     /// <summary>
     /// a is the target cell and b the moving clone. The target doubles; for example, two 8s give a
-    /// 16. The score adds the doubled value, times 2 while DoubleScoreTime is above zero.
+    /// 16. The score adds the doubled value, times 2 while CrazyTimeElapsed is above zero.
     /// </summary>
     void CombineLogic(GameObject a, GameObject b)
     {
@@ -536,7 +536,7 @@ public class TwoCtrlManager : MonoBehaviour
 
         int magnification = 1;
 
-        if(GameProgress.GetInstance().DoubleScoreTime > 0f)
+        if(GameProgress.GetInstance().CrazyTimeElapsed > 0f)
         {
             magnification = 2;
         }
@@ -545,17 +545,17 @@ public class TwoCtrlManager : MonoBehaviour
         // multiplied value and not the tile value.
         combineNum = combineNum*magnification;
 
-        TwoUIManager.Instance.AddScore(a, combineNum, magnification);
+        TwoUIManager.Instance.ShowScorePop(a, combineNum, magnification);
 
-        TwoUIManager.Instance.SaveModel2Score("Model2Score", "Model2BestScore", Configuration.LEADERBOARD_ID[1], combineNum);
+        TwoUIManager.Instance.AddScore("Model2Score", "Model2BestScore", Configuration.LEADERBOARD_ID[1], combineNum);
 
-        GameProgress.GetInstance().SetData(GameProgress.Mode.MatchTwo, TwoUIManager.Instance, combineNum);
+        GameProgress.GetInstance().AddRoundScore(GameProgress.Mode.MatchTwo, TwoUIManager.Instance, combineNum);
 
-        bool isGoal = GameProgress.GetInstance().CheckGoal(GameProgress.Mode.MatchTwo);
+        bool isGoal = GameProgress.GetInstance().IsRoundPassed(GameProgress.Mode.MatchTwo);
 
         if(!isGoal)
         {
-            TwoUIManager.Instance.PlayFeverBgm(combineNum);
+            TwoUIManager.Instance.PlayTwoScoreEffect(combineNum);
         }
 
         //連消
@@ -608,11 +608,11 @@ public class TwoCtrlManager : MonoBehaviour
                         // input and clear the drag state.
                         if(!CheckRemoval())
                         {
-                            ChessSaveStorage.EncodeChessBoard(TwoInitManager.Instance.ChessArray, "panel2.json");
+                            ChessSaveStorage.SaveBoard(TwoInitManager.Instance.ChessArray, "panel2.json");
 
-                            TwoUIManager.Instance.LoadMaxNum(TwoInitManager.Instance.ChessArray, "Model2MaxNum");
+                            TwoUIManager.Instance.RecordMaxChessNumber(TwoInitManager.Instance.ChessArray, "Model2MaxNum");
 
-                            GameProgress.GetInstance().AffectedByTool = true;
+                            GameProgress.GetInstance().IsReady = true;
 
                             // Re-enables the collider that ChessMoveEffect or the scissor branch
                             // disabled, so no new drag or cut starts while tiles are still
@@ -627,12 +627,12 @@ public class TwoCtrlManager : MonoBehaviour
                         {
                             // No equal neighbours remain, so the game is over. The scores are
                             // stored and the result is shown. The collider stays disabled.
-                            TwoUIManager.Instance.LoadAllScores("SaveModel2Panel", "Model2MaxNum", "Model2Score", "Model2BestScore", TwoInitManager.Instance.ChessArray, Configuration.LEADERBOARD_ID[1]);
+                            TwoUIManager.Instance.SaveGameResult("SaveModel2Panel", "Model2MaxNum", "Model2Score", "Model2BestScore", TwoInitManager.Instance.ChessArray, Configuration.LEADERBOARD_ID[1]);
 
-                            TwoUIManager.Instance.ShowChessBoardResult(TwoInitManager.Instance.ChessArray);
+                            TwoUIManager.Instance.ScorePopMatches(TwoInitManager.Instance.ChessArray);
                         }
 
-                        GameProgress.GetInstance().QuitData(GameProgress.Mode.MatchTwo, TwoUIManager.Instance, 0.1f);
+                        GameProgress.GetInstance().TryStartCrazyTime(GameProgress.Mode.MatchTwo, TwoUIManager.Instance, 0.1f);
 
                     });
                 }
@@ -660,7 +660,7 @@ public class TwoCtrlManager : MonoBehaviour
         clone.GetComponent<Chess>().RealNum = int.Parse(TwoUIManager.Instance.NextNumberTxt.text);
         TwoInitManager.Instance.UpdateSprite(clone);
 
-        TwoUIManager.Instance.NextCreateNum();
+        TwoUIManager.Instance.UpdateNextNumberFromControl();
 
         return clone;
     }

@@ -29,7 +29,7 @@ public class TwoInitManager: CommonInitManager
         {
             // Input stays blocked on a fresh board until the drop animation finishes and saves the
             // board.
-            GameProgress.GetInstance().chessStep2 = false;
+            GameProgress.GetInstance().IsReady = false;
             for (int i = 0; i < ChessArray.GetLength(0); i++)
             {
                 for (int j = 0; j < ChessArray.GetLength(1); j++)
@@ -42,7 +42,7 @@ public class TwoInitManager: CommonInitManager
             // its adjacent cells in ChessArray.
             ResetNeighbor();
             ChessBoardUtil.AnimateBoardDrop(ChessArray, "panel2.json", "SaveModel2Panel", TwoUIManager.Instance.CtrlManager);
-            TwoUIManager.Instance.FormatPushNum(ChessArray, "Model2MaxNum");
+            TwoUIManager.Instance.RecordMaxChessNumber(ChessArray, "Model2MaxNum");
         }
         else
         {
@@ -55,7 +55,7 @@ public class TwoInitManager: CommonInitManager
                     InitPrefab(i, j);
                 }
             }
-            ChessSaveStorage.Load("panel2.json", ChessArray, spriteaArray);
+            ChessSaveStorage.LoadBoard("panel2.json", ChessArray, spriteaArray);
             
             // Load receives the sprite atlas, but sprites are recomputed here from RealNum so
             // SpriteNumber and the label match the stored number.
@@ -68,7 +68,7 @@ public class TwoInitManager: CommonInitManager
             }
             ResetNeighbor();
             // No drop animation runs for a restored board, so input is enabled directly.
-            GameProgress.GetInstance().chessStep2 = true;
+            GameProgress.GetInstance().IsReady = true;
             TwoUIManager.Instance.CtrlManager.GetComponent<BoxCollider2D>().enabled = true;
         }
     }

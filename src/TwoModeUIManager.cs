@@ -44,16 +44,16 @@ public class TwoModeUIManager : CommonUIManager {
         // Language 1 selects Chinese text and pictures, and any other value falls back to English.
         // If the mode is neither MakeTen nor TwoN, both teaching sprites stay null, and the
         // pictures are set to null below.
-        if (GameProgress.GetInstance().NowLanguage == 1)
+        if (GameProgress.GetInstance().Language == 1)
         {
             //判断啊串模式，是则设置文字
-            if (GameProgress.GetInstance().nowMode == GameProgress.Mode.MakeTen)
+            if (GameProgress.GetInstance().CurrentMode == GameProgress.Mode.MakeTen)
             {
                 ModeCh.GetComponentInChildren<Text>().text = "串十";
                 TeachSpriteOne = Resources.Load<Sprite>(TeachOnePicCh);
                 TeachSpriteTwo = Resources.Load<Sprite>(TeachTwoPicCh);
             }
-            else if (GameProgress.GetInstance().nowMode == GameProgress.Mode.TwoN)              //判断啊2n模式，是则设置文字
+            else if (GameProgress.GetInstance().CurrentMode == GameProgress.Mode.TwoN)              //判断啊2n模式，是则设置文字
             {
                 ModeCh.GetComponentInChildren<Text>().text = "2N";
                 TeachSpriteOne = Resources.Load<Sprite>(TeachOnePicTwoNCh);
@@ -63,13 +63,13 @@ public class TwoModeUIManager : CommonUIManager {
         else
         {
             //判断啊串模式，是则设置文字
-            if (GameProgress.GetInstance().nowMode == GameProgress.Mode.MakeTen)
+            if (GameProgress.GetInstance().CurrentMode == GameProgress.Mode.MakeTen)
             {
                 ModeEn.GetComponentInChildren<Text>().text = "Make Ten";
                 TeachSpriteOne = Resources.Load<Sprite>(TeachOnePicEn);
                 TeachSpriteTwo = Resources.Load<Sprite>(TeachTwoPicEn);
             }
-            else if (GameProgress.GetInstance().nowMode == GameProgress.Mode.TwoN)              //判断啊2n模式，是则设置文字
+            else if (GameProgress.GetInstance().CurrentMode == GameProgress.Mode.TwoN)              //判断啊2n模式，是则设置文字
             {
                 ModeEn.GetComponentInChildren<Text>().text = "2N";
                 TeachSpriteOne = Resources.Load<Sprite>(TeachOnePicTwoNEn);
@@ -90,13 +90,13 @@ public class TwoModeUIManager : CommonUIManager {
 
     private void LoadModeProgress()
     {
-        if (GameProgress.GetInstance().nowMode == GameProgress.Mode.MakeTen)
+        if (GameProgress.GetInstance().CurrentMode == GameProgress.Mode.MakeTen)
         {
             // The scissor and refresh keys are each passed twice. That way the defaults written on
             // a fresh game are the same keys read back when a saved game is restored.
             InitModePanel("ModeTenFirst", "ModeTenBest", "ModeTenInit", "ModeTenScore", "ModeTenSccior", "ModeTenFreash", "ModeTenSccior", "ModeTenFreash");
         }
-        else if (GameProgress.GetInstance().nowMode == GameProgress.Mode.TwoN)
+        else if (GameProgress.GetInstance().CurrentMode == GameProgress.Mode.TwoN)
         {
             InitModePanel("ModeTwonFirst", "ModeTwonBest", "ModeTwonInit", "ModeTwonScore", "ModeTwonSccior", "ModeTwonFreash", "ModeTwonSccior", "ModeTwonFreash");
         }
@@ -106,10 +106,10 @@ public class TwoModeUIManager : CommonUIManager {
     void Start()
     {
         //判断是否解锁
-        if (GameProgress.GetInstance().HasUnlock())
+        if (GameProgress.GetInstance().IsFirstEnterMode())
         {
             AdBridge.instance.UnlockAding();
-            InterTiming.Instance.InterShowTiming(GameProgress.whichOne);
+            InterTiming.Instance.InterShowTiming(GameProgress.Buyed);
 
         }
         // Saved progress is loaded after the unlock check has run.
@@ -128,8 +128,8 @@ public class TwoModeUIManager : CommonUIManager {
         ShowToolShakeTip();
         UpdateCrazyTimer();
         LogCrazyTimeStats();
-        // The colour update and the scroll decor run only while turnVolume is above zero.
-        if (GameProgress.GetInstance().turnVolume > 0f)
+        // The colour update and the scroll decor run only while CrazyTimeElapsed is above zero.
+        if (GameProgress.GetInstance().CrazyTimeElapsed > 0f)
         {
             UpdateProgressColors();
             if (!ScciorCamera.GetComponent<Camera>().enabled)
@@ -146,20 +146,20 @@ public class TwoModeUIManager : CommonUIManager {
     public void PressRestart()
     {
         //显示banner
-        CalbeTor.BabanSetup.instance.HiddenFeedAd();
-        CalbeTor.BabanSetup.instance.ShowBanner();
-        if (GameProgress.GetInstance().turnVolume > 0f)
+        CalbeTor.LantaraSetup.instance.HiddenFeedAd();
+        CalbeTor.LantaraSetup.instance.ShowBanner();
+        if (GameProgress.GetInstance().CrazyTimeElapsed > 0f)
         {
             MusicManager.Instance.PlayWithFadeIn(0, true, 0.5f, 0.5f);
         }
         //判断是啊串模式
-        if (GameProgress.GetInstance().nowMode == GameProgress.Mode.MakeTen)
+        if (GameProgress.GetInstance().CurrentMode == GameProgress.Mode.MakeTen)
         {
             // The first key must match the savePanelKey given to InitModePanel for the same mode.
             // Otherwise a restart and the next load would use different saved-game flags.
             Restart("ModeTenInit", "ModeTenCount", "Count");
         }
-        else if (GameProgress.GetInstance().nowMode == GameProgress.Mode.TwoN)      //判断是2n模式
+        else if (GameProgress.GetInstance().CurrentMode == GameProgress.Mode.TwoN)      //判断是2n模式
         {
             Restart("ModeTwonInit", "ModeTwonCount", "Count");
         }
@@ -214,7 +214,7 @@ public class TwoModeUIManager : CommonUIManager {
             // Restore path: the score and both tool counts come from the saved keys.
             ScoreTxt.text = PlayerPrefs.GetInt(saveSccior).ToString();
             RefreshToolButtons(PlayerPrefs.GetInt(putOff), PlayerPrefs.GetInt(saveFreash));
-            GameProgress.GetInstance().NextStepSprite(GameProgress.GetInstance().nowMode);
+            GameProgress.GetInstance().LoadRound(GameProgress.GetInstance().CurrentMode);
         }
         else
         {
@@ -224,7 +224,7 @@ public class TwoModeUIManager : CommonUIManager {
             PlayerPrefs.SetInt(sccior, 2);
             PlayerPrefs.SetInt(savePutOff, 2);
 
-            GameProgress.GetInstance().InitSprite(GameProgress.GetInstance().nowMode);
+            GameProgress.GetInstance().ResetRound(GameProgress.GetInstance().CurrentMode);
         }
         UpdateProgressColors();
     }
@@ -252,7 +252,7 @@ public class TwoModeUIManager : CommonUIManager {
     /// </summary>
     public void PlayModeScoreEffect(int i)
     {
-        if (GameProgress.GetInstance().nowMode == GameProgress.Mode.MakeTen)
+        if (GameProgress.GetInstance().CurrentMode == GameProgress.Mode.MakeTen)
         {
             if (i >= 5 && i < 6)
             {
@@ -293,7 +293,7 @@ public class TwoModeUIManager : CommonUIManager {
                 Good.GetComponentInChildren<Image>().sprite = Resources.Load<Sprite>("Sprites/English/wonderful");
             }
         }
-        else if (GameProgress.GetInstance().nowMode == GameProgress.Mode.TwoN)
+        else if (GameProgress.GetInstance().CurrentMode == GameProgress.Mode.TwoN)
         {
             if (i >= 7 && i < 9)
             {

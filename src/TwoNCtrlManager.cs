@@ -45,7 +45,7 @@ public class TwoNCtrlManager : MonoBehaviour
         mainModule.startColor = color;
         effect.transform.GetChild(0).GetComponent<Renderer>().material = Resources.Load<Material>("Materials/qq");
         effect.transform.GetChild(0).gameObject.SetActive(true);
-        TwoModeUIManager.Instance.PlayEffectSound(0);
+        TwoModeUIManager.Instance.PlayOperationClip(0);
 
     }
     void OnMouseDown()
@@ -97,14 +97,14 @@ public class TwoNCtrlManager : MonoBehaviour
             }
             // Touch is locked from the first valid tile until release, when OnTouchEnd unlocks it
             // again.
-            GameProgress.GetInstance().CanTouch = false;
+            GameProgress.GetInstance().IsReady = false;
             
             greenChess.Add(startChess);
             HighlightChess(startChess, newSprite, yellow);
             startChess.transform.DOScale(selectedScale, 0.1f).SetId(0).Play();
 
         }
-        else if (GameProgress.GetInstance().CurrentTool == GameProgress.ToolSelect.Scissor)
+        else if (GameProgress.GetInstance().CurrentTool == GameProgress.ToolSelect.Sccior)
         {
             // With the scissors the press position is stored and the tile there is cut on release.
             pos = touchPosition;
@@ -124,7 +124,7 @@ public class TwoNCtrlManager : MonoBehaviour
         }
 
         int value = CalculateMergeValue();
-        TwoModeUIManager.Instance.ShowMergePreview(value, newSprite);
+        TwoModeUIManager.Instance.ShowSumNumber(value, newSprite);
 
         
         GameObject ghost = ChessBoardUtil.GetPieceAt(touchPosition, TwoNInitManager.Instance.ChessArray);
@@ -185,8 +185,8 @@ public class TwoNCtrlManager : MonoBehaviour
     {
         if (GameProgress.GetInstance().CurrentTool == GameProgress.ToolSelect.None)
         {
-            TwoModeUIManager.Instance.HideMergePreview();
-            GameProgress.GetInstance().CanTouch = true;
+            TwoModeUIManager.Instance.HideSumNumber();
+            GameProgress.GetInstance().IsReady = true;
             particlePool.DespawnAll();
 
 
@@ -214,9 +214,9 @@ public class TwoNCtrlManager : MonoBehaviour
             #endregion
             #region  当 有的棋盘记录个数大于1时
             // Input stays blocked from here until FallInto finds the board full with a move left
-            // and turns the collider and CanTouch back on.
+            // and turns the collider and IsReady back on.
             transform.GetComponent<BoxCollider2D>().enabled = false;
-            GameProgress.GetInstance().CanTouch = false;
+            GameProgress.GetInstance().IsReady = false;
             // Every tile but the last is detached into a moving clone; the last stays on the board
             // and receives the merged value when the final clone arrives.
             for (int i = 0; i < greenChess.Count; i++)
@@ -231,9 +231,9 @@ public class TwoNCtrlManager : MonoBehaviour
             }
             #endregion
         }
-        else if (GameProgress.GetInstance().CurrentTool == GameProgress.ToolSelect.Scissor)
+        else if (GameProgress.GetInstance().CurrentTool == GameProgress.ToolSelect.Sccior)
         {
-            GameProgress.GetInstance().CanTouch = false;
+            GameProgress.GetInstance().IsReady = false;
             // The tool is used once per press, so it is set back to None before the cut begins.
             GameProgress.GetInstance().CurrentTool = GameProgress.ToolSelect.None;
             transform.GetComponent<BoxCollider2D>().enabled = false;
@@ -244,7 +244,7 @@ public class TwoNCtrlManager : MonoBehaviour
             shrinkTween.onComplete = () =>
             {
                 chessPool.Despawn(clone);
-                TwoModeUIManager.Instance.UseTool("ModeTwonSccior");
+                TwoModeUIManager.Instance.ApplyScissorUse("ModeTwonSccior");
                 // Passing true makes the refill copy neighbour values into the top row instead of
                 // rolling random tiles.
                 DropChess(true);
@@ -306,7 +306,7 @@ public class TwoNCtrlManager : MonoBehaviour
             // this block runs once per chain.
             if (index + 1 == greenChess.Count - 1)
             {
-                TwoModeUIManager.Instance.PlayEffectSound(1);
+                TwoModeUIManager.Instance.PlayOperationClip(1);
                 greenChess[index + 1].transform.localScale = normalScale;
                 int chainCount = greenChess.Count;
                 int mergedValue = CalculateMergeValue();
@@ -316,27 +316,27 @@ public class TwoNCtrlManager : MonoBehaviour
                 #region 得分更新
                 int score = mergedValue;
                 int scissorCount = 1;
-                if (GameProgress.GetInstance().DoubleScoreTime > 0)
+                if (GameProgress.GetInstance().CrazyTimeElapsed > 0)
                 {
                     // While the double score time is running the merged value counts twice for
                     // both popup and total.
                     scissorCount = 2;
                 }
                 score *= scissorCount;
-                TwoModeUIManager.Instance.ShowScorePopup(greenChess[index + 1], score, scissorCount);
+                TwoModeUIManager.Instance.ShowScorePop(greenChess[index + 1], score, scissorCount);
                 /*更新得分*/
 
-                TwoModeUIManager.Instance.UpdateScore("ModeTwonScore", "ModeTwonBest", CalbeTor.Configuration.LEADERBOARD_ID[5], score);
+                TwoModeUIManager.Instance.AddScore("ModeTwonScore", "ModeTwonBest", CalbeTor.Configuration.LEADERBOARD_ID[5], score);
                 greenChess[index + 1].transform.DOScale(normalScale, 0.1f);
                 TwoNInitManager.Instance.RefreshChessView(greenChess[index + 1]);
 
                 #endregion
-                GameProgress.GetInstance().AddScore(GameProgress.Mode.TwoN, TwoModeUIManager.Instance, score);     
-                bool hasLevelUp = GameProgress.GetInstance().HasLevelUp(GameProgress.Mode.TwoN);
+                GameProgress.GetInstance().AddRoundScore(GameProgress.Mode.TwoN, TwoModeUIManager.Instance, score);     
+                bool hasLevelUp = GameProgress.GetInstance().IsRoundPassed(GameProgress.Mode.TwoN);
 
                 if (!hasLevelUp)
                 {
-                    TwoModeUIManager.Instance.ShowChainCount(chainCount);
+                    TwoModeUIManager.Instance.PlayModeScoreEffect(chainCount);
                 }
                 DropChess(false);
 
@@ -545,16 +545,16 @@ public class TwoNCtrlManager : MonoBehaviour
                 // is saved and input is unlocked.
                 if (IsNoMoveLeft())//游戏失败
                 {
-                    TwoModeUIManager.Instance.GameOver("ModeTwonInit", "ModeTwonNumber", "ModeTwonScore", "ModeTwonBest", TwoNInitManager.Instance.ChessArray, CalbeTor.Configuration.LEADERBOARD_ID[5]);
-                    TwoModeUIManager.Instance.ClearBoard(TwoNInitManager.Instance.ChessArray);
+                    TwoModeUIManager.Instance.SaveGameResult("ModeTwonInit", "ModeTwonNumber", "ModeTwonScore", "ModeTwonBest", TwoNInitManager.Instance.ChessArray, CalbeTor.Configuration.LEADERBOARD_ID[5]);
+                    TwoModeUIManager.Instance.ScorePopMatches(TwoNInitManager.Instance.ChessArray);
                 }
                 else
                 {
-                    ChessSaveStorage.Save(TwoNInitManager.Instance.ChessArray, "panel2N.json");
-                    TwoModeUIManager.Instance.SaveBoardNumbers(TwoNInitManager.Instance.ChessArray, "ModeTwonNumber");
+                    ChessSaveStorage.SaveBoard(TwoNInitManager.Instance.ChessArray, "panel2N.json");
+                    TwoModeUIManager.Instance.RecordMaxChessNumber(TwoNInitManager.Instance.ChessArray, "ModeTwonNumber");
                     transform.GetComponent<BoxCollider2D>().enabled = true;
-                    GameProgress.GetInstance().CanTouch = true;
-                    GameProgress.GetInstance().CheckProgress(GameProgress.Mode.TwoN, TwoModeUIManager.Instance, 0.1f);
+                    GameProgress.GetInstance().IsReady = true;
+                    GameProgress.GetInstance().TryStartCrazyTime(GameProgress.Mode.TwoN, TwoModeUIManager.Instance, 0.1f);
                 }
 
             }

@@ -48,7 +48,7 @@ public class TwoUIManager : CommonUIManager
         // TwoModeUIManager.
         InitializeUi(SoundOnSprite, SoundOffSprite);
         //判断是否需要语言切换
-        if (GameProgress.GetInstance().NowLanguage==1)
+        if (GameProgress.GetInstance().Language==1)
         {
             TeachSpriteOne = Resources.Load<Sprite>(TeachPicCh);
             TeachSpriteTwo = Resources.Load<Sprite>(TeachPicCh2);
@@ -98,7 +98,7 @@ public class TwoUIManager : CommonUIManager
 
             RefreshToolButtons(PlayerPrefs.GetInt("Model2PutoffCount"), PlayerPrefs.GetInt("Model2FreashCount"));
 
-            GameProgress.GetInstance().NextStepSprite(nowMode);
+            GameProgress.GetInstance().LoadRound(nowMode);
         }
         else
         {
@@ -108,7 +108,7 @@ public class TwoUIManager : CommonUIManager
             PlayerPrefs.SetInt("Model2PutoffCount", 2);
             PlayerPrefs.SetInt("Model2FreashCount", 2);
 
-            GameProgress.GetInstance().InitSprite(nowMode);
+            GameProgress.GetInstance().ResetRound(nowMode);
         }
         UpdateProgressColors();
     }
@@ -117,10 +117,10 @@ public class TwoUIManager : CommonUIManager
     void Start()
     {
         //判断是否解锁
-        if (GameProgress.GetInstance().HasUnlock())
+        if (GameProgress.GetInstance().IsFirstEnterMode())
         {
             AdBridge.instance.UnlockAding();
-            InterTiming.Instance.InterShowTiming(GameProgress.whichOne);
+            InterTiming.Instance.InterShowTiming(GameProgress.Buyed);
         }
 
         // Must run before the activeInHierarchy check. It leaves InitManager inactive on the first
@@ -155,7 +155,7 @@ public class TwoUIManager : CommonUIManager
         ShowToolShakeTip();
         UpdateCrazyTimer();
         LogCrazyTimeStats();
-        if (GameProgress.GetInstance().turnVolume > 0f)
+        if (GameProgress.GetInstance().CrazyTimeElapsed > 0f)
         {
             UpdateProgressColors();
             if (!ScciorCamera.GetComponent<Camera>().enabled)
@@ -172,7 +172,7 @@ public class TwoUIManager : CommonUIManager
 
     public void PressReStart()
     {
-        if (GameProgress.GetInstance().turnVolume > 0f)
+        if (GameProgress.GetInstance().CrazyTimeElapsed > 0f)
         {
             MusicManager.Instance.PlayWithFadeIn(0, true, 0.5f, 0.5f);
         }

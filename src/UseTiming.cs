@@ -117,7 +117,7 @@ public class UseTiming : MonoBehaviour
     {
         // Each mode reads its own PlayerPrefs flag; a missing key reads as 0, which keeps ads off.
         // None and unknown modes never allow an ad.
-        switch (GameProgress.GetMode().CurrentMode)
+        switch (GameProgress.GetInstance().CurrentMode)
         {
             case GameProgress.Mode.PlusOne:
                 if (PlayerPrefs.GetInt("FirstEnterModel1") != 1)

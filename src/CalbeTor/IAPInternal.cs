@@ -46,11 +46,23 @@ namespace CalbeTor
 	    }
 
 		public void BuyProductID(string productId) {
-
+			currentProductId = productId;
+			Answer(Billing.Purchase(productId));
 		}
 		
 		public void Restore_IAP(){
-						
+			Answer(Billing.Restore().Length > 0);
+		}
+
+		// Paid: the removal succeeds. Unpaid: the fail tip and the buy-failed callback.
+		void Answer(bool paid) {
+			if (paid) {
+				if (buyCompleteCallBack != null) buyCompleteCallBack();
+				if (removeSuccess != null) removeSuccess();
+			} else {
+				GameProgress.GetInstance().OnBuyFailed();
+				if (buyFailedCallBack != null) buyFailedCallBack();
+			}
 		}
 	    
 

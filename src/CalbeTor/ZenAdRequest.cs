@@ -46,7 +46,7 @@ namespace CalbeTor
                 // The cache is written before parsing, so a body that fails to parse still
                 // replaces the previous saved list.
                 PlayerPrefs.SetString("AdDistSave", result);
-                var items = JsonArrayHelper.getJsonArray<AdItem>(result);
+                var items = JsonArrayHelper.FromJson<AdItem>(result);
                 AdsManager.instance.SetAdValue(items);
             }
         }
@@ -85,7 +85,7 @@ namespace CalbeTor
                 result = "{\"Items\":[" + result + "]}";
                 Debug.Log(result);
                 PlayerPrefs.SetString("AdDistSave", result);
-                var items = JsonArrayHelper.getJsonArray<AdItem>(result);
+                var items = JsonArrayHelper.FromJson<AdItem>(result);
                 AdsManager.instance.SetAdValue(items);
                 if (adTestGet)
                 {
@@ -97,11 +97,13 @@ namespace CalbeTor
         private void Start()
         {
             _instance = this;
+            StartCoroutine(GetRequest());
         }
 
         public void GetAdConfigTest()
         {
             adTestGet = true;
+            StartCoroutine(GetTestRequest());
         }
     }
 

@@ -52,7 +52,7 @@ namespace CalbeTor
                 // JsonArrayHelper expects.
                 result = "{\"Items\":"  + result + "}";
                  
-                ConfigItem[] items = JsonArrayHelper.getJsonArray<ConfigItem>(result);
+                ConfigItem[] items = JsonArrayHelper.FromJson<ConfigItem>(result);
                 for (int i = 0; i < items.Length; ++i)
                 {
                     if (items[i].conKey.Equals("shutdown"))

@@ -41,7 +41,7 @@ namespace OneUI
 
             // Language 1 selects the Chinese tutorial art and revive panel; every other value
             // falls back to English.
-            if (GameProgress.Instance().language == 1)//Chinese
+            if (GameProgress.GetInstance().Language == 1)//Chinese
             {
                 m_oneSprite = Resources.Load<Sprite>(m_oneChPath);
                 m_twoSprite = Resources.Load<Sprite>(m_twoChPath);
@@ -84,7 +84,7 @@ namespace OneUI
             {
                 ScoreTxt.text = PlayerPrefs.GetInt("Model1Score").ToString();
                 RefreshToolButtons(PlayerPrefs.GetInt("Model1PutoffCount"), PlayerPrefs.GetInt("Model1FreashCount"));
-                GameProgress.Instance().SetMode(mode);
+                GameProgress.GetInstance().LoadRound(mode);
             }
             else//Start new game
             {
@@ -92,7 +92,7 @@ namespace OneUI
                 ScoreTxt.text = PlayerPrefs.GetInt("Model1Score").ToString();
                 PlayerPrefs.SetInt("Model1PutoffCount", 2);	//刷新与放弃
                 PlayerPrefs.SetInt("Model1FreashCount", 2);	//刷新与放弃
-                GameProgress.Instance().StartNewGame(mode);	//添加初始游戏模式
+                GameProgress.GetInstance().ResetRound(mode);	//添加初始游戏模式
             }
 
             UpdateProgressColors();
@@ -102,10 +102,10 @@ namespace OneUI
         {
             // Only on the first open of the session are ads unlocked and the opening ad break
             // scheduled.
-            if (GameProgress.Instance().IsFirstOpen())
+            if (GameProgress.GetInstance().IsFirstEnterMode())
             {
                 AdBridge.instance.UnlockAding();
-                InterTiming.Instance.InterShowTiming(GameProgress.AdBreakOnOpen);
+                InterTiming.Instance.InterShowTiming(GameProgress.Buyed);
             }
 
             // Init runs in Start, not Awake, so the tutorial sprites assigned in Awake are already
@@ -217,8 +217,8 @@ namespace OneUI
             UpdateCrazyTimer();
 
             LogCrazyTimeStats();
-            // The progress colors and scroll decor update only after some score exists.
-            if (GameProgress.Instance().totalScore > 0)
+            // The progress colors and scroll decor update only while crazy time is running.
+            if (GameProgress.GetInstance().CrazyTimeElapsed > 0)
             {
                 UpdateProgressColors();
                 if (!ScciorCamera.GetComponent<Camera>().enabled)
@@ -244,7 +244,7 @@ namespace OneUI
             LantaraSetup.instance.HiddenFeedAd();
             LantaraSetup.instance.ShowBanner();
 
-            if (GameProgress.Instance().totalScore > 0)
+            if (GameProgress.GetInstance().CrazyTimeElapsed > 0)
             {
                 MusicManager.Instance.PlayWithFadeIn(0, true, 0.5f, 0.5f);
             }
@@ -415,7 +415,7 @@ namespace OneUI
         void RevivalVideoShow()
         {
             Debug.Log("--relive call back RevivalVideoShow");
-            GameProgress.ShowCommonPatternGift("Relive_01");
+            GameProgress.ReportWatchVideo("Relive_01");
 
             if (IsInvoking("CountWatchTime"))
             {
@@ -431,7 +431,7 @@ namespace OneUI
             RevivalPanel.SetActive(false);
             crazyParticle.SetActive(true);
             SetGameControlsActive(true);
-            GameProgress.Instance().showOver = true;
+            GameProgress.GetInstance().IsReady = true;
             // The board collider is re-enabled only on a revive; every ending path disables it.
             CtrlManager.GetComponent<BoxCollider2D>().enabled = true;
         }

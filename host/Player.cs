@@ -1,0 +1,563 @@
+// Host: the player (stands in for the Unity player: starts the first scene, turns commands into
+// button clicks, touches and frames, and prints the screen as text).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityStandIn;
+
+public class Player
+{
+    public const string Help =
+        "commands (one a line):\n" +
+        "  call Type.Method [args]   call a public method on the live component of that type (a button's onClick);\n" +
+        "                            static methods of any game type too; args: numbers, true/false, enum names,\n" +
+        "                            object names (for GameObject/component parameters), null, \"quoted text\"\n" +
+        "  tap NAME                  touch down and up at the object's position (a board cell is named col,row)\n" +
+        "  drag A B [C ...]          touch down on A, move over each next, up on the last (@x,y is a point)\n" +
+        "  uidrag NAME DX [DY]       UI pointer down, drag by DX,DY and up on the object (carousel)\n" +
+        "  key NAME                  a key press for one frame (key A)\n" +
+        "  send NAME Message         GameObject.SendMessage: call that method (any access) on the object's scripts\n" +
+        "  set NAME on|off           GameObject.SetActive, what a button opening or closing a panel calls\n" +
+        "  wait SECONDS              run frames of 1/60 s\n" +
+        "  show                      the screen as text\n" +
+        "  info NAME                 one object: position, look, its scripts' plain fields\n" +
+        "  help, quit\n" +
+        "call, set, tap, drag, uidrag and key run 0.5 s of frames afterwards so that loads and short animations\n" +
+        "settle; use wait for longer ones. Debug.Log lines are printed as they happen.";
+
+    public float Settle = 0.5f;
+
+    public Player(string dataDir, int seed, string lang, string server, bool noFill)
+    {
+        Engine.Reset(dataDir);
+        Engine.Seed(seed);
+        Engine.Language = lang == "zh" ? SystemLanguage.ChineseSimplified : SystemLanguage.English;
+        if (!string.IsNullOrEmpty(server))
+        {
+            Engine.ServerOverride = server;
+        }
+        ServiceSettings.NoFill = noFill;
+        Engine.ResourcesRoot = Path.Combine(RepoRoot(), "Assets", "Resources");
+        Scenes.RegisterAll();
+        Engine.LoadScene("Start");
+        Engine.Run(Settle);
+    }
+
+    // The folder holding Assets/Resources, found upwards from the program.
+    public static string RepoRoot()
+    {
+        DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory);
+        while (d != null && !Directory.Exists(Path.Combine(d.FullName, "Assets", "Resources")))
+        {
+            d = d.Parent;
+        }
+        return d == null ? Directory.GetCurrentDirectory() : d.FullName;
+    }
+
+    public string Execute(string line)
+    {
+        List<string> a = Split(line);
+        if (a.Count == 0 || a[0].StartsWith("#"))
+        {
+            return "";
+        }
+        try
+        {
+            switch (a[0])
+            {
+                case "call": return Call(a);
+                case "tap":
+                    Need(a, 2);
+                    Touch(new List<string> { a[1], a[1] });
+                    break;
+                case "drag":
+                    Need(a, 3);
+                    Touch(a.GetRange(1, a.Count - 1));
+                    break;
+                case "uidrag":
+                    {
+                        Need(a, 3);
+                        GameObject go = Obj(a[1]);
+                        Vector2 p = (Vector2)go.transform.position;
+                        Vector2 q = new Vector2(p.x + F(a[2]), p.y + (a.Count > 3 ? F(a[3]) : 0f));
+                        Engine.PointerDown(go, p);
+                        Engine.PointerDrag(go, p, q);
+                        Engine.PointerUp(go, q);
+                        break;
+                    }
+                case "send":
+                    {
+                        Need(a, 3);
+                        int n = 0;
+                        foreach (Component c in GameComps(Obj(a[1])))
+                        {
+                            MethodInfo m = c.GetType().GetMethod(a[2], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, Type.EmptyTypes, null);
+                            if (m != null)
+                            {
+                                m.Invoke(c, null);
+                                n++;
+                            }
+                        }
+                        if (n == 0)
+                        {
+                            return "error: no script on " + a[1] + " has " + a[2];
+                        }
+                        break;
+                    }
+                case "set":
+                    Need(a, 3);
+                    Obj(a[1]).SetActive(a[2] == "on" || a[2] == "true");
+                    break;
+                case "key":
+                    Need(a, 2);
+                    Engine.KeyDown((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true));
+                    break;
+                case "wait":
+                    Need(a, 2);
+                    Engine.Run(F(a[1]));
+                    return "";
+                case "show": return Show();
+                case "info": Need(a, 2); return Info(Obj(a[1]));
+                case "help": return Help;
+                default: return "error: unknown command " + a[0] + " (help lists them)";
+            }
+            Engine.Run(Settle);
+            return "";
+        }
+        catch (Exception e)
+        {
+            while (e is TargetInvocationException && e.InnerException != null)
+            {
+                e = e.InnerException;
+            }
+            return "error: " + e.GetType().Name + ": " + e.Message;
+        }
+    }
+
+    static void Need(List<string> a, int n)
+    {
+        if (a.Count < n)
+        {
+            throw new ArgumentException("too few arguments (help lists them)");
+        }
+    }
+
+    static float F(string s)
+    {
+        return float.Parse(s, CultureInfo.InvariantCulture);
+    }
+
+    static GameObject Obj(string name)
+    {
+        GameObject go = Engine.Find(name);
+        if (go == null)
+        {
+            throw new ArgumentException("no object named " + name);
+        }
+        return go;
+    }
+
+    // A touch across the named objects (or @x,y points): down on the first, moves, up on the last.
+    static void Touch(List<string> names)
+    {
+        List<Vector3> pts = new List<Vector3>();
+        foreach (string n in names)
+        {
+            if (n.StartsWith("@"))
+            {
+                string[] xy = n.Substring(1).Split(',');
+                pts.Add(new Vector3(F(xy[0]), F(xy[1]), 0f));
+            }
+            else
+            {
+                pts.Add(Obj(n).transform.position);
+            }
+        }
+        Engine.TouchBegin(pts[0]);
+        for (int i = 1; i < pts.Count - 1; i++)
+        {
+            Engine.TouchMove(pts[i]);
+        }
+        if (pts.Count > 2 || names[0] != names[names.Count - 1])
+        {
+            Engine.TouchMove(pts[pts.Count - 1]);
+        }
+        Engine.TouchEnd(pts[pts.Count - 1]);
+    }
+
+    // ---- call ----
+
+    static readonly MethodInfo GetComp = typeof(GameObject).GetMethods()
+        .First(m => m.Name == "GetComponent" && m.IsGenericMethod && m.GetParameters().Length == 0);
+
+    public static Component Comp(GameObject go, Type t)
+    {
+        Component c = (Component)GetComp.MakeGenericMethod(t).Invoke(go, null);
+        return c == null ? null : c;
+    }
+
+    static Type FindType(string name)
+    {
+        foreach (Assembly asm in new[] { typeof(Main).Assembly, typeof(GameObject).Assembly })
+        {
+            foreach (Type t in asm.GetTypes())
+            {
+                if (t.Name == name || t.FullName == name)
+                {
+                    return t;
+                }
+            }
+        }
+        throw new ArgumentException("no type " + name);
+    }
+
+    // The live component of type t: on an active object first.
+    static Component Live(Type t)
+    {
+        Component any = null;
+        foreach (GameObject go in Engine.Objects.ToList())
+        {
+            Component c = Comp(go, t);
+            if (c != null)
+            {
+                if (go.activeInHierarchy)
+                {
+                    return c;
+                }
+                any = any ?? c;
+            }
+        }
+        return any;
+    }
+
+    string Call(List<string> a)
+    {
+        Need(a, 2);
+        int dot = a[1].LastIndexOf('.');
+        if (dot < 0)
+        {
+            throw new ArgumentException("write call Type.Method");
+        }
+        Type t = FindType(a[1].Substring(0, dot));
+        string name = a[1].Substring(dot + 1);
+        List<string> args = a.GetRange(2, a.Count - 2);
+        MethodInfo m = t.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
+            .Where(x => x.Name == name && Fits(x, args.Count))
+            .OrderBy(x => x.GetParameters().Length).FirstOrDefault();
+        if (m == null)
+        {
+            throw new ArgumentException("no public method " + name + " on " + t.Name + " taking " + args.Count + " arguments");
+        }
+        object target = null;
+        if (!m.IsStatic)
+        {
+            if (!typeof(Component).IsAssignableFrom(t))
+            {
+                throw new ArgumentException(t.Name + " is not a component; only its static methods can be called");
+            }
+            target = Live(t);
+            if (target == null)
+            {
+                throw new ArgumentException("no " + t.Name + " in the scene");
+            }
+        }
+        ParameterInfo[] ps = m.GetParameters();
+        object[] vals = new object[ps.Length];
+        for (int i = 0; i < ps.Length; i++)
+        {
+            vals[i] = i < args.Count ? Convert(args[i], ps[i].ParameterType) : ps[i].DefaultValue;
+        }
+        object r = m.Invoke(target, vals);
+        Engine.Run(Settle);
+        return m.ReturnType == typeof(void) ? "" : "= " + (r == null ? "null" : r.ToString());
+    }
+
+    static bool Fits(MethodInfo m, int n)
+    {
+        ParameterInfo[] ps = m.GetParameters();
+        return n <= ps.Length && ps.Skip(n).All(p => p.IsOptional);
+    }
+
+    static object Convert(string s, Type t)
+    {
+        if (s == "null")
+        {
+            return null;
+        }
+        if (t == typeof(string) || t == typeof(object))
+        {
+            return s;
+        }
+        if (t.IsEnum)
+        {
+            return Enum.Parse(t, s, true);
+        }
+        if (t == typeof(GameObject))
+        {
+            return Obj(s);
+        }
+        if (typeof(Component).IsAssignableFrom(t))
+        {
+            return Comp(Obj(s), t);
+        }
+        return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
+    }
+
+    static List<string> Split(string line)
+    {
+        List<string> r = new List<string>();
+        StringBuilder cur = null;
+        bool quoted = false;
+        foreach (char ch in (line ?? "").Trim())
+        {
+            if (ch == '"')
+            {
+                quoted = !quoted;
+                cur = cur ?? new StringBuilder();
+            }
+            else if (char.IsWhiteSpace(ch) && !quoted)
+            {
+                if (cur != null)
+                {
+                    r.Add(cur.ToString());
+                    cur = null;
+                }
+            }
+            else
+            {
+                (cur = cur ?? new StringBuilder()).Append(ch);
+            }
+        }
+        if (cur != null)
+        {
+            r.Add(cur.ToString());
+        }
+        return r;
+    }
+
+    // ---- show ----
+
+    public string Show()
+    {
+        List<GameObject> live = Engine.Objects.Where(g => g != null && g.activeInHierarchy).ToList();
+        StringBuilder sb = new StringBuilder();
+        sb.Append("scene: ").Append(Engine.ActiveScene).Append("   time ")
+          .Append(Time.time.ToString("0.00", CultureInfo.InvariantCulture)).Append(" s\n");
+
+        sb.Append("texts:\n");
+        foreach (GameObject g in live)
+        {
+            Text t = g.GetComponent<Text>();
+            if (t != null && !string.IsNullOrEmpty(t.text))
+            {
+                sb.Append("  ").Append(g.name).Append(": ").Append(t.text.Replace("\n", " / ")).Append('\n');
+            }
+        }
+
+        Board(live, sb);
+
+        List<string> buttons = new List<string>();
+        List<string> images = new List<string>();
+        List<string> panels = new List<string>();
+        List<string> sounds = new List<string>();
+        Dictionary<string, int> counts = new Dictionary<string, int>();
+        foreach (GameObject g in live)
+        {
+            Button b = g.GetComponent<Button>();
+            Image img = g.GetComponent<Image>();
+            string look = img == null ? "" : Look(img);
+            if (b != null)
+            {
+                buttons.Add(g.name + (b.interactable ? "" : "(off)") + look);
+            }
+            else if (look != "")
+            {
+                if (counts.ContainsKey(g.name))
+                {
+                    counts[g.name]++;
+                }
+                else
+                {
+                    counts[g.name] = 1;
+                    images.Add(g.name + "\t" + look);
+                }
+            }
+            if (IsPanel(g.name))
+            {
+                panels.Add(g.name);
+            }
+            AudioSource au = g.GetComponent<AudioSource>();
+            if (au != null && au.isPlaying)
+            {
+                sounds.Add(g.name + (au.clip != null ? "(" + au.clip.name + ")" : ""));
+            }
+        }
+        images = images.Select(k => k.Split('\t')).Select(k => counts[k[0]] > 1 ? k[0] + " x" + counts[k[0]] : k[0] + k[1]).ToList();
+        sb.Append("buttons: ").Append(string.Join("  ", buttons)).Append('\n');
+        sb.Append("images: ").Append(string.Join("  ", images)).Append('\n');
+        sb.Append("panels: ").Append(string.Join("  ", panels)).Append('\n');
+        sb.Append("playing: ").Append(string.Join("  ", sounds));
+        return sb.ToString();
+    }
+
+    // An image's sprite name and its colour when not white.
+    static string Look(Image img)
+    {
+        string s = img.sprite != null ? "[" + img.sprite.name + "]" : "";
+        Color c = img.color;
+        if (c.r != 1f || c.g != 1f || c.b != 1f || c.a != 1f)
+        {
+            s += "=" + Hex(c);
+        }
+        return s;
+    }
+
+    static string Hex(Color c)
+    {
+        Func<float, string> h = v => ((int)Math.Round(Mathf.Clamp01(v) * 255)).ToString("X2");
+        return "#" + h(c.r) + h(c.g) + h(c.b) + (c.a < 1f ? h(c.a) : "");
+    }
+
+    static bool IsPanel(string n)
+    {
+        foreach (string w in new[] { "Panel", "Pop", "Overlay", "AdBreak", "Lantara" })
+        {
+            if (n.Contains(w))
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    // Cells named "col,row" with a TextMesh child, printed row 0 (the top) first.
+    static void Board(List<GameObject> live, StringBuilder sb)
+    {
+        Dictionary<Transform, Dictionary<(int, int), string>> boards = new Dictionary<Transform, Dictionary<(int, int), string>>();
+        foreach (GameObject g in live)
+        {
+            string[] p = g.name.Split(',');
+            int c, r;
+            if (p.Length != 2 || !int.TryParse(p[0], out c) || !int.TryParse(p[1], out r))
+            {
+                continue;
+            }
+            TextMesh tm = g.GetComponentInChildren<TextMesh>();
+            if (tm == null)
+            {
+                continue;
+            }
+            Transform key = g.transform.parent;
+            if (key == null)
+            {
+                key = g.transform;
+            }
+            if (!boards.ContainsKey(key))
+            {
+                boards[key] = new Dictionary<(int, int), string>();
+            }
+            boards[key][(c, r)] = string.IsNullOrEmpty(tm.text) ? "." : tm.text;
+        }
+        foreach (KeyValuePair<Transform, Dictionary<(int, int), string>> b in boards)
+        {
+            int cols = b.Value.Keys.Max(k => k.Item1) + 1;
+            int rows = b.Value.Keys.Max(k => k.Item2) + 1;
+            sb.Append("board ").Append(b.Key.name).Append(" (").Append(cols).Append('x').Append(rows).Append("):\n");
+            for (int r = 0; r < rows; r++)
+            {
+                sb.Append(' ');
+                for (int c = 0; c < cols; c++)
+                {
+                    string v;
+                    sb.Append(b.Value.TryGetValue((c, r), out v) ? v.PadLeft(5) : "    -");
+                }
+                sb.Append('\n');
+            }
+        }
+    }
+
+    static List<Type> gameTypes;
+
+    // The project's scripts on an object (the engine keeps its component list to itself).
+    static IEnumerable<Component> GameComps(GameObject go)
+    {
+        if (gameTypes == null)
+        {
+            gameTypes = typeof(Main).Assembly.GetTypes().Concat(typeof(Tacticsoft.TableView).Assembly.GetTypes())
+                .Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericType).ToList();
+        }
+        foreach (Type t in gameTypes)
+        {
+            Component c = Comp(go, t);
+            if (c != null && c.GetType() == t)
+            {
+                yield return c;
+            }
+        }
+    }
+
+    // A script's plain fields (numbers, flags, text, enums), private ones too.
+    static string Fields(Component c)
+    {
+        List<string> r = new List<string>();
+        for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+        {
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+            {
+                Type ft = f.FieldType;
+                if (ft.IsPrimitive || ft.IsEnum || ft == typeof(string))
+                {
+                    r.Add(f.Name + "=" + f.GetValue(c));
+                }
+            }
+        }
+        return c.GetType().Name + " {" + string.Join(", ", r) + "}";
+    }
+
+    static string Info(GameObject g)
+    {
+        StringBuilder sb = new StringBuilder();
+        Func<Vector3, string> v = p => string.Format(CultureInfo.InvariantCulture, "({0:0.##}, {1:0.##}, {2:0.##})", p.x, p.y, p.z);
+        sb.Append(g.name).Append(g.activeInHierarchy ? " active" : " inactive")
+          .Append(" pos ").Append(v(g.transform.position))
+          .Append(" local ").Append(v(g.transform.localPosition))
+          .Append(" scale ").Append(v(g.transform.localScale))
+          .Append(" children ").Append(g.transform.childCount);
+        Text t = g.GetComponent<Text>();
+        if (t != null)
+        {
+            sb.Append(" text '").Append(t.text).Append("' size ").Append(t.fontSize).Append(" color ").Append(Hex(t.color));
+        }
+        Image img = g.GetComponent<Image>();
+        if (img != null)
+        {
+            sb.Append(" image").Append(Look(img));
+        }
+        SpriteRenderer sr = g.GetComponentInChildren<SpriteRenderer>();
+        if (sr != null)
+        {
+            sb.Append(" sprite ").Append(sr.sprite != null ? sr.sprite.name : "none").Append(' ').Append(Hex(sr.color));
+        }
+        TextMesh tm = g.GetComponentInChildren<TextMesh>();
+        if (tm != null)
+        {
+            sb.Append(" label '").Append(tm.text).Append('\'');
+        }
+        BoxCollider2D col = g.GetComponent<BoxCollider2D>();
+        if (col != null)
+        {
+            sb.Append(" collider ").Append(col.enabled ? "on" : "off");
+        }
+        foreach (Component c in GameComps(g))
+        {
+            sb.Append("\n  ").Append(Fields(c));
+        }
+        return sb.ToString();
+    }
+}
