@@ -77,14 +77,14 @@ public static partial class Scenes
         }
 
         string[] ch = { "疯狂合数", "模式", "最佳分数", "最大数字", "游戏局数" };
-        string[] en = { "Crazy Plus", "Mode", "Best Score", "Max Number", "Games Played" };
+        string[] en = { "Number Merge", "Mode", "Best Score", "Max Number", "Games Played" };
         main.CH_Array = LanguageSet("Ch", canvas, ch);
         main.EN_Array = LanguageSet("En", canvas, en);
 
         // The splash logo over the menu.
         GameObject lantara = UiImage("Lantara", canvas).gameObject;
         main.lantara = lantara;
-        main.lantaraLogo = UiImage("LantaraLogo", lantara.transform);
+        main.lantaraLogo = UiImage("Logo", lantara.transform);
 
         // Remove ads: the Android group (with its button) and the store restore button.
         GameObject removeAndroid = Hidden(UiImage("RemoveAdAndroid", canvas).gameObject);

@@ -147,17 +147,17 @@ public static partial class Scenes
     }
 
     // Everything CommonUIManager reads, under the canvas; returns the canvas for the mode's own parts.
-    static Transform ModeCommonUi(CommonUIManager ui, string titleCh, string titleEn)
+    static Transform ModeCommonUi(CommonUIManager ui)
     {
         ui.ScciorCamera = ModeCameras();
 
         Transform canvas = Canvas();
 
-        // mode title, one per language (TwoModeUIManager writes its Text child)
+        // mode title, one per language (TwoModeUIManager writes the Text child of the one it uses)
         ui.ModeCh = Ui("ModeCh", canvas, new Vector3(0f, 880f, 0f));
-        UiText("ModeChTxt", ui.ModeCh.transform, titleCh);
+        UiText("ModeChTxt", ui.ModeCh.transform);
         ui.ModeEn = Ui("ModeEn", canvas, new Vector3(0f, 880f, 0f));
-        UiText("ModeEnTxt", ui.ModeEn.transform, titleEn);
+        UiText("ModeEnTxt", ui.ModeEn.transform);
 
         // score
         ui.ScoreTxt = UiText("ScoreTxt", canvas, "0", new Vector3(0f, 780f, 0f));
@@ -252,7 +252,7 @@ public static partial class Scenes
     {
         GameObject uiGo = Obj("UIManager");
         OneUIManager ui = Add<OneUIManager>(uiGo);
-        Transform canvas = ModeCommonUi(ui, "加一", "Plus One");
+        Transform canvas = ModeCommonUi(ui);
 
         ui.HealthArr = ModeHealthBar(canvas);
 
@@ -294,7 +294,7 @@ public static partial class Scenes
 
         GameObject uiGo = Obj("UIManager");
         TwoUIManager ui = Add<TwoUIManager>(uiGo);
-        Transform canvas = ModeCommonUi(ui, "配二", "Match Two");
+        Transform canvas = ModeCommonUi(ui);
 
         Transform next = Ui("Next", canvas, new Vector3(350f, 650f, 0f)).transform;
         ui.NextLanguageTxt = UiText("NextLanguageTxt", next, "Next", new Vector3(0f, 80f, 0f));
@@ -312,7 +312,7 @@ public static partial class Scenes
         // ThreeInitManager.Awake already uses ThreeUIManager.Instance, so the UI wakes first.
         GameObject uiGo = Obj("UIManager");
         ThreeUIManager ui = Add<ThreeUIManager>(uiGo);
-        Transform canvas = ModeCommonUi(ui, "合三", "Add Three");
+        Transform canvas = ModeCommonUi(ui);
 
         Transform next = Ui("Next", canvas, new Vector3(350f, 650f, 0f)).transform;
         ui.NextLanguageTxt = UiText("NextLanguageTxt", next, "Next", new Vector3(0f, 80f, 0f));
@@ -340,7 +340,7 @@ public static partial class Scenes
     {
         GameObject uiGo = Obj("UIManager");
         SevenUIManager ui = Add<SevenUIManager>(uiGo);
-        Transform canvas = ModeCommonUi(ui, "融七", "Merge Seven");
+        Transform canvas = ModeCommonUi(ui);
 
         UiButton("NextOneBtn", ui.GameControls.transform, null, new Vector3(300f, -820f, 0f));
         Image rotate = UiImage("Rotate", canvas, null, new Vector3(0f, -600f, 0f));
@@ -388,7 +388,7 @@ public static partial class Scenes
     {
         GameObject uiGo = Obj("UIManager");
         TwoModeUIManager ui = Add<TwoModeUIManager>(uiGo);
-        Transform canvas = ModeCommonUi(ui, "", "");
+        Transform canvas = ModeCommonUi(ui);
 
         Transform sum = Ui("Sum", canvas, new Vector3(350f, 650f, 0f)).transform;
         ui.SumNumberImg = Hidden(UiImage("SumNumberImg", sum).gameObject).GetComponent<Image>();

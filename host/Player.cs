@@ -36,6 +36,8 @@ public class Player
     public Player(string dataDir, int seed, string lang, string server, bool noFill)
     {
         Engine.Reset(dataDir);
+        // Relative paths of the game (the screenshots of key A) land in the data folder.
+        Directory.SetCurrentDirectory(dataDir);
         Engine.Seed(seed);
         Engine.Language = lang == "zh" ? SystemLanguage.ChineseSimplified : SystemLanguage.English;
         if (!string.IsNullOrEmpty(server))
@@ -125,6 +127,7 @@ public class Player
                 case "show": return Show();
                 case "info": Need(a, 2); return Info(Obj(a[1]));
                 case "help": return Help;
+                case "quit": return "";
                 default: return "error: unknown command " + a[0] + " (help lists them)";
             }
             Engine.Run(Settle);
@@ -180,13 +183,16 @@ public class Player
             }
         }
         Engine.TouchBegin(pts[0]);
-        for (int i = 1; i < pts.Count - 1; i++)
-        {
-            Engine.TouchMove(pts[i]);
-        }
         if (pts.Count > 2 || names[0] != names[names.Count - 1])
         {
-            Engine.TouchMove(pts[pts.Count - 1]);
+            // A finger stays on each point for a few frames (about 0.13 s), moving a little.
+            for (int i = 1; i < pts.Count; i++)
+            {
+                for (int f = 0; f < 8; f++)
+                {
+                    Engine.TouchMove(pts[i]);
+                }
+            }
         }
         Engine.TouchEnd(pts[pts.Count - 1]);
     }
@@ -252,7 +258,9 @@ public class Player
             .OrderBy(x => x.GetParameters().Length).FirstOrDefault();
         if (m == null)
         {
-            throw new ArgumentException("no public method " + name + " on " + t.Name + " taking " + args.Count + " arguments");
+            string has = string.Join(" ", t.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly)
+                .Where(x => !x.IsSpecialName).Select(x => x.Name).Distinct());
+            throw new ArgumentException("no public method " + name + " on " + t.Name + " taking " + args.Count + " arguments (it has: " + has + ")");
         }
         object target = null;
         if (!m.IsStatic)
@@ -543,6 +551,12 @@ public class Player
         if (sr != null)
         {
             sb.Append(" sprite ").Append(sr.sprite != null ? sr.sprite.name : "none").Append(' ').Append(Hex(sr.color));
+        }
+        Renderer rd = g.GetComponent<Renderer>();
+        if (rd != null && rd.material != null)
+        {
+            Vector2 o = rd.material.mainTextureOffset;
+            sb.Append(" texture offset ").Append(v(new Vector3(o.x, o.y, 0f)));
         }
         TextMesh tm = g.GetComponentInChildren<TextMesh>();
         if (tm != null)

@@ -322,6 +322,10 @@ public class CommonUIManager : MonoBehaviour
     public void PressFreeTools()
     {
         BtnMusicManager.Instance.PlayClickSound();
+        if (!FreePanel.activeSelf)
+        {
+            return;
+        }
         if (!VideoAD.instance.VideoReady())
         {
             ShowPopUp("No resources", "暂无广告资源");

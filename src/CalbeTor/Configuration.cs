@@ -14,12 +14,12 @@ namespace CalbeTor
         /// </summary>
         public static string[] LEADERBOARD_ID = new string[]
         {
-            "crazyplus_leaderboard_mode_1",
-            "crazyplus_leaderboard_mode_2",
-            "crazyplus_leaderboard_mode_3",
-            "crazyplus_leaderboard_mode_7",
-            "crazyplus_leaderboard_mode_10",
-            "crazyplus_leaderboard_mode_2n",
+            "leaderboard_mode_1",
+            "leaderboard_mode_2",
+            "leaderboard_mode_3",
+            "leaderboard_mode_7",
+            "leaderboard_mode_10",
+            "leaderboard_mode_2n",
         };
 
         /// <summary>

@@ -10,14 +10,6 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-namespace Unity
-{
-    // The scripts import the namespace "Unity"; nothing in it is used.
-    internal static class Namespace
-    {
-    }
-}
-
 namespace UnityStandIn
 {
     public static class Engine
@@ -52,7 +44,8 @@ namespace UnityStandIn
         public static event Action<float> Tick;
 
         public static float ParticleSeconds = 1f;
-        public static string ServerOverride { get; set; } = Environment.GetEnvironmentVariable("UNITY_STANDIN_SERVER");
+        // Every web request goes to this machine, never to the address written in the code.
+        public static string ServerOverride { get; set; } = Environment.GetEnvironmentVariable("UNITY_STANDIN_SERVER") ?? "http://127.0.0.1:8765";
         public static SystemLanguage Language { get; set; } = SystemLanguage.English;
         public static string ActiveScene { get; private set; } = "";
         public static int Frame { get; private set; }
@@ -240,6 +233,8 @@ namespace UnityStandIn
             {
                 EndDefer();
             }
+            // What destroyed itself in Awake (a duplicate singleton) is gone before any Start.
+            DestroyQueued();
         }
 
         // Input: each call queues one event and runs one frame.

@@ -1,0 +1,173 @@
+// Jobs 1 (menu) and 2 (settings), and the menu's rules: the arrows at both ends, the Mode key
+// restored on the next launch, each mode's scene and play count, the splash, the language.
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+public class MenuTests
+{
+    [Fact]
+    public void Job1_FirstLaunchDefaults_ChooseModeAndPlay()
+    {
+        using (Game g = new Game())
+        {
+            string s = g.Show();
+            Assert.Contains("ModeTxt: Plus One", s);
+            Assert.Contains("PlayTxt: Play", s);
+            Assert.Contains("ModeLabelEn: Mode", s);
+            Assert.DoesNotContain("ModeLabelCh", s);
+            Assert.Contains("LeftBtn(off)  RightBtn ", s);
+            Assert.Contains("Icon1=#FFC208  Icon2=#999999", s);
+            Assert.Equal(3, PlayerPrefs.GetInt("TotalFreash"));
+            Assert.Equal(3, PlayerPrefs.GetInt("TotalPut"));
+            Assert.Equal(3, PlayerPrefs.GetInt("TotalNextOne"));
+            Assert.Equal(6, g.Log.Split("--report score").Length - 1);
+
+            g.Do("call Main.RightToChooseMode");
+            s = g.Show();
+            Assert.Contains("ModeTxt: Match Two", s);
+            Assert.Contains("LeftBtn  RightBtn ", s);
+            Assert.Contains("Icon1=#999999  Icon2=#FFC208", s);
+            Assert.Equal(2, PlayerPrefs.GetInt("Mode"));
+
+            g.Do("call Main.SkipPlayingScene");
+            Assert.Equal("Model2", Engine.ActiveScene);
+            Assert.Equal(1, PlayerPrefs.GetInt("Model2PlayCount"));
+            Assert.Equal(1, PlayerPrefs.GetInt("Count"));
+        }
+    }
+
+    [Fact]
+    public void Job2_SettingsSoundToggleAndBack()
+    {
+        using (Game g = new Game())
+        {
+            g.Do("call Main.SkipSettingScene");
+            string s = g.Show();
+            Assert.Contains("scene: Setting", s);
+            Assert.Contains("SoundLabelEn: Sound", s);
+            Assert.Contains("SoundBtn[soundon]", s);
+            Assert.Contains("Music(bgm)", s);
+
+            g.Do("call Setting.PressSoundBtn");
+            s = g.Show();
+            Assert.Contains("SoundBtn[soundoff]", s);
+            Assert.DoesNotContain("Music(bgm)", s);
+            Assert.Equal(0, PlayerPrefs.GetInt("Sound"));
+
+            g.Do("call Setting.ReturnMain", "call Main.SkipSettingScene");
+            Assert.Contains("SoundBtn[soundoff]", g.Show());
+            g.Do("call Setting.PressSoundBtn", "call Setting.ReturnMain");
+            s = g.Show();
+            Assert.Contains("scene: Start", s);
+            Assert.Contains("Music(bgm)", s);
+            Assert.Equal(1, PlayerPrefs.GetInt("Sound"));
+        }
+    }
+
+    [Fact]
+    public void Arrows_StopAtBothEnds_AndModeKeyIsRestoredOnRelaunch()
+    {
+        Game g = new Game();
+        try
+        {
+            g.Do("call Main.LeftToChooseMode");
+            Assert.Contains("ModeTxt: Plus One", g.Show());
+            Assert.False(PlayerPrefs.HasKey("Mode"));
+
+            string[] labels = { "Match Two", "Add Three", "Merge Seven", "Make Ten", "2N" };
+            for (int i = 0; i < labels.Length; i++)
+            {
+                g.Do("call Main.RightToChooseMode");
+                Assert.Contains("ModeTxt: " + labels[i], g.Show());
+            }
+            g.Do("call Main.RightToChooseMode");
+            string s = g.Show();
+            Assert.Contains("ModeTxt: 2N", s);
+            Assert.Contains("LeftBtn  RightBtn(off)", s);
+            Assert.Contains("Icon5=#999999  Icon6=#FFC208", s);
+            Assert.Equal(6, PlayerPrefs.GetInt("Mode"));
+
+            g = g.Relaunch();
+            s = g.Show();
+            Assert.Contains("ModeTxt: 2N", s);
+            Assert.Contains("LeftBtn  RightBtn(off)", s);
+            Assert.Contains("Icon5=#999999  Icon6=#FFC208", s);
+
+            g.Do("call Main.LeftToChooseMode");
+            s = g.Show();
+            Assert.Contains("ModeTxt: Make Ten", s);
+            Assert.Contains("LeftBtn  RightBtn ", s);
+            Assert.Equal(5, PlayerPrefs.GetInt("Mode"));
+        }
+        finally
+        {
+            g.Dispose();
+        }
+    }
+
+    [Fact]
+    public void Play_LoadsEachModesScene_AndCountsItsGame()
+    {
+        string[] scenes = { "Model1", "Model2", "Model3", "Model7", "OtherMode", "OtherMode" };
+        string[] counts = { "Model1PlayCount", "Model2PlayCount", "Model3PlayCount", "ModeSevenCount", "ModeTenCount", "ModeTwonCount" };
+        Game g = new Game();
+        try
+        {
+            for (int i = 0; i < scenes.Length; i++)
+            {
+                if (i > 0)
+                {
+                    g = g.Relaunch();
+                    g.Do("call Main.RightToChooseMode");
+                }
+                g.Do("call Main.SkipPlayingScene");
+                Assert.Equal(scenes[i], Engine.ActiveScene);
+                Assert.Equal(1, PlayerPrefs.GetInt(counts[i]));
+                Assert.Equal(i + 1, PlayerPrefs.GetInt("Count"));
+            }
+        }
+        finally
+        {
+            g.Dispose();
+        }
+    }
+
+    [Fact]
+    public void Splash_FadesOnFirstLaunchOnly()
+    {
+        using (Game g = new Game())
+        {
+            Assert.Contains("Lantara", g.Show());
+            g.Do("wait 1");
+            Assert.DoesNotContain("Lantara", g.Show());
+            g.Do("call Main.SkipSettingScene", "call Setting.ReturnMain");
+            Assert.DoesNotContain("Lantara", g.Show());
+        }
+    }
+
+    [Fact]
+    public void Chinese_MenuSettingsShareAndBuyTip()
+    {
+        using (Game g = new Game("zh"))
+        {
+            string s = g.Show();
+            Assert.Contains("ModeTxt: 加一", s);
+            Assert.Contains("PlayTxt: 开始", s);
+            Assert.Contains("ModeLabelCh: 模式", s);
+            Assert.DoesNotContain("ModeLabelEn", s);
+            Assert.Contains("RemoveAdBtnText: 去广告", s);
+            g.Do("call Main.RightToChooseMode");
+            Assert.Contains("ModeTxt: 配二", g.Show());
+
+            Assert.Contains("简单有趣的数字游戏", g.Do("call SocialShare.Share"));
+            g.Do("call IAP.RemoveAds");
+            Assert.Contains("PopTipText: 失败", g.Show());
+
+            g.Do("call Main.SkipSettingScene");
+            s = g.Show();
+            Assert.Contains("SettingTitleCh: 设置", s);
+            Assert.DoesNotContain("SettingTitleEn", s);
+        }
+    }
+}
