@@ -59,7 +59,7 @@ public class ConfigDownload : MonoBehaviour
 				} else {
 					Debug.LogFormat("{0} exist local", items[i].imgcn);
 					// local image
-					String localPath = Application.dataPath + "/StreamingAssets/" + items[i].imgcn;
+					String localPath = Application.persistentDataPath + "/" + items[i].imgcn;
 
 					var imageLoader = itemObj.AddComponent<MoreGameImageLoader>();
 					imageLoader.StartLoad(localPath, successCallback, data);

@@ -38,9 +38,10 @@ public class MenuTests
     }
 
     [Fact]
-    public void Job2_SettingsSoundToggleAndBack()
+    public void Job2_SettingsSoundToggle_MusicFollowsAcrossLaunches()
     {
-        using (Game g = new Game())
+        Game g = new Game();
+        try
         {
             g.Do("call Main.SkipSettingScene");
             string s = g.Show();
@@ -54,14 +55,22 @@ public class MenuTests
             Assert.Contains("SoundBtn[soundoff]", s);
             Assert.DoesNotContain("Music(bgm)", s);
             Assert.Equal(0, PlayerPrefs.GetInt("Sound"));
+            g.Do("call Setting.ReturnMain");
+            Assert.Contains("scene: Start", g.Show());
 
-            g.Do("call Setting.ReturnMain", "call Main.SkipSettingScene");
+            g = g.Relaunch();
+            Assert.DoesNotContain("Music(bgm)", g.Show());
+            g.Do("call Main.SkipSettingScene");
             Assert.Contains("SoundBtn[soundoff]", g.Show());
             g.Do("call Setting.PressSoundBtn", "call Setting.ReturnMain");
             s = g.Show();
             Assert.Contains("scene: Start", s);
             Assert.Contains("Music(bgm)", s);
             Assert.Equal(1, PlayerPrefs.GetInt("Sound"));
+        }
+        finally
+        {
+            g.Dispose();
         }
     }
 
@@ -147,9 +156,9 @@ public class MenuTests
     }
 
     [Fact]
-    public void Chinese_MenuSettingsShareAndBuyTip()
+    public void Chinese_MenuMoreGamesShareBuyTipAndSettings()
     {
-        using (Game g = new Game("zh"))
+        using (Game g = new Game("zh", Server.Stock))
         {
             string s = g.Show();
             Assert.Contains("ModeTxt: 加一", s);
@@ -159,6 +168,9 @@ public class MenuTests
             Assert.Contains("RemoveAdBtnText: 去广告", s);
             g.Do("call Main.RightToChooseMode");
             Assert.Contains("ModeTxt: 配二", g.Show());
+            g.Do("set MoreGamePanel on");
+            Assert.Contains("Title: 数字连线\n  SubTitle: 连起相同的数字\n  EnterButtonText: 进入", g.Show());
+            g.Do("set MoreGamePanel off");
 
             Assert.Contains("简单有趣的数字游戏", g.Do("call SocialShare.Share"));
             g.Do("call IAP.RemoveAds");

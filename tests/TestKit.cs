@@ -109,8 +109,8 @@ public static class Server
         get { return stock ?? (stock = Serve(Root)); }
     }
 
-    // A copy of stubs/server with one file's text replaced.
-    public static string With(string file, string text)
+    // A copy of stubs/server with the text of the file whose path holds `part` edited.
+    public static string With(string part, Func<string, string> edit)
     {
         string dir = Directory.CreateTempSubdirectory("server").FullName;
         foreach (string f in Directory.GetFiles(Root, "*", SearchOption.AllDirectories))
@@ -118,8 +118,11 @@ public static class Server
             string to = Path.Combine(dir, Path.GetRelativePath(Root, f));
             Directory.CreateDirectory(Path.GetDirectoryName(to));
             File.Copy(f, to);
+            if (to.Contains(part))
+            {
+                File.WriteAllText(to, edit(File.ReadAllText(f)));
+            }
         }
-        File.WriteAllText(Path.Combine(dir, file), text);
         return Serve(dir);
     }
 

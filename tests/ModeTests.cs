@@ -1,0 +1,474 @@
+// Jobs 3-10, 18 and 19 (the six modes, crazy time, tools, small behaviours, key A and the bundle
+// loader), then each mode's rules: merge and failed move, save and restore, game over and the end
+// screen, target scores with the remote rates, tool counts.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+public class ModeTests
+{
+    // ---- kit: enter a mode, write a saved board, read the board
+
+    // From the menu: the arrows to the mode (1 Plus One .. 6 2N), Play, the tutorial closed.
+    static void Play(Game g, int mode)
+    {
+        for (int i = 1; i < mode; i++)
+        {
+            g.Do("call Main.RightToChooseMode");
+        }
+        g.Do("call Main.SkipPlayingScene");
+        if (g.Show().Contains("TeachPanel"))
+        {
+            g.Do("call CommonUIManager.CloseTeachPanel");
+        }
+        g.Do("wait 1.5");
+    }
+
+    // A board file as ChessSaveStorage.SaveBoard writes it (cell x,y at x * 5 + y, "" when empty),
+    // plus PlayerPrefs pairs (key, value, ...) such as the mode's saved flag.
+    static void Save(Game g, string file, string[] rows, params object[] prefs)
+    {
+        string[][] cells = rows.Select(r => r.Split(' ', StringSplitOptions.RemoveEmptyEntries)).ToArray();
+        string items = "";
+        for (int x = 0; x < 5; x++)
+        {
+            for (int y = 0; y < 5; y++)
+            {
+                string v = cells[y][x] == "." ? "" : cells[y][x];
+                items += (items.Length > 0 ? "," : "") + "{\"ChessNumber\":\"" + v + "\",\"chessSpriteNum\":0}";
+            }
+        }
+        File.WriteAllText(Path.Combine(g.Data, file), "{\"Items\":[" + items + "]}");
+        for (int i = 0; i < prefs.Length; i += 2)
+        {
+            PlayerPrefs.SetInt((string)prefs[i], (int)prefs[i + 1]);
+        }
+    }
+
+    // The board of the screen, top row first, cells single-spaced ("." for empty).
+    static string[] Board(Game g)
+    {
+        string[] lines = g.Show().Split('\n');
+        int at = Array.FindIndex(lines, l => l.StartsWith("board "));
+        Assert.True(at >= 0, "no board on screen");
+        return lines.Skip(at + 1).Take(5).Select(l => string.Join(" ", l.Split(' ', StringSplitOptions.RemoveEmptyEntries))).ToArray();
+    }
+
+    static string Text(Game g, string name)
+    {
+        string line = g.Show().Split('\n').FirstOrDefault(l => l.StartsWith("  " + name + ": "));
+        return line == null ? null : line.Substring(name.Length + 4);
+    }
+
+    // Boards used below: row 0 (top) first, cells x = 0..4 left to right.
+    // Plus One: a 2-2-1 column at x = 0 and at x = 4, the rest distinct numbers that never link.
+    const string P1 = "40 20 21 22 23/41 24 25 26 27/2 28 29 30 2/2 32 33 34 2/1 36 37 38 1";
+    // Match Two: 4 and 4 at the top left, 4 and 2 below them.
+    const string M2 = "4 4 1 2 8/2 8 16 32 64/1 2 1 2 1/64 32 16 8 4/4 8 2 1 2";
+    // Add Three: 1 and 2 (a three) at x = 0, two 3s at x = 1, two 2s at x = 2.
+    const string A3 = "1 3 2 . ./. . 2 . ./. 3 . . ./2 . . . ./. . . . .";
+    // Merge Seven: two 1s at the top left, two 2s at the bottom left.
+    const string S7 = "1 1 . . ./. . . . ./. . . . ./. . . . ./2 2 . . .";
+    // Make Ten: 3 + 3 + 4 along the top row.
+    const string T10 = "3 3 4 1 2/5 6 7 8 9/1 1 1 1 1/2 2 2 2 2/9 9 9 9 9";
+    // 2N: three 4s along the top row, a 2 under the first.
+    const string N2 = "4 4 4 2 8/2 8 16 32 64/8 2 8 2 8/64 32 16 8 4/4 8 2 16 2";
+
+    static readonly string[] Files = { null, "panel1.json", "panel2.json", "panel3.json", "panel7.json", "panel10.json", "panel2N.json" };
+    static readonly string[] Flags = { null, "SaveModel1Panel", "SaveModel2Panel", "SaveModel3Panel", "ModeSevenInit", "ModeTenInit", "ModeTwonInit" };
+
+    // A fresh install whose mode has that saved board (and prefs), entered from the menu.
+    static Game Start(int mode, string board, params object[] prefs)
+    {
+        Game g = new Game();
+        Save(g, Files[mode], board.Split('/'), prefs.Concat(new object[] { Flags[mode], 1 }).ToArray());
+        Play(g, mode);
+        return g;
+    }
+
+    // ---- one test per job
+
+    [Fact]
+    public void Job3_PlusOne_TutorialThenTapRaisesAndMergesThree()
+    {
+        using (Game g = new Game())
+        {
+            Save(g, "panel1.json", P1.Split('/'), "SaveModel1Panel", 1, "Model1Health", 5);
+            g.Do("call Main.SkipPlayingScene");
+            Assert.Contains("TeachOnePic[jc1_1En]", g.Show());
+            g.Do("call OneUIManager.CloseTeachPanel", "tap 0,4", "wait 1");
+            // 1 rose to 2 and linked the two 2s above: 2 x 3 tiles = 6, the tile became 3, the
+            // column fell and two new tiles came from above.
+            string[] b = Board(g);
+            Assert.Equal("20 21 22 23", b[0].Substring(b[0].IndexOf(' ') + 1));
+            Assert.StartsWith("40 ", b[2]);
+            Assert.StartsWith("41 ", b[3]);
+            Assert.StartsWith("3 ", b[4]);
+            Assert.Equal("6", Text(g, "ScoreTxt"));
+            Assert.Equal(6, PlayerPrefs.GetInt("Model1Score"));
+            Assert.Equal(6, PlayerPrefs.GetInt("Model1BestScore"));
+        }
+    }
+
+    [Fact]
+    public void Job4_MatchTwo_DragOntoEqualNeighbourDoublesIt()
+    {
+        using (Game g = Start(2, M2))
+        {
+            string next = Text(g, "NextNumberTxt");
+            g.Do("drag 0,0 1,0", "wait 1");
+            // The 4 moved onto the other 4 (8, scored 8); the column took the previewed number.
+            Assert.Equal(next + " 8 1 2 8", Board(g)[0]);
+            Assert.Equal("8", Text(g, "ScoreTxt"));
+            Assert.Contains("NextNumberImage[", g.Show());
+        }
+    }
+
+    [Fact]
+    public void Job5_AddThree_SwipeUpAddsOneAndTwoAndEqualTiles()
+    {
+        using (Game g = Start(3, A3))
+        {
+            string next = Text(g, "NextNumberTxt");
+            g.Do("drag @0,-2 @0,38", "wait 1");
+            string[] b = Board(g);
+            // 1 + 2 = 3 (no score), 3 + 3 = 6 (scores 6), 2 and 2 stay apart.
+            Assert.StartsWith("3 6 2 ", b[0]);
+            Assert.StartsWith(". . 2 ", b[1]);
+            Assert.Equal("6", Text(g, "ScoreTxt"));
+            // The previewed tile came in on an empty cell.
+            Assert.Equal(5, string.Join(" ", b).Split(' ').Count(c => c != "."));
+            Assert.Contains(" " + next, " " + string.Join(" ", b).Replace("3 6 2", "").Replace(". . 2", ""));
+        }
+    }
+
+    [Fact]
+    public void Job6_MergeSeven_PlacedBlockMergesThreeIntoNextNumber()
+    {
+        using (Game g = Start(4, S7))
+        {
+            int v = int.Parse(g.Do("info NewChessOne").Split('\'')[1]);
+            // The block lands 2 units above the finger; cells (2,0) and (2,4) sit at y 1.97 / -4.99.
+            g.Do(v == 1 ? "drag NewChessOne @0.02,-0.03" : "drag NewChessOne @0.02,-6.99", "wait 1");
+            string[] b = Board(g);
+            Assert.Equal(v == 1 ? ". . 2 . ." : ". . 3 . .", v == 1 ? b[0] : b[4]);
+            Assert.Equal((3 * v).ToString(), Text(g, "ScoreTxt"));
+        }
+    }
+
+    [Fact]
+    public void Job7_MakeTen_ChainSummingTenBecomesTen()
+    {
+        using (Game g = Start(5, T10))
+        {
+            Assert.Equal("Make Ten", Text(g, "ModeEnTxt"));
+            g.Do("drag 0,0 1,0 2,0", "wait 1");
+            string[] b = Board(g);
+            Assert.EndsWith(" 10 1 2", b[0]);
+            Assert.DoesNotContain("-", b[0]);
+            Assert.Equal("10", Text(g, "ScoreTxt"));
+            Assert.Equal(10, PlayerPrefs.GetInt("ModeTenScore"));
+        }
+    }
+
+    [Fact]
+    public void Job8_TwoN_ChainOfEqualNumbersMerges()
+    {
+        using (Game g = Start(6, N2))
+        {
+            Assert.Equal("2N", Text(g, "ModeEnTxt"));
+            g.Do("drag 0,0 1,0 2,0", "wait 1");
+            // 4 x 3 = 12, down to a power of two: 8.
+            string[] b = Board(g);
+            Assert.EndsWith(" 8 2 8", b[0]);
+            Assert.DoesNotContain(".", b[0]);
+            Assert.Equal("8", Text(g, "ScoreTxt"));
+        }
+    }
+
+    [Fact]
+    public void Job9_CrazyTime_StartsAtTargetDoublesScoreThenEnds()
+    {
+        // Plus One's target is 900; the round already holds 895.
+        using (Game g = Start(1, P1, "Model1Health", 5, "CrazyTimeMode_1_RoundScore", 895))
+        {
+            g.Do("tap 0,4", "wait 1");
+            string s = g.Show();
+            Assert.Contains("CrazyTimePanel", s);
+            Assert.Equal("30", Text(g, "CrazyTimeTxt"));
+            Assert.Contains("Confetti(Clone)", s);
+            Assert.Equal(1, PlayerPrefs.GetInt("CrazyTimeMode_1_RoundNum"));
+            Assert.Equal(0, PlayerPrefs.GetInt("CrazyTimeMode_1_RoundScore"));
+
+            // 2 x 3 tiles, doubled.
+            g.Do("tap 4,4", "wait 1");
+            Assert.Equal("18", Text(g, "ScoreTxt"));
+            s = g.Show();
+            Assert.Contains("Music(crazybgm)", s);
+            Assert.Contains("CrazyTimeTxt: 2", s);
+
+            g.Do("wait 27");
+            s = g.Show();
+            Assert.DoesNotContain("CrazyTimePanel", s);
+            Assert.Contains("Music(bgm)", s);
+            Assert.Contains("Progress0=#ADBFC2", s);
+        }
+    }
+
+    [Fact]
+    public void Job10_Tools_ScissorsRemoveATileAndCountDown()
+    {
+        using (Game g = Start(1, P1, "Model1Health", 5, "Model1PutoffCount", 2))
+        {
+            Assert.Contains("ScciorBtn  FreashBtn(off)", g.Show());
+            Assert.Equal("3", Text(g, "TotalScciorTxt"));
+            g.Do("call CommonUIManager.PressScciorBtn", "tap 1,1", "wait 1");
+            // The 24 is gone: the 20 above fell into its place.
+            Assert.StartsWith("41 20 ", Board(g)[1]);
+            Assert.Equal("2", Text(g, "TotalScciorTxt"));
+            Assert.Equal(1, PlayerPrefs.GetInt("Model1PutoffCount"));
+            Assert.Equal(5, PlayerPrefs.GetInt("Model1Health"));
+
+            // The second use spends this game's scissors: the button goes off with one left in stock.
+            g.Do("call CommonUIManager.PressScciorBtn", "tap 2,1", "wait 1");
+            Assert.Contains("ScciorBtn(off)", g.Show());
+            Assert.Equal("1", Text(g, "TotalScciorTxt"));
+        }
+    }
+
+    [Fact]
+    public void Job18_PlusOne_FailPuffIsPooledAndScorePopFlies()
+    {
+        using (Game g = Start(1, P1, "Model1Health", 5))
+        {
+            g.Do("tap 1,1");
+            Assert.StartsWith("FailPuff active", g.Do("info FailPuff"));
+            g.Do("wait 1.5");
+            Assert.StartsWith("FailPuff inactive", g.Do("info FailPuff"));
+            g.Do("tap 2,1", "wait 1.5", "tap 0,4");
+            // Three pooled effects were made when the scene woke; none was added since.
+            Assert.Contains("children 3", g.Do("info particlePool"));
+            Assert.Contains("ScorePop(Clone)", g.Show());
+            g.Do("wait 2");
+            Assert.DoesNotContain("ScorePop(Clone)", g.Show());
+        }
+    }
+
+    [Fact]
+    public void Job18_RoleCarouselSnapsToTheNearestRole()
+    {
+        using (Game g = new Game())
+        {
+            g.Do("uidrag RoleScroll -700", "wait 1");
+            Assert.Contains("local (0, 0, 0)", g.Do("info Role2"));
+            g.Do("uidrag RoleScroll 200", "wait 1");
+            Assert.Contains("local (0, 0, 0)", g.Do("info Role2"));
+            g.Do("uidrag RoleScroll 700", "wait 1");
+            Assert.Contains("local (0, 0, 0)", g.Do("info Role1"));
+        }
+    }
+
+    [Fact]
+    public void Job19_KeyASavesScreenshots_BundleLoadsPrefab()
+    {
+        using (Game g = Start(4, S7))
+        {
+            g.Do("key A", "key A");
+            Assert.True(File.Exists(Path.Combine(g.Data, "0.PNG")));
+            Assert.True(File.Exists(Path.Combine(g.Data, "1.PNG")));
+            string r = g.Do("call ChessBoardUtil.LoadPrefabFromBundle newchess chessPrefab");
+            Assert.Contains("--asset load not null", r);
+            Assert.Contains("= chessPrefab", r);
+        }
+    }
+
+    // ---- rules
+
+    [Fact]
+    public void PlusOne_FailedTapCostsALife_ChainedMergeGivesOneBack()
+    {
+        // Two 5s wait above the 2-2-1 column, next to a third 5.
+        string board = "5 20 21 22 23/5 24 25 26 27/2 5 29 30 31/2 32 33 34 35/1 36 37 38 39";
+        using (Game g = Start(1, board, "Model1Health", 5))
+        {
+            g.Do("tap 1,0");
+            Assert.Equal("21", Board(g)[0].Split(' ')[1]);
+            Assert.Equal(4, PlayerPrefs.GetInt("Model1Health"));
+            Assert.Contains("Health3=#8CC74A  Health4=#ADBFC2", g.Show());
+            // The 2s merge, the 5s fall next to the third 5 and merge in turn.
+            g.Do("tap 0,4", "wait 2");
+            Assert.Equal(5, PlayerPrefs.GetInt("Model1Health"));
+            Assert.Contains("Health4=#8CC74A", g.Show());
+            Assert.True(PlayerPrefs.GetInt("Model1Score") >= 6 + 15);
+        }
+    }
+
+    [Fact]
+    public void PlusOne_LastLife_ReviveOnceThenGameOverToEnd()
+    {
+        using (Game g = Start(1, P1, "Model1Health", 1))
+        {
+            g.Do("tap 1,1");
+            Assert.Contains("RevivalPanel", g.Show());
+            g.Do("call OneUIManager.WatchVideoForRevival");
+            Assert.Equal(5, PlayerPrefs.GetInt("Model1Health"));
+            Assert.DoesNotContain("RevivalPanel", g.Show());
+
+            // The revive is used up: losing all lives again ends the game at once.
+            for (int i = 0; i < 5; i++)
+            {
+                g.Do("tap 2,1", "wait 0.5");
+            }
+            Assert.DoesNotContain("RevivalPanel", g.Show());
+            g.Do("wait 3");
+            Assert.Equal("End", Engine.ActiveScene);
+            Assert.Equal("41", Text(g, "MaxNumTxt"));
+        }
+    }
+
+    [Theory]
+    [InlineData(1, P1, "tap 0,4")]
+    [InlineData(2, M2, "drag 0,0 1,0")]
+    [InlineData(3, A3, "drag @0,-2 @0,38")]
+    [InlineData(4, S7, "drag NewChessOne @0.02,-0.03")]
+    [InlineData(5, T10, "drag 0,0 1,0 2,0")]
+    [InlineData(6, N2, "drag 0,0 1,0 2,0")]
+    public void SaveAndRestore_LeaveAndComeBack_SameBoardAndScore(int mode, string board, string move)
+    {
+        Game g = Start(mode, board, "Model1Health", 4);
+        try
+        {
+            g.Do(move, "wait 2");
+            string[] before = Board(g);
+            string score = Text(g, "ScoreTxt");
+            Assert.NotEqual("0", score);
+            g = g.Relaunch();
+            g.Do("call Main.SkipPlayingScene", "wait 1");
+            Assert.Equal(before, Board(g));
+            Assert.Equal(score, Text(g, "ScoreTxt"));
+            Assert.Equal(4, PlayerPrefs.GetInt("Model1Health"));
+        }
+        finally
+        {
+            g.Dispose();
+        }
+    }
+
+    [Theory]
+    [InlineData(2, M2, "drag 0,0 0,1")]
+    [InlineData(3, "2 . . . ./2 . . . ./. . . . ./. . . . ./. . . . .", "drag @0,-2 @0,38")]
+    [InlineData(4, S7, "drag NewChessOne @-3.46,-0.03")]
+    [InlineData(5, T10, "drag 0,0 1,0")]
+    [InlineData(6, N2, "drag 0,0 0,1")]
+    public void FailedMove_LeavesBoardAndScore(int mode, string board, string move)
+    {
+        using (Game g = Start(mode, board))
+        {
+            g.Do(move, "wait 1");
+            Assert.Equal(board.Split('/'), Board(g));
+            Assert.Equal("0", Text(g, "ScoreTxt"));
+        }
+    }
+
+    [Fact]
+    public void AddThree_SwipeLeftPacksTilesToTheLeft()
+    {
+        using (Game g = Start(3, ". . . . 1/. 3 . 3 ./. . . . ./. . . . ./. . . . ."))
+        {
+            g.Do("drag @0,-2 @-40,-2", "wait 1");
+            string[] b = Board(g);
+            Assert.StartsWith("1 ", b[0]);
+            Assert.StartsWith("6 ", b[1]);
+        }
+    }
+
+    // After the move no merge is left: the End screen shows the score, best, max number and the
+    // New mark for a record (not below an earlier best).
+    [Theory]
+    [InlineData(2, "64 64 1 2 1/32 64 4 8 4/1 2 1 2 1/4 8 4 8 4/1 2 1 2 1", "drag 0,0 1,0", "Model2Score", 0, 128, 128, "128")]
+    [InlineData(3, "12 24 48 96 192/48 96 192 12 24/192 12 24 48 96/24 48 96 192 12/. 192 12 24 48", "drag @0,-2 @0,-42", "Model3Score", 30, 30, 30, "192")]
+    [InlineData(4, "3 4 3 4 3/4 3 4 3 4/3 4 . 4 3/4 3 4 3 4/3 4 3 4 3", "drag NewChessOne @0.02,-3.51", "ModeSevenScore", 50, 50, 80, "4")]
+    [InlineData(5, "20 20 12 13 14/15 16 17 18 19/21 22 23 24 25/26 27 28 29 30/31 32 33 34 35", "drag 0,0 1,0", "ModeTenScore", 0, 40, 40, "40")]
+    [InlineData(6, "16 16 12 13 14/15 17 18 19 20/21 22 23 24 25/26 27 28 29 30/31 33 34 35 36", "drag 0,0 1,0", "ModeTwonScore", 0, 32, 32, "36")]
+    public void GameOver_EndShowsResultAndNewMarkOnRecord(int mode, string board, string move, string scoreKey, int before, int score, int best, string max)
+    {
+        string bestKey = new[] { "", "", "Model2BestScore", "Model3BestScore", "ModeSevenBest", "ModeTenBest", "ModeTwonBest" }[mode];
+        using (Game g = Start(mode, board, scoreKey, before, bestKey, best == score ? 0 : best))
+        {
+            g.Do(move, "wait 4");
+            Assert.Equal("End", Engine.ActiveScene);
+            Assert.Equal(score.ToString(), Text(g, "ScoreTxt"));
+            Assert.Equal(best.ToString(), Text(g, "BestTxt"));
+            Assert.Equal(max, Text(g, "MaxNumTxt"));
+            Assert.Equal(best == score, g.Show().Contains("New[new]"));
+        }
+    }
+
+    [Fact]
+    public void CrazyTime_TargetUsesTheRemoteRate()
+    {
+        // The stock config gives Match Two a rate of 1.5: target 3800 x 1.5 = 5700.
+        using (Game g = new Game(server: Server.Stock))
+        {
+            g.Do("wait 1");
+            Save(g, "panel2.json", "4 4 8 2 8/2 8 16 32 64/1 2 1 2 1/64 32 16 8 4/4 8 2 1 2".Split('/'), "SaveModel2Panel", 1, "CrazyTimeMode_2_RoundScore", 5690);
+            Play(g, 2);
+            g.Do("drag 0,0 1,0", "wait 1");
+            Assert.Equal(5698, PlayerPrefs.GetInt("CrazyTimeMode_2_RoundScore"));
+            Assert.DoesNotContain("CrazyTimePanel", g.Show());
+            g.Do("drag 1,0 2,0", "wait 1");
+            Assert.Contains("CrazyTimePanel", g.Show());
+            Assert.Equal(1, PlayerPrefs.GetInt("CrazyTimeMode_2_RoundNum"));
+        }
+    }
+
+    [Fact]
+    public void Tools_RefreshDealsAgain_OnlyInItsModes_FreeToolsAfterTheTimer()
+    {
+        using (Game g = Start(2, M2, "Model2FreashCount", 2, "VideoTimeAboutFreash", 0))
+        {
+            g.Do("call CommonUIManager.PressFreashBtn");
+            Assert.Equal(1, PlayerPrefs.GetInt("Model2FreashCount"));
+            Assert.Equal("2", Text(g, "TotalFreashTxt"));
+            // The free tools were taken long ago: the offer shows; its video adds one of each.
+            Assert.Contains("FreePanel", g.Show());
+            g.Do("call CommonUIManager.PressFreeTools");
+            Assert.Equal("3", Text(g, "TotalFreashTxt"));
+            Assert.Equal("4", Text(g, "TotalScciorTxt"));
+            Assert.Equal("05:00", Text(g, "FreeTimeTxt"));
+            Assert.DoesNotContain("FreePanel", g.Show());
+        }
+    }
+
+    [Fact]
+    public void Tools_IdleTenSecondsShakesTheToolTip()
+    {
+        using (Game g = Start(1, P1, "Model1Health", 5, "Model1PutoffCount", 2))
+        {
+            g.Do("wait 9");
+            Assert.DoesNotContain("ShakeTipImg", g.Show());
+            g.Do("wait 2");
+            Assert.Contains("ShakeTipImg", g.Show());
+            g.Do("tap 1,1");
+            Assert.DoesNotContain("ShakeTipImg", g.Show());
+        }
+    }
+
+    [Fact]
+    public void MergeSeven_VideoDealsANewBlock_PairRotatesOnTapAndLandsOnTwoCells()
+    {
+        using (Game g = Start(4, S7))
+        {
+            // The stand-in's video is watched to the end: a new block is dealt each time.
+            g.Do("call SevenUIManager.VideoRewardNewChess", "call SevenUIManager.VideoRewardNewChess");
+            Assert.StartsWith("NewChessTwo active", g.Do("info NewChessTwo"));
+            Assert.Contains("local (-0.8, 0, 0)", g.Do("info CubeA"));
+            g.Do("tap NewChessTwo", "wait 0.5");
+            Assert.DoesNotContain("local (-0.8, 0, 0)", g.Do("info CubeA"));
+            Assert.Equal("", g.Show());
+        }
+    }
+}

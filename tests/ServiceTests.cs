@@ -1,0 +1,275 @@
+// Jobs 12 to 17 and 20: ads, remove ads, remote config, more games, social, analytics and the
+// string decryptor; then their branches: a malformed remote value, the shutdown switch, the
+// more-games cache, a paid purchase (ads removed), the test ad config and --no-fill.
+using System.IO;
+using System.Text.RegularExpressions;
+using CalbeTor;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+public class ServiceTests
+{
+    [Fact]
+    public void Job12_AdConfigBannerAndTimedInterstitialWithAdBreak()
+    {
+        using (Game g = new Game("en", Server.Stock))
+        {
+            Assert.Contains("[ads] distribution lantara: 100", g.Log);
+            Assert.Contains("lantara", File.ReadAllText(Path.Combine(g.Data, "playerprefs.json")));
+            Assert.Contains("[ads] banner shown BOTTOM_Y_0", g.Do("call MoreGame.ShowBanner"));
+
+            // Early in play the game-over interstitial is only preloaded and the End screen has no
+            // ad break.
+            g.Do("call Main.SkipPlayingScene");
+            string log = EndTests.PlayPlusOneToEnd(g);
+            Assert.Contains("[ads] inter loaded", log);
+            Assert.DoesNotContain("AdBreak", g.Show());
+            Assert.DoesNotContain("[ads] inter shown", g.Log);
+
+            // Once due: the ad break on entering the mode again, the game-over interstitial, and
+            // after another period of play the End screen's ad break.
+            g.Do("wait 90", "call EndUIManager.PressAgain");
+            Assert.Contains("AdBreak", g.Show());
+            Assert.Contains("xx-InterAdsPos EndPressAgain", g.Do("wait 1"));
+            log = EndTests.PlayPlusOneToEnd(g, "wait 50");
+            Assert.Contains("--ThreeTiming inter enter enable show", log);
+            Assert.Contains("[analytics] event xx-InterTiming GameOver", log);
+            Assert.Contains("AdBreak", g.Show());
+            log = g.Do("wait 1");
+            Assert.Contains("[ads] inter shown", log);
+            Assert.Contains("xx-InterAdsPos EndStart", log);
+            g.Do("wait 1");
+            Assert.DoesNotContain("AdBreak", g.Show());
+        }
+    }
+
+    [Fact]
+    public void Job13_PurchaseAndRestoreRefused()
+    {
+        using (Game g = new Game())
+        {
+            Assert.Contains(": failed (unpaid)", g.Do("call IAP.RemoveAds"));
+            string s = g.Show();
+            Assert.DoesNotContain("LoadingOverlay", s);
+            Assert.Contains("PopTipText: fail", s);
+            Assert.Contains("RemoveAdBtn", s);
+            Assert.Contains("[billing] restore: 0 product(s)", g.Do("wait 3", "call IAP.Restore_IAP"));
+            s = g.Show();
+            Assert.Contains("PopTipText: fail", s);
+            Assert.Contains("RemoveAdBtn", s);
+            Assert.Equal(0, PlayerPrefs.GetInt("ad_removed"));
+        }
+    }
+
+    [Fact]
+    public void Job14_RemoteConfigApplied_WithStoredPlayTime()
+    {
+        Game g = new Game("en", Server.Stock);
+        try
+        {
+            Assert.Equal("no", ZenConfigRequest.Shutdown);
+            Assert.Equal("googleplay", ZenConfigRequest.MarketId);
+            Assert.Equal(1.5f, Configuration.CrazyTimeScoreRate[1]);
+            Assert.Equal(1f, Configuration.CrazyTimeScoreRate[0]);
+            Assert.Equal(5f, Configuration.CrazyAdWaitTimes);
+            Assert.Equal(1, Configuration.CrazyFirstCheck);
+            g.Do("wait 30");
+            Assert.True(PlayerPrefs.GetFloat("countTime") > 20f);
+
+            // AdTimeStore: the next launch goes on from the stored play time.
+            g = g.Relaunch(Server.Stock);
+            g.Do("call ResetAD.AdLogSwitch");
+            Assert.Matches(new Regex("LogShowText: 2[01]-45 i:1 v:1 0"), g.Show());
+        }
+        finally
+        {
+            g.Dispose();
+        }
+    }
+
+    [Fact]
+    public void MalformedRemoteValue_KeepsDefaults()
+    {
+        // A rate and a wait that do not parse, or are too small, are skipped; the keys after them
+        // still apply.
+        string server = Server.With("configitem", t => t.Replace("\"1.5\"", "\"1.5x\"").Replace("\"5\"", "\"0.5\""));
+        using (Game g = new Game("en", server))
+        {
+            Assert.Equal(1f, Configuration.CrazyTimeScoreRate[1]);
+            Assert.Equal(3f, Configuration.CrazyAdWaitTimes);
+            Assert.Equal(1, Configuration.CrazyFirstCheck);
+            g.Do("call ResetAD.AdLogSwitch");
+            Assert.Contains("-45 i:1", g.Show());
+        }
+        // An interstitial period that does not parse ends the reading there: the keys before it
+        // are applied, the ones after it are not.
+        server = Server.With("configitem", t => t.Replace("\"45\"", "\"45s\""));
+        using (Game g = new Game("en", server))
+        {
+            Assert.Contains("FormatException", g.Log);
+            Assert.Equal("googleplay", ZenConfigRequest.MarketId);
+            Assert.Equal(1f, Configuration.CrazyTimeScoreRate[1]);
+            Assert.Equal(0, Configuration.CrazyFirstCheck);
+            g.Do("call ResetAD.AdLogSwitch");
+            Assert.Contains("-60 i:1", g.Show());
+        }
+    }
+
+    [Fact]
+    public void ShutdownSwitch_RefusesPlay()
+    {
+        using (Game g = new Game("en", Server.With("configitem", t => t.Replace("\"no\"", "\"yes\""))))
+        {
+            g.Do("call Main.SkipPlayingScene");
+            Assert.Equal("Start", Engine.ActiveScene);
+            Assert.False(PlayerPrefs.HasKey("Count"));
+            g.Do("call Main.SkipSettingScene");
+            Assert.Equal("Setting", Engine.ActiveScene);
+        }
+    }
+
+    [Fact]
+    public void Job15_MoreGamesDownloadedRowsAndButtons()
+    {
+        using (Game g = new Game("en", Server.Stock))
+        {
+            Assert.Contains("--download moregame.json completed!", g.Log);
+            Assert.Contains("icon_102.png not exist local", g.Log);
+            Assert.True(File.Exists(Path.Combine(g.Data, "icon_102.png")));
+            g.Do("set MoreGamePanel on");
+            string s = g.Show();
+            Assert.Contains("Number: 2\n  Title: Number Link\n  SubTitle: Link the equal numbers\n  EnterButtonText: Enter", s);
+            Assert.Contains("Number: 3\n  Title: Block Drop", s);
+            Assert.Equal(1, ((AppItemCell)AppItemManager.instance.cells[1]).icon.width);
+            Assert.Contains("--on clicked com.example.", g.Do("call MoreGameTableViewController.OnCellClicked EnterButton"));
+            Assert.Contains("OpenURL http://www.studio.example/", g.Do("call MoreGameTableViewController.OpenWebsite"));
+            g.Do("call MoreGameTableViewController.CloseMoreGame");
+            Assert.DoesNotContain("MoreGamePanel", g.Show());
+        }
+    }
+
+    [Fact]
+    public void MoreGames_FromCacheWithoutServer()
+    {
+        Game g = new Game("en", Server.Stock);
+        try
+        {
+            g = g.Relaunch();
+            Assert.DoesNotContain("--download", g.Log);
+            Assert.Contains("icon_102.png exist local", g.Log);
+            g.Do("set MoreGamePanel on");
+            Assert.Contains("Title: Number Link", g.Show());
+            Assert.Equal(1, ((AppItemCell)AppItemManager.instance.cells[1]).icon.width);
+        }
+        finally
+        {
+            g.Dispose();
+        }
+    }
+
+    [Fact]
+    public void Job16_SocialLeaderboardShareRateLinks()
+    {
+        using (Game g = new Game())
+        {
+            Assert.Contains("--show leaderboard", g.Do("call Leaderboard.ShowLeaderboard"));
+            Assert.Contains("Social.ShowAchievementsUI", g.Do("call Leaderboard.ShowAchievement"));
+            Assert.Contains("[share] My Share: ", g.Do("call SocialShare.Share"));
+            Assert.Contains("Simple and fun number game", g.Log);
+            Assert.Contains("OpenURL https://play.google.com/", g.Do("call Rate.RateStar"));
+            Assert.Contains("OpenURL http://studio.example", g.Do("call MoreGame.MoreGameLink"));
+        }
+    }
+
+    [Fact]
+    public void Job17_AnalyticsEvents()
+    {
+        using (Game g = new Game())
+        {
+            Assert.Contains("[analytics] init ", g.Log);
+            g.Do("call Main.RightToChooseMode", "call Main.RightToChooseMode");
+            string log = g.Do("call Main.SkipPlayingScene");
+            Assert.Contains("[analytics] event xx-EntryMode 03\n", log);
+            Assert.Contains("[analytics] event xx-EntryTimes_Mode03 1\n", log);
+            Assert.Contains("[analytics] event PlayTimes_AddThree MainStart\n", log);
+            Assert.Contains("[analytics] closed", log);
+        }
+    }
+
+    [Fact]
+    public void Job20_StringDecryptorDecodesNothing()
+    {
+        using (Game g = new Game())
+        {
+            Assert.StartsWith("error: NotSupportedException", g.P.Execute("call StringDecryptor.DecryptString \"1,2,3\" true"));
+            Assert.StartsWith("error: OverflowException", g.P.Execute("call StringDecryptor.DecryptString \"1,300\" true"));
+            Assert.StartsWith("error: FormatException", g.P.Execute("call StringDecryptor.DecryptString \"1,a\" false"));
+        }
+    }
+
+    [Fact]
+    public void PaidPurchase_RemovesAds_UntilTheResetToggle()
+    {
+        Game g = new Game();
+        string product = Regex.Match(g.Do("call IAP.RemoveAds"), @"purchase (\S+):").Groups[1].Value;
+        try
+        {
+            Billing.SetPaid(product);
+            Assert.Contains("[ads] ads removed", g.Do("call IAP.RemoveAds"));
+            string s = g.Show();
+            Assert.DoesNotContain("RemoveAdBtn", s);
+            Assert.DoesNotContain("LoadingOverlay", s);
+            Assert.Contains("banner skipped: ads removed", g.Do("call MoreGame.ShowBanner"));
+
+            g = g.Relaunch();
+            Assert.DoesNotContain("RemoveAdBtn", g.Show());
+            g.Do("wait 90", "call Main.SkipPlayingScene");
+            EndTests.PlayPlusOneToEnd(g);
+            Assert.DoesNotContain("AdBreak", g.Show());
+            Assert.DoesNotContain("[ads] inter shown", g.Log);
+
+            g.Do("call EndUIManager.PressHome");
+            Assert.Contains("[ads] banner shown", g.Do("call ResetAD.AdLogSwitch"));
+            Assert.Contains("RemoveAdBtn", g.Show());
+            Assert.Equal(0, PlayerPrefs.GetInt("ad_removed"));
+        }
+        finally
+        {
+            Billing.SetPaid(product, false);
+            g.Dispose();
+        }
+    }
+
+    [Fact]
+    public void LogToggle_FetchesTestAdConfig_WhenAdTestIsOn()
+    {
+        using (Game g = new Game("en", Server.With("configitem", t => t.Replace("\"AdTest\", \"conValue\": \"0\"", "\"AdTest\", \"conValue\": \"1\""))))
+        {
+            Assert.Contains("[ads] distribution lantara-test: 50", g.Do("call ResetAD.AdLogSwitch"));
+            string s = g.Show();
+            Assert.Contains("PopTipText: success", s);
+            Assert.Contains("BuildText: Build ", s);
+            Assert.Contains("lantara-test", File.ReadAllText(Path.Combine(g.Data, "playerprefs.json")));
+            g.Do("call ResetAD.AdLogSwitch");
+            Assert.DoesNotContain("BuildText", g.Show());
+        }
+    }
+
+    [Fact]
+    public void NoFill_NoReviveOfferNoInterstitialNoBanner()
+    {
+        using (Game g = new Game("en", null, true))
+        {
+            Assert.Contains("banner not shown: no fill", g.Do("call MoreGame.ShowBanner"));
+            Assert.Contains("video not shown LantaraVideo: no fill", g.Do("call Main.ShowVideoAdEnd"));
+            g.Do("wait 90", "call Main.SkipPlayingScene");
+            string log = EndTests.PlayPlusOneToEnd(g);
+            Assert.DoesNotContain("RevivalPanel", log);
+            Assert.Contains("[ads] inter: no fill", log);
+            Assert.Contains("scene: End", g.Show());
+            Assert.DoesNotContain("AdBreak", g.Show());
+            Assert.Equal(1, PlayerPrefs.GetInt("Model1PlayCount"));
+        }
+    }
+}
