@@ -27,6 +27,9 @@ public static partial class Scenes
     {
         Engine.RegisterPrefab("Prefabs/chessPrefab", ChessAsset());
         Engine.RegisterPrefab("Prefabs/ChessTwo", ChessTwoAsset());
+        // The same prefabs in the asset bundles InitManager names (ChessBoardUtil.LoadPrefabFromBundle).
+        Engine.RegisterPrefab(AssetBundlePaths.GetAssetBundlePath(InitManager.chessABName) + "/" + InitManager.chessName, ChessAsset());
+        Engine.RegisterPrefab(AssetBundlePaths.GetAssetBundlePath(InitManager.particleABName) + "/" + InitManager.particleName, ChessTwoAsset());
     }
 
     // ---------------------------------------------------------------- prefabs

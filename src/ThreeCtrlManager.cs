@@ -190,14 +190,14 @@ public class ThreeCtrlManager : MonoBehaviour {
                     break;
                 case MoveDir.Left:
                     for (int j = 0; j < ThreeInitManager.Instance.ChessArray.GetLength(1); j++) {
-                        MoveNumber(true, false, j);
+                        MoveNumber(false, false, j);
                     }
                     break;
                 case MoveDir.Right:
                     // This loop uses GetLength(0) for a column index. That only works because the
                     // board is square.
                     for (int j = ThreeInitManager.Instance.ChessArray.GetLength(0) - 1; j > -1; j--) {
-                        MoveNumber(false, false, j);
+                        MoveNumber(true, false, j);
                     }
                     break;
             }

@@ -139,9 +139,9 @@ public class ModeTests
             Assert.StartsWith("3 6 2 ", b[0]);
             Assert.StartsWith(". . 2 ", b[1]);
             Assert.Equal("6", Text(g, "ScoreTxt"));
-            // The previewed tile came in on an empty cell.
-            Assert.Equal(5, string.Join(" ", b).Split(' ').Count(c => c != "."));
-            Assert.Contains(" " + next, " " + string.Join(" ", b).Replace("3 6 2", "").Replace(". . 2", ""));
+            // The previewed tile came in on one empty cell.
+            string[] cells = string.Join(" ", b).Split(' ');
+            Assert.Equal(new[] { next }, cells.Where((c, i) => c != "." && i != 0 && i != 1 && i != 2 && i != 7));
         }
     }
 
@@ -209,12 +209,15 @@ public class ModeTests
             s = g.Show();
             Assert.Contains("Music(crazybgm)", s);
             Assert.Contains("CrazyTimeTxt: 2", s);
+            // Decor sprites rise in the effects layer.
+            Assert.DoesNotContain("children 0", g.Do("info crazyParticle"));
 
-            g.Do("wait 27");
+            g.Do("wait 29.5");
             s = g.Show();
             Assert.DoesNotContain("CrazyTimePanel", s);
             Assert.Contains("Music(bgm)", s);
             Assert.Contains("Progress0=#ADBFC2", s);
+            Assert.Contains("children 0", g.Do("wait 5", "info crazyParticle"));
         }
     }
 
@@ -262,12 +265,15 @@ public class ModeTests
     {
         using (Game g = new Game())
         {
+            // Roles sit 1220 apart; the one settled in the middle is at x 0 (to a pixel).
+            Func<string, float> x = n => float.Parse(g.Do("info " + n).Split("local (")[1].Split(',')[0]);
             g.Do("uidrag RoleScroll -700", "wait 1");
-            Assert.Contains("local (0, 0, 0)", g.Do("info Role2"));
-            g.Do("uidrag RoleScroll 200", "wait 1");
-            Assert.Contains("local (0, 0, 0)", g.Do("info Role2"));
+            Assert.InRange(x("Role2"), -1, 1);
+            // A nudge under a seventh of the step snaps back.
+            g.Do("uidrag RoleScroll 5", "wait 1");
+            Assert.InRange(x("Role2"), -1, 1);
             g.Do("uidrag RoleScroll 700", "wait 1");
-            Assert.Contains("local (0, 0, 0)", g.Do("info Role1"));
+            Assert.InRange(x("Role1"), -1, 1);
         }
     }
 
@@ -288,21 +294,24 @@ public class ModeTests
     // ---- rules
 
     [Fact]
-    public void PlusOne_FailedTapCostsALife_ChainedMergeGivesOneBack()
+    public void PlusOne_FailedTapCostsALife_ChainedMergeGivesOneBackAndRoundGainIsCapped()
     {
-        // Two 5s wait above the 2-2-1 column, next to a third 5.
-        string board = "5 20 21 22 23/5 24 25 26 27/2 5 29 30 31/2 32 33 34 35/1 36 37 38 39";
+        // Two 7s wait above the 2-2-1 column, next to a third 7.
+        string board = "7 20 21 22 23/7 24 25 26 27/2 7 29 30 31/2 32 33 34 35/1 36 37 38 39";
         using (Game g = Start(1, board, "Model1Health", 5))
         {
             g.Do("tap 1,0");
             Assert.Equal("21", Board(g)[0].Split(' ')[1]);
             Assert.Equal(4, PlayerPrefs.GetInt("Model1Health"));
             Assert.Contains("Health3=#8CC74A  Health4=#ADBFC2", g.Show());
-            // The 2s merge, the 5s fall next to the third 5 and merge in turn.
+            // The 2s merge (6); the 7s fall next to the third 7 and merge in turn (21, of which
+            // the round counts at most 15), giving the life back.
             g.Do("tap 0,4", "wait 2");
+            Assert.StartsWith("8 ", Board(g)[3]);
+            Assert.Equal("27", Text(g, "ScoreTxt"));
+            Assert.Equal(21, PlayerPrefs.GetInt("CrazyTimeMode_1_RoundScore"));
             Assert.Equal(5, PlayerPrefs.GetInt("Model1Health"));
             Assert.Contains("Health4=#8CC74A", g.Show());
-            Assert.True(PlayerPrefs.GetInt("Model1Score") >= 6 + 15);
         }
     }
 
@@ -344,11 +353,15 @@ public class ModeTests
             g.Do(move, "wait 2");
             string[] before = Board(g);
             string score = Text(g, "ScoreTxt");
+            // The round's progress towards crazy time: the first colour lit.
+            string progress = string.Join(" ", System.Text.RegularExpressions.Regex.Matches(g.Show(), "Progress\\d=#\\w+"));
+            Assert.StartsWith("Progress0=#F29E78 Progress1=#ADBFC2", progress);
             Assert.NotEqual("0", score);
             g = g.Relaunch();
             g.Do("call Main.SkipPlayingScene", "wait 1");
             Assert.Equal(before, Board(g));
             Assert.Equal(score, Text(g, "ScoreTxt"));
+            Assert.Equal(progress, string.Join(" ", System.Text.RegularExpressions.Regex.Matches(g.Show(), "Progress\\d=#\\w+")));
             Assert.Equal(4, PlayerPrefs.GetInt("Model1Health"));
         }
         finally
@@ -373,6 +386,7 @@ public class ModeTests
         }
     }
 
+    // Tiles pack towards the side the finger moves to.
     [Fact]
     public void AddThree_SwipeLeftPacksTilesToTheLeft()
     {
@@ -426,7 +440,7 @@ public class ModeTests
     }
 
     [Fact]
-    public void Tools_RefreshDealsAgain_OnlyInItsModes_FreeToolsAfterTheTimer()
+    public void Tools_RefreshUsesACount_FreeToolsOfferAfterTheTimer()
     {
         using (Game g = Start(2, M2, "Model2FreashCount", 2, "VideoTimeAboutFreash", 0))
         {
@@ -448,12 +462,12 @@ public class ModeTests
     {
         using (Game g = Start(1, P1, "Model1Health", 5, "Model1PutoffCount", 2))
         {
-            g.Do("wait 9");
-            Assert.DoesNotContain("ShakeTipImg", g.Show());
+            g.Do("tap @0,-20", "wait 9");
+            Assert.StartsWith("ShakeTip inactive", g.Do("info ShakeTip"));
             g.Do("wait 2");
-            Assert.Contains("ShakeTipImg", g.Show());
-            g.Do("tap 1,1");
-            Assert.DoesNotContain("ShakeTipImg", g.Show());
+            Assert.StartsWith("ShakeTip active", g.Do("info ShakeTip"));
+            g.Do("tap @0,-20");
+            Assert.StartsWith("ShakeTip inactive", g.Do("info ShakeTip"));
         }
     }
 
@@ -466,9 +480,146 @@ public class ModeTests
             g.Do("call SevenUIManager.VideoRewardNewChess", "call SevenUIManager.VideoRewardNewChess");
             Assert.StartsWith("NewChessTwo active", g.Do("info NewChessTwo"));
             Assert.Contains("local (-0.8, 0, 0)", g.Do("info CubeA"));
-            g.Do("tap NewChessTwo", "wait 0.5");
-            Assert.DoesNotContain("local (-0.8, 0, 0)", g.Do("info CubeA"));
-            Assert.Equal("", g.Show());
+            // A tap turns the pair a quarter: the left half goes on top.
+            g.Do("tap NewChessTwo");
+            Assert.Contains("local (0, 0.8, 0)", g.Do("info CubeA"));
+            // Held far enough, it follows the finger (2 units above) onto two empty cells.
+            g.Do("drag NewChessTwo @0.02,-2.64 @0.02,-2.64 @0.02,-2.64", "wait 1");
+            string[] b = Board(g);
+            Assert.Equal(". . 1 . .", b[1]);
+            Assert.Equal(". . 2 . .", b[2]);
+        }
+    }
+
+    [Fact]
+    public void MergeSeven_ThreeSevensClearTheirSurroundingsForTheirSum()
+    {
+        using (Game g = Start(4, "7 7 . 5 4/3 2 1 6 ./. . . . ./. . . . ./. . . . ."))
+        {
+            // The new-block video until a single 7 is dealt (blocks go up to the board's largest).
+            for (int i = 0; i < 20 && !g.Do("info NewChessOne").Contains("active pos (0, -6.45, 0) local (0, 0, 0) scale (1, 1, 1) children 1 sprite y #FFFFFF label '7'"); i++)
+            {
+                g.Do("call SevenUIManager.VideoRewardNewChess");
+            }
+            g.Do("drag NewChessOne @0.02,-0.03");
+            Assert.Contains("GoodImg[clear]", g.Show());
+            g.Do("wait 1");
+            // 7 x 3 plus the cleared 5, 2, 1 and 6 around the merge.
+            Assert.Equal(new[] { ". . . . 4", "3 . . . .", ". . . . .", ". . . . .", ". . . . ." }, Board(g));
+            Assert.Equal("35", Text(g, "ScoreTxt"));
+        }
+    }
+
+    // The round is one point short of the mode's target (rates 1): the first move starts crazy
+    // time, the second scores double.
+    [Theory]
+    [InlineData(2, "4 4 8 2 8/2 8 16 32 64/1 2 1 2 1/64 32 16 8 4/4 8 2 1 2", "drag 0,0 1,0", "drag 1,0 2,0", 3799, "40")]
+    [InlineData(3, ". 3 . . ./. . . . ./. 3 . . ./. 6 . . ./. . . . .", "drag @0,-2 @0,38", "drag @0,-2 @0,38", 1499, "30")]
+    [InlineData(5, T10, "drag 0,0 1,0 2,0", "drag 0,2 1,2 1,3 2,3 3,3 4,3", 1099, "30")]
+    [InlineData(6, "4 4 4 2 8/2 8 16 32 64/8 2 8 2 8/64 32 16 8 4/4 8 2 16 16", "drag 0,0 1,0 2,0", "drag 3,4 4,4", 1299, "72")]
+    public void CrazyTime_DoublesTheScoreOfEachMode(int mode, string board, string first, string second, int round, string score)
+    {
+        using (Game g = Start(mode, board, "CrazyTimeMode_" + mode + "_RoundScore", round))
+        {
+            g.Do(first, "wait 1");
+            Assert.Contains("CrazyTimePanel", g.Show());
+            g.Do(second, "wait 1");
+            Assert.Equal(score, Text(g, "ScoreTxt"));
+        }
+    }
+
+    [Theory]
+    [InlineData(2, M2, "Model2PutoffCount", "2,1", 1, "2 8 1 32 64")]
+    [InlineData(3, "1 3 2 . ./. . 2 . ./. 3 . . ./2 . . . ./1 1 . . .", "Model3PutoffCount", "1,0", 0, "1 . 2 . .")]
+    [InlineData(4, "1 1 3 4 5/. . . . ./. . . . ./. . . . ./2 2 . . .", "ModeSevenSccior", "2,0", 0, "1 1 . 4 5")]
+    [InlineData(5, T10, "ModeTenSccior", "2,1", 1, "5 6 4 8 9")]
+    [InlineData(6, N2, "ModeTwonSccior", "2,1", 1, "2 8 4 32 64")]
+    public void Scissors_RemoveTheTappedTileAndCountDown(int mode, string board, string countKey, string cell, int row, string after)
+    {
+        using (Game g = Start(mode, board, countKey, 2))
+        {
+            Assert.DoesNotContain("ScciorBtn(off)", g.Show());
+            g.Do("call CommonUIManager.PressScciorBtn", "tap " + cell, "wait 1");
+            Assert.Equal(after, Board(g)[row]);
+            Assert.Equal("2", Text(g, "TotalScciorTxt"));
+            Assert.Equal(1, PlayerPrefs.GetInt(countKey));
+        }
+    }
+
+    [Fact]
+    public void MatchTwo_BigMergeShowsItsPraiseTier()
+    {
+        using (Game g = Start(2, "512 512 1 2 8/2 8 16 32 64/1 2 1 2 1/64 32 16 8 4/4 8 2 1 2"))
+        {
+            // 1024 to 2047 is the second tier.
+            g.Do("drag 0,0 1,0");
+            Assert.Contains("GoodImg[cool]", g.Show());
+            Assert.Equal("1024", Text(g, "ScoreTxt"));
+        }
+    }
+
+    [Fact]
+    public void PlusOne_ReviveOfferCountsDownThenTheGameEnds()
+    {
+        using (Game g = Start(1, P1, "Model1Health", 1))
+        {
+            g.Do("tap 1,1", "wait 2");
+            Assert.Equal("3", Text(g, "RevivalTimeTxt"));
+            Assert.DoesNotContain("RestartBtn", g.Show());
+            g.Do("wait 6");
+            Assert.Equal("End", Engine.ActiveScene);
+        }
+    }
+
+    [Fact]
+    public void AddThree_ToolsStayOffBelowSixTiles()
+    {
+        string five = ". 3 2 . ./. . 2 . ./. 3 . . ./2 . . . ./. . . . .";
+        using (Game g = Start(3, five, "Model3PutoffCount", 2, "Model3FreashCount", 2))
+        {
+            Assert.Contains("ScciorBtn(off)  FreashBtn(off)", g.Show());
+            g.Do("call CommonUIManager.PressScciorBtn", "tap 1,0", "wait 1");
+            Assert.Equal(five.Split('/'), Board(g));
+        }
+    }
+
+    [Fact]
+    public void MergeSeven_NoVideo_TipRisesAndFades()
+    {
+        using (Game g = new Game(noFill: true))
+        {
+            Save(g, "panel7.json", S7.Split('/'), "ModeSevenInit", 1);
+            Play(g, 4);
+            g.Do("call SevenUIManager.VideoRewardNewChess");
+            Assert.Equal("No resources", Text(g, "PopTipTxt"));
+            Assert.Matches("text 'No resources' size \\d+ color #FFFFFF[0-9A-F]{2}", g.Do("info PopTipTxt"));
+            g.Do("wait 2");
+            Assert.Null(Text(g, "PopTipTxt"));
+        }
+    }
+
+    [Fact]
+    public void AddThree_EachTileMergesOncePerSwipe()
+    {
+        using (Game g = Start(3, "3 6 . . ./3 6 . . ./3 6 . . ./. 6 . . ./. . . . ."))
+        {
+            g.Do("drag @0,-2 @0,38", "wait 1");
+            string[] b = Board(g);
+            Assert.StartsWith("6 12 ", b[0]);
+            Assert.StartsWith("3 12 ", b[1]);
+            Assert.Equal("30", Text(g, "ScoreTxt"));
+        }
+    }
+
+    [Fact]
+    public void MakeTen_ChainStopsBeforePassingTen()
+    {
+        using (Game g = Start(5, T10))
+        {
+            // 3 + 3 + 6 would pass ten: the 6 is not taken and 3 + 3 + 4 still makes ten.
+            g.Do("drag 0,0 1,0 1,1 2,0", "wait 1");
+            Assert.Equal("10", Text(g, "ScoreTxt"));
+            Assert.Equal("6", Board(g)[1].Split(' ')[1]);
         }
     }
 }

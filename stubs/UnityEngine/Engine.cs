@@ -106,6 +106,12 @@ namespace UnityStandIn
             return prefabs.TryGetValue(path, out GameObject go) && go != null ? go : null;
         }
 
+        // An asset bundle here is the folder its prefabs are registered under.
+        internal static bool HasBundle(string folder)
+        {
+            return prefabs.Keys.Any(k => k.StartsWith(folder + "/"));
+        }
+
         // Destroys everything but the registered prefabs, without messages, and starts the clock anew.
         public static void Reset(string dataDir)
         {

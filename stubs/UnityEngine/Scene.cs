@@ -220,7 +220,7 @@ namespace UnityEngine
 
         public static AssetBundle LoadFromFile(string path)
         {
-            return Directory.Exists(path) ? new AssetBundle { folder = path } : null;
+            return Directory.Exists(path) || Engine.HasBundle(path) ? new AssetBundle { folder = path } : null;
         }
 
         public T LoadAsset<T>(string name) where T : Object
