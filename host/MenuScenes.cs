@@ -76,7 +76,7 @@ public static partial class Scenes
             main.Image[i].color = i == 0 ? IconOn : IconOff;
         }
 
-        string[] ch = { "疯狂合数", "模式", "最佳分数", "最大数字", "游戏局数" };
+        string[] ch = { "数字合成", "模式", "最佳分数", "最大数字", "游戏局数" };
         string[] en = { "Number Merge", "Mode", "Best Score", "Max Number", "Games Played" };
         main.CH_Array = LanguageSet("Ch", canvas, ch);
         main.EN_Array = LanguageSet("En", canvas, en);

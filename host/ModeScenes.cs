@@ -186,7 +186,6 @@ public static partial class Scenes
         ui.TotalScciorTxt = UiText("TotalScciorTxt", controls, "0", new Vector3(-250f, -780f, 0f));
         ui.FreashBtn = UiButton("FreashBtn", controls, null, new Vector3(0f, -820f, 0f));
         ui.TotalFreashTxt = UiText("TotalFreashTxt", controls, "0", new Vector3(50f, -780f, 0f));
-        ui.TotalNextOneTxt = UiText("TotalNextOneTxt", controls, "0", new Vector3(350f, -780f, 0f));
         ui.FreeTimeTxt = UiText("FreeTimeTxt", controls, "00:00", new Vector3(-400f, -900f, 0f));
         ui.ShakeTip = Hidden(Ui("ShakeTip", controls, new Vector3(-150f, -700f, 0f)));
         UiImage("ShakeTipImg", ui.ShakeTip.transform);
@@ -346,6 +345,7 @@ public static partial class Scenes
         Transform canvas = ModeCommonUi(ui);
 
         UiButton("NextOneBtn", ui.GameControls.transform, null, new Vector3(300f, -820f, 0f));
+        ui.TotalNextOneTxt = UiText("TotalNextOneTxt", ui.GameControls.transform, "0", new Vector3(350f, -780f, 0f));
         Image rotate = UiImage("Rotate", canvas, null, new Vector3(0f, -600f, 0f));
 
         // The tray: slot 0 a single block, slot 1 a pair (left/right at -0.8 / 0.8), both shown by

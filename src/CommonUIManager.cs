@@ -70,11 +70,10 @@ public class CommonUIManager : MonoBehaviour
     private const float ShakeTipSeconds = 10f;
     // Free tools come back this many seconds after they were last taken.
     private const int FreeToolSeconds = 300;
-    private const string FreeToolTimeKey = "VideoTimeAboutFreash";
 
-    // Per-mode tool counts, indexed by (int)GameProgress.Mode; None has no tools.
-    private static readonly string[] ScissorKeys = { null, "Model1PutoffCount", "Model2PutoffCount", "Model3PutoffCount", "ModeSevenSccior", "ModeTenSccior", "ModeTwonSccior", null };
-    private static readonly string[] RefreshKeys = { null, "Model1FreashCount", "Model2FreashCount", "Model3FreashCount", "ModeSevenFreash", "ModeTenFreash", "ModeTwonFreash", null };
+    // Per-mode tool counts, indexed by (int)GameProgress.Mode (1 to 6).
+    private static readonly string[] ScissorKeys = { null, "Model1PutoffCount", "Model2PutoffCount", "Model3PutoffCount", "ModeSevenSccior", "ModeTenSccior", "ModeTwonSccior" };
+    private static readonly string[] RefreshKeys = { null, "Model1FreashCount", "Model2FreashCount", "Model3FreashCount", "ModeSevenFreash", "ModeTenFreash", "ModeTwonFreash" };
 
     // Progress segment colours (the palette of TextFontScaler.SetImageColorsByState).
     private static readonly Color EmptyColor = new Color(0.68f, 0.75f, 0.76f, 1f);
@@ -157,11 +156,6 @@ public class CommonUIManager : MonoBehaviour
         GameProgress progress = GameProgress.GetInstance();
         bool crazy = progress.CrazyTimeElapsed > 0f;
         float value = crazy ? progress.GetCrazyTimeProgress() : progress.GetRoundProgress(progress.CurrentMode);
-        // A target of 0 gives NaN, shown as empty.
-        if (!(value > 0f))
-        {
-            value = 0f;
-        }
         // A segment lights as soon as its share is begun.
         int lit = (int)System.Math.Ceiling(value * ProgressImgs.Length - 0.001f);
         for (int i = 0; i < ProgressImgs.Length; i++)
@@ -196,7 +190,7 @@ public class CommonUIManager : MonoBehaviour
     {
         GameProgress progress = GameProgress.GetInstance();
         GameProgress.Mode mode = progress.CurrentMode;
-        if (progress.CrazyTimeElapsed > 0f || mode == GameProgress.Mode.None || gameEnded)
+        if (progress.CrazyTimeElapsed > 0f || gameEnded)
         {
             return;
         }
@@ -215,10 +209,7 @@ public class CommonUIManager : MonoBehaviour
         {
             MusicManager.Instance.PlayWithFadeIn(1, true, 0.5f, 0.5f);
         }
-        if (SuccessEffect.instance != null)
-        {
-            SuccessEffect.instance.PlayEffect();
-        }
+        SuccessEffect.instance.PlayEffect();
         UpdateProgressColors();
     }
 
@@ -282,7 +273,7 @@ public class CommonUIManager : MonoBehaviour
     {
         GameProgress progress = GameProgress.GetInstance();
         GameProgress.Mode mode = progress.CurrentMode;
-        if (mode == GameProgress.Mode.None || gameEnded || !CtrlManager.activeInHierarchy)
+        if (gameEnded || !CtrlManager.activeInHierarchy)
         {
             return;
         }
@@ -297,22 +288,19 @@ public class CommonUIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Free tools come back FreeToolSeconds after they were last taken (FreeToolTimeKey, seconds
-    /// since 2018): until then the time left shows, then the offer.
+    /// Free tools come back FreeToolSeconds after they were last taken (VideoTimeAboutFreash,
+    /// seconds since 2018): until then the time left shows, then the offer.
     /// </summary>
     public void UpdateFreePanelTimer()
     {
         int now = TextFontScaler.GetSecondsSince2018();
-        if (!PlayerPrefs.HasKey(FreeToolTimeKey))
+        if (!PlayerPrefs.HasKey(GameProgress.VideoTimeAboutFreash))
         {
-            PlayerPrefs.SetInt(FreeToolTimeKey, now);
+            PlayerPrefs.SetInt(GameProgress.VideoTimeAboutFreash, now);
         }
-        int left = FreeToolSeconds - (now - PlayerPrefs.GetInt(FreeToolTimeKey));
+        int left = FreeToolSeconds - (now - PlayerPrefs.GetInt(GameProgress.VideoTimeAboutFreash));
         bool ready = left <= 0;
-        if (FreePanel.activeSelf != ready)
-        {
-            FreePanel.SetActive(ready);
-        }
+        FreePanel.SetActive(ready);
         FreeTimeTxt.text = ready ? "" : string.Format("{0:00}:{1:00}", left / 60, left % 60);
     }
 
@@ -322,10 +310,6 @@ public class CommonUIManager : MonoBehaviour
     public void PressFreeTools()
     {
         BtnMusicManager.Instance.PlayClickSound();
-        if (!FreePanel.activeSelf)
-        {
-            return;
-        }
         if (!VideoAD.instance.VideoReady())
         {
             ShowPopUp("No resources", "暂无广告资源");
@@ -342,7 +326,7 @@ public class CommonUIManager : MonoBehaviour
         GameProgress.ReportWatchVideo("GetRefresh_Free");
         PlayerPrefs.SetInt("TotalPut", PlayerPrefs.GetInt("TotalPut") + 1);
         PlayerPrefs.SetInt("TotalFreash", PlayerPrefs.GetInt("TotalFreash") + 1);
-        PlayerPrefs.SetInt(FreeToolTimeKey, TextFontScaler.GetSecondsSince2018());
+        PlayerPrefs.SetInt(GameProgress.VideoTimeAboutFreash, TextFontScaler.GetSecondsSince2018());
         RefreshToolButtons(ToolCount(ScissorKeys), ToolCount(RefreshKeys));
         UpdateFreePanelTimer();
     }
@@ -430,9 +414,6 @@ public class CommonUIManager : MonoBehaviour
         PlayerPrefs.SetInt(savePanelKey, 0);
         PlayerPrefs.SetInt(playCountKey, PlayerPrefs.GetInt(playCountKey) + 1);
         PlayerPrefs.SetInt(totalCountKey, PlayerPrefs.GetInt(totalCountKey) + 1);
-        // A revive used in the abandoned PlusOne game must not use up the next game's.
-        PlayerPrefs.SetInt("RealEnd", 0);
-        GameProgress.GetInstance().CrazyTimeElapsed = 0f;
         SceneManager.LoadScene(SceneManager.GetActiveScene().name);
     }
 
@@ -500,8 +481,8 @@ public class CommonUIManager : MonoBehaviour
     /// </summary>
     public void ApplyScissorUse(string countKey)
     {
-        PlayerPrefs.SetInt(countKey, System.Math.Max(0, PlayerPrefs.GetInt(countKey) - 1));
-        PlayerPrefs.SetInt("TotalPut", System.Math.Max(0, PlayerPrefs.GetInt("TotalPut") - 1));
+        PlayerPrefs.SetInt(countKey, PlayerPrefs.GetInt(countKey) - 1);
+        PlayerPrefs.SetInt("TotalPut", PlayerPrefs.GetInt("TotalPut") - 1);
         GameProgress.ReportUseProp("Scissors_" + GameProgress.GetInstance().CurrentMode);
         SelectScissors(false);
         RefreshToolButtons(PlayerPrefs.GetInt(countKey), ToolCount(RefreshKeys));
@@ -553,10 +534,7 @@ public class CommonUIManager : MonoBehaviour
         PlayerPrefs.SetInt(bestKey, best);
         ReportScore(best, leaderboardId);
         SelectScissors(false);
-        if (progress.CurrentMode != GameProgress.Mode.None)
-        {
-            progress.ReportTimer(progress.CurrentMode, (int)progress.StatTimer, true);
-        }
+        progress.ReportTimer(progress.CurrentMode, (int)progress.StatTimer, true);
     }
 
     /// <summary>
@@ -645,8 +623,8 @@ public class CommonUIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The pooled particle child is switched off once its system has stopped (Particle does the
-    /// same and returns the pooled object; whichever comes first).
+    /// The pooled particle child is switched off once its system has stopped. The pooled object's
+    /// Particle script does the same and returns it to the pool; whichever comes first.
     /// </summary>
     public void ParticleAutoDistroy(GameObject particle)
     {
@@ -660,20 +638,7 @@ public class CommonUIManager : MonoBehaviour
         {
             yield return null;
         }
-        if (!particle.activeSelf)
-        {
-            yield break;
-        }
         particle.SetActive(false);
-        Transform pooled = particle.transform.parent;
-        for (int i = 0; i < pooled.childCount; i++)
-        {
-            if (pooled.GetChild(i).gameObject.activeSelf)
-            {
-                yield break;
-            }
-        }
-        pooled.gameObject.SetActive(false);
     }
 
     /// <summary>
@@ -684,7 +649,8 @@ public class CommonUIManager : MonoBehaviour
     {
         string key = keys[(int)GameProgress.GetInstance().CurrentMode];
         GameObject[,] board = CurrentBoard();
-        if (key == null || board == null || board[0, 0] == null || !CtrlManager.GetComponent<BoxCollider2D>().enabled)
+        // Not before the board is built (tutorial) nor while a move runs.
+        if (board[0, 0] == null || !CtrlManager.GetComponent<BoxCollider2D>().enabled)
         {
             return false;
         }
@@ -697,7 +663,7 @@ public class CommonUIManager : MonoBehaviour
         GameProgress progress = GameProgress.GetInstance();
         progress.CurrentTool = on ? GameProgress.ToolSelect.Sccior : GameProgress.ToolSelect.None;
         ScciorCamera.GetComponent<Camera>().enabled = on;
-        if (progress.CurrentMode != GameProgress.Mode.MergeSeven || SevenCtrlManager.Instance == null)
+        if (progress.CurrentMode != GameProgress.Mode.MergeSeven)
         {
             return;
         }
@@ -716,29 +682,21 @@ public class CommonUIManager : MonoBehaviour
 
     private GameObject[,] CurrentBoard()
     {
-        CommonInitManager init = null;
         switch (GameProgress.GetInstance().CurrentMode)
         {
             case GameProgress.Mode.PlusOne:
-                init = OneInitManager.Instance;
-                break;
+                return OneInitManager.Instance.ChessArray;
             case GameProgress.Mode.MatchTwo:
-                init = TwoInitManager.Instance;
-                break;
+                return TwoInitManager.Instance.ChessArray;
             case GameProgress.Mode.AddThree:
-                init = ThreeInitManager.Instance;
-                break;
+                return ThreeInitManager.Instance.ChessArray;
             case GameProgress.Mode.MergeSeven:
-                init = SevenInitManager.Instance;
-                break;
+                return SevenInitManager.Instance.ChessArray;
             case GameProgress.Mode.MakeTen:
-                init = TenInitManager.Instance;
-                break;
-            case GameProgress.Mode.TwoN:
-                init = TwoNInitManager.Instance;
-                break;
+                return TenInitManager.Instance.ChessArray;
+            default: // TwoN
+                return TwoNInitManager.Instance.ChessArray;
         }
-        return init == null ? null : init.ChessArray;
     }
 
     // Only these modes have a refresh in their code.
@@ -750,8 +708,7 @@ public class CommonUIManager : MonoBehaviour
 
     private static int ToolCount(string[] keys)
     {
-        string key = keys[(int)GameProgress.GetInstance().CurrentMode];
-        return key == null ? 0 : PlayerPrefs.GetInt(key);
+        return PlayerPrefs.GetInt(keys[(int)GameProgress.GetInstance().CurrentMode]);
     }
 
     private static void ReportScore(int best, string leaderboardId)

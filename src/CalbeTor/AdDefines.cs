@@ -6,13 +6,11 @@ namespace CalbeTor
     }
 
     /// <summary>
-    /// The ad kind reported by TrackEvent.TrackVideoShow/TrackInterShow.
+    /// The ad network that TrackEvent.TrackVideoShow/TrackInterShow report as "ad_name". Nothing
+    /// calls them, so no network is named here.
     /// </summary>
     public enum AdType
     {
-        Banner,
-        Inter,
-        Video,
     }
 
     /// <summary>

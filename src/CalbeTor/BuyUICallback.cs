@@ -36,16 +36,13 @@ namespace CalbeTor
         }
 
         /// <summary>
-        /// A tip already on screen only changes its text, so its rise and fade are not restarted
-        /// from a mid-rise position.
+        /// A tip already on screen only changes its text (SetActive on an active object runs no
+        /// OnEnable, so its rise and fade go on).
         /// </summary>
         public void PopTip(string tip)
         {
             popTipText.text = tip;
-            if (!popTip.activeInHierarchy)
-            {
-                popTip.SetActive(true);
-            }
+            popTip.SetActive(true);
         }
     }
 }

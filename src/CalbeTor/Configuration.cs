@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace CalbeTor
 {
     /// <summary>
@@ -62,10 +60,7 @@ namespace CalbeTor
         /// </summary>
         public void PlayButtonClicked()
         {
-            if (BtnMusicManager.Instance != null)
-            {
-                BtnMusicManager.Instance.PlayClickSound();
-            }
+            BtnMusicManager.Instance.PlayClickSound();
         }
     }
 }

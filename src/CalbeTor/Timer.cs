@@ -24,7 +24,7 @@ namespace CalbeTor
         CompleteEvent onComplete;
         UpdateEvent onUpdate;
 
-        public static Timer createTimer(string name = "Timer")
+        public static Timer createTimer(string name)
         {
             GameObject obj = new GameObject(name);
             return obj.AddComponent<Timer>();

@@ -41,8 +41,7 @@ namespace DG.Tweening
         internal Ease? ease;                 // null: DOTween's default ease (OutQuad)
         internal bool autoKill = true;
         internal bool active = true;         // false once killed
-        internal bool isPlaying = true;      // tweens play on creation; false once complete
-        internal bool isComplete;
+        internal bool isComplete;            // tweens play from creation until complete
         internal bool started;
         internal bool inSequence;
         internal float elapsed;              // total time, delay included
@@ -103,21 +102,11 @@ namespace DG.Tweening
                 p = 0f;
                 complete = true;
             }
-            else if (loops < 0)
-            {
-                loop = (int)(t / duration);
-                p = t - loop * duration;
-            }
-            else if (t >= duration * loops - Epsilon)
-            {
-                loop = loops - 1;
-                p = duration;
-                complete = true;
-            }
             else
             {
-                loop = (int)(t / duration);
-                p = t - loop * duration;
+                complete = loops >= 0 && t >= duration * loops - Epsilon;
+                loop = complete ? loops - 1 : (int)(t / duration);
+                p = complete ? duration : t - loop * duration;
             }
             if (!Safe(() => Render(loop, p)))
             {
@@ -146,7 +135,6 @@ namespace DG.Tweening
         void Finish()
         {
             isComplete = true;
-            isPlaying = false;
             Fire(onComplete);
             if (autoKill && !inSequence)
             {
@@ -381,7 +369,7 @@ namespace DG.Tweening
             Tween[] snapshot = tweens.ToArray();
             foreach (Tween t in snapshot)
             {
-                if (t.active && !t.inSequence && t.isPlaying && t.bornFrame < Engine.Frame)
+                if (t.active && !t.inSequence && !t.isComplete && t.bornFrame < Engine.Frame)
                 {
                     t.Update(dt);
                 }
@@ -396,11 +384,7 @@ namespace DG.Tweening
                 t.Complete();
             }
             t.active = false;
-            Sequence s = t as Sequence;
-            if (s != null)
-            {
-                s.KillChildren();
-            }
+            (t as Sequence)?.KillChildren();
         }
 
         static void KillAll()
@@ -432,7 +416,7 @@ namespace DG.Tweening
         {
             foreach (Tween t in TweenManager.Live())
             {
-                if (t.isPlaying && Matches(t, targetOrId))
+                if (!t.isComplete && Matches(t, targetOrId))
                 {
                     return true;
                 }
@@ -440,14 +424,14 @@ namespace DG.Tweening
             return false;
         }
 
-        public static int Kill(object targetOrId, bool complete = false)
+        public static int Kill(object targetOrId)
         {
             int count = 0;
             foreach (Tween t in new List<Tween>(TweenManager.Live()))
             {
                 if (t.active && Matches(t, targetOrId))
                 {
-                    TweenManager.Kill(t, complete);
+                    TweenManager.Kill(t, false);
                     count++;
                 }
             }
@@ -480,7 +464,7 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween
+        public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
         {
             if (t != null && !t.started)
             {
@@ -490,7 +474,7 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T SetAutoKill<T>(this T t, bool autoKill = true) where T : Tween
+        public static T SetAutoKill<T>(this T t, bool autoKill) where T : Tween
         {
             if (t != null)
             {
@@ -550,18 +534,12 @@ namespace DG.Tweening
     {
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
         {
-            Vector3 from = Vector3.zero;
-            return TweenManager.Add(new Tweener(target, duration,
-                () => from = target.localScale,
-                k => target.localScale = Lerp(from, endValue, k)));
+            return To(target, () => target.localScale, v => target.localScale = v, endValue, duration);
         }
 
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
         {
-            Vector3 from = Vector3.zero;
-            return TweenManager.Add(new Tweener(target, duration,
-                () => from = target.position,
-                k => target.position = Lerp(from, endValue, k)));
+            return To(target, () => target.position, v => target.position = v, endValue, duration);
         }
 
         public static Tweener DOMoveY(this Transform target, float endValue, float duration)
@@ -578,10 +556,7 @@ namespace DG.Tweening
 
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
         {
-            Vector3 from = Vector3.zero;
-            return TweenManager.Add(new Tweener(target, duration,
-                () => from = target.localPosition,
-                k => target.localPosition = Lerp(from, endValue, k)));
+            return To(target, () => target.localPosition, v => target.localPosition = v, endValue, duration);
         }
 
         public static Tweener DOFade(this Image target, float endValue, float duration)
@@ -608,9 +583,13 @@ namespace DG.Tweening
                     from.a + (endValue.a - from.a) * k)));
         }
 
-        static Vector3 Lerp(Vector3 a, Vector3 b, float k)
+        // A Vector3 tween from the value at start to endValue.
+        static Tweener To(Transform target, Func<Vector3> get, Action<Vector3> set, Vector3 endValue, float duration)
         {
-            return new Vector3(a.x + (b.x - a.x) * k, a.y + (b.y - a.y) * k, a.z + (b.z - a.z) * k);
+            Vector3 from = Vector3.zero;
+            return TweenManager.Add(new Tweener(target, duration,
+                () => from = get(),
+                k => set(new Vector3(from.x + (endValue.x - from.x) * k, from.y + (endValue.y - from.y) * k, from.z + (endValue.z - from.z) * k))));
         }
     }
 }

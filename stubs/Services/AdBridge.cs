@@ -5,18 +5,7 @@ namespace CalbeTor
 {
     public class AdBridge
     {
-        static AdBridge _instance;
-        public static AdBridge instance
-        {
-            get
-            {
-                if (_instance == null)
-                {
-                    _instance = new AdBridge();
-                }
-                return _instance;
-            }
-        }
+        public static AdBridge instance { get; } = new AdBridge();
 
         /// <summary>
         /// Lets the ad network show ads again after the game's first screens.

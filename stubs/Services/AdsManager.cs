@@ -9,18 +9,7 @@ namespace CalbeTor
     {
         const string AD_REMOVED_KEY = "ad_removed";
 
-        static AdsManager _instance;
-        public static AdsManager instance
-        {
-            get
-            {
-                if (_instance == null)
-                {
-                    _instance = new AdsManager();
-                }
-                return _instance;
-            }
-        }
+        public static AdsManager instance { get; } = new AdsManager();
 
         public bool ad_removed
         {

@@ -1,6 +1,7 @@
 // Stand-in for the store's billing service (no store here). It answers unpaid: a purchase fails
 // and a restore finds nothing. Only a test's own SetPaid call makes a product paid.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public static class Billing
@@ -23,7 +24,7 @@ public static class Billing
     public static string[] Restore()
     {
         Debug.Log("[billing] restore: " + paid.Count + " product(s)");
-        return new List<string>(paid).ToArray();
+        return paid.ToArray();
     }
 
     /// <summary>

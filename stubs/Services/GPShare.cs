@@ -5,18 +5,7 @@ namespace CalbeTor
 {
     public class GPShare
     {
-        static GPShare _instance;
-        public static GPShare instance
-        {
-            get
-            {
-                if (_instance == null)
-                {
-                    _instance = new GPShare();
-                }
-                return _instance;
-            }
-        }
+        public static GPShare instance { get; } = new GPShare();
 
         public void Share(string title, string text)
         {

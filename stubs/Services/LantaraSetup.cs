@@ -6,18 +6,7 @@ namespace CalbeTor
 {
     public class LantaraSetup
     {
-        static LantaraSetup _instance;
-        public static LantaraSetup instance
-        {
-            get
-            {
-                if (_instance == null)
-                {
-                    _instance = new LantaraSetup();
-                }
-                return _instance;
-            }
-        }
+        public static LantaraSetup instance { get; } = new LantaraSetup();
 
         public void TrackEvent(string eventName, string label)
         {

@@ -9,18 +9,7 @@ namespace CalbeTor
 {
     public class VideoAD
     {
-        static VideoAD _instance;
-        public static VideoAD instance
-        {
-            get
-            {
-                if (_instance == null)
-                {
-                    _instance = new VideoAD();
-                }
-                return _instance;
-            }
-        }
+        public static VideoAD instance { get; } = new VideoAD();
 
         Action rewardCallback;
         Action failCallback;

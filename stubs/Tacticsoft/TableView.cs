@@ -22,7 +22,7 @@ namespace Tacticsoft
             }
         }
 
-        public void ReloadData()
+        void ReloadData()
         {
             foreach (TableViewCell cell in m_rows)
             {

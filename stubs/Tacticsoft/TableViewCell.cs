@@ -6,13 +6,10 @@ namespace Tacticsoft
 {
     public class TableViewCell : MonoBehaviour
     {
-        [SerializeField] string m_reuseIdentifier;
-
-        // Unset, a cell is identified by its type name, so a prefab and its clones match.
-        public virtual string reuseIdentifier
+        // A cell is identified by its type name, so a prefab and its clones match.
+        public string reuseIdentifier
         {
-            get { return string.IsNullOrEmpty(m_reuseIdentifier) ? GetType().Name : m_reuseIdentifier; }
-            set { m_reuseIdentifier = value; }
+            get { return GetType().Name; }
         }
     }
 }

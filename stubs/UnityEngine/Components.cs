@@ -94,7 +94,7 @@ namespace UnityEngine
             get { return new MainModule(this); }
         }
 
-        public void Play()
+        internal void Play()
         {
             playStart = Engine.Clock;
         }

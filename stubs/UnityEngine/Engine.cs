@@ -40,15 +40,15 @@ namespace UnityStandIn
         static GameObject pressed;
         internal static string pendingScene;
 
-        public static event Action Resetting;
-        public static event Action<float> Tick;
+        internal static event Action Resetting;
+        internal static event Action<float> Tick;
 
-        public static float ParticleSeconds = 1f;
+        internal const float ParticleSeconds = 1f;
         // Every web request goes to this machine, never to the address written in the code.
         public static string ServerOverride { get; set; } = Environment.GetEnvironmentVariable("UNITY_STANDIN_SERVER") ?? "http://127.0.0.1:8765";
         public static SystemLanguage Language { get; set; } = SystemLanguage.English;
         public static string ActiveScene { get; private set; } = "";
-        public static int Frame { get; private set; }
+        internal static int Frame { get; private set; }
         internal static double Clock { get; private set; }
 
         public static string ResourcesRoot
@@ -679,9 +679,9 @@ namespace UnityStandIn
                 {
                     co.waitFor = () => other.done;
                 }
-                else if (y is AsyncOperation op)
+                else if (y is UnityEngine.Networking.UnityWebRequestAsyncOperation op)
                 {
-                    co.waitFor = () => op.isDone;
+                    co.waitFor = op.done;
                 }
                 else if (y is WWW www)
                 {
@@ -714,12 +714,16 @@ namespace UnityStandIn
         // ---- Web ----
 
         // Points a web address at ServerOverride (scheme, host and port); local files stay.
+        // Without a server stand-in the request fails: it never goes to the address in the code.
         internal static string Rewrite(string url)
         {
-            if (string.IsNullOrEmpty(ServerOverride) || !Uri.TryCreate(url, UriKind.Absolute, out Uri u)
-                || (u.Scheme != "http" && u.Scheme != "https"))
+            if (!Uri.TryCreate(url, UriKind.Absolute, out Uri u) || (u.Scheme != "http" && u.Scheme != "https"))
             {
                 return url;
+            }
+            if (string.IsNullOrEmpty(ServerOverride))
+            {
+                throw new InvalidOperationException("No server stand-in set (Engine.ServerOverride); request to " + url + " not sent");
             }
             Uri server = new Uri(ServerOverride);
             return new UriBuilder(u) { Scheme = server.Scheme, Host = server.Host, Port = server.Port }.Uri.AbsoluteUri;

@@ -83,7 +83,7 @@ namespace UnityEngine
 
         public static void DestroyObject(Object obj)
         {
-            Engine.QueueDestroy(obj);
+            Destroy(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)

@@ -78,10 +78,6 @@ namespace UnityEngine
             {
                 return Sprite.Create(new Texture2D(File.ReadAllBytes(file)), new Rect(), new Vector2());
             }
-            if (type == typeof(Texture2D))
-            {
-                return new Texture2D(File.ReadAllBytes(file));
-            }
             if (type == typeof(AudioClip))
             {
                 return new AudioClip { length = WavSeconds(File.ReadAllBytes(file)) };

@@ -91,6 +91,7 @@ namespace UnityEngine
     // Kept in playerprefs.json under the data folder, written on every change.
     public static class PlayerPrefs
     {
+        static readonly JsonSerializerOptions Indented = new JsonSerializerOptions { WriteIndented = true };
         static Dictionary<string, JsonElement> values = new Dictionary<string, JsonElement>();
         static string file;
 
@@ -112,7 +113,7 @@ namespace UnityEngine
         {
             if (file != null)
             {
-                File.WriteAllText(file, JsonSerializer.Serialize(values, new JsonSerializerOptions { WriteIndented = true }));
+                File.WriteAllText(file, JsonSerializer.Serialize(values, Indented));
             }
         }
 

@@ -22,8 +22,9 @@ namespace UnityEngine.UI
     {
         public bool interactable { get; set; } = true;
 
-        // Listeners added at run time are not copied by Instantiate, as in Unity.
-        public ButtonClickedEvent onClick { get; private set; } = new ButtonClickedEvent();
+        // Listeners added at run time are not copied by Instantiate, as in Unity. Nothing here
+        // clicks: the host's "call" runs a button's method directly.
+        public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
 
         public class ButtonClickedEvent
         {
@@ -33,14 +34,6 @@ namespace UnityEngine.UI
             {
                 listeners.Add(call);
             }
-
-            public void Invoke()
-            {
-                foreach (Action a in listeners.ToArray())
-                {
-                    a();
-                }
-            }
         }
     }
 }
@@ -49,8 +42,8 @@ namespace UnityEngine.EventSystems
 {
     public class PointerEventData
     {
-        public Vector2 position { get; set; }
-        public Vector2 pressPosition { get; set; }
+        public Vector2 position { get; internal set; }
+        public Vector2 pressPosition { get; internal set; }
     }
 
     public interface IPointerDownHandler

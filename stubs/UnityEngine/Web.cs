@@ -8,16 +8,6 @@ using UnityStandIn;
 
 namespace UnityEngine
 {
-    public class AsyncOperation
-    {
-        internal Func<bool> done;
-
-        public bool isDone
-        {
-            get { return done(); }
-        }
-    }
-
     // One request. It runs in the background; it is seen as done at the first poll in a frame
     // after the one that sent it (the poll waits for the answer), so runs are repeatable.
     internal sealed class WebCall
@@ -33,13 +23,14 @@ namespace UnityEngine
 
         internal WebCall(string url, string method)
         {
-            task = Run(Engine.Rewrite(url), method);
+            task = Run(url, method);
         }
 
         async Task<WebCall> Run(string url, string method)
         {
             try
             {
+                url = Engine.Rewrite(url);
                 Uri uri = new Uri(url, UriKind.RelativeOrAbsolute);
                 if (!uri.IsAbsoluteUri || uri.IsFile)
                 {
@@ -110,7 +101,7 @@ namespace UnityEngine.Networking
 {
     public class DownloadHandler
     {
-        public byte[] data { get; internal set; }
+        internal byte[] data;
 
         public string text
         {
@@ -118,8 +109,10 @@ namespace UnityEngine.Networking
         }
     }
 
-    public sealed class UnityWebRequestAsyncOperation : AsyncOperation
+    // What SendWebRequest returns for the coroutine to wait on.
+    public sealed class UnityWebRequestAsyncOperation
     {
+        internal Func<bool> done;
     }
 
     public sealed class UnityWebRequest
