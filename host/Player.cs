@@ -96,6 +96,11 @@ public class Player
                 case "send":
                     {
                         Need(a, 3);
+                        // Messages (OnPauseGame ...), not any private method of a script.
+                        if (!a[2].StartsWith("On"))
+                        {
+                            return "error: send takes a message name On...";
+                        }
                         int n = 0;
                         foreach (Component c in GameComps(Obj(a[1])))
                         {
@@ -210,17 +215,16 @@ public class Player
 
     static Type FindType(string name)
     {
-        foreach (Assembly asm in new[] { typeof(Main).Assembly, typeof(GameObject).Assembly })
+        // The game's own classes only: not the engine, and not the static service stand-ins (the
+        // billing stand-in answers unpaid; only a test's own call may set a product paid).
+        foreach (Type t in typeof(Main).Assembly.GetTypes())
         {
-            foreach (Type t in asm.GetTypes())
+            if ((t.Name == name || t.FullName == name) && !(t.IsAbstract && t.IsSealed))
             {
-                if (t.Name == name || t.FullName == name)
-                {
-                    return t;
-                }
+                return t;
             }
         }
-        throw new ArgumentException("no type " + name);
+        throw new ArgumentException("no game class " + name);
     }
 
     // The live component of type t: on an active object first.
