@@ -43,10 +43,10 @@ public static partial class Scenes
         // SDK and service objects of the menu.
         GameObject sdk = Obj("Sdk");
         Add<Statistics>(sdk);
-        Add<Leaderboard>(sdk);
-        Add<SocialShare>(sdk);
-        Add<MoreGame>(sdk);
-        Add<Rate>(sdk);
+        Leaderboard leaderboard = Add<Leaderboard>(sdk);
+        SocialShare share = Add<SocialShare>(sdk);
+        MoreGame moreGame = Add<MoreGame>(sdk);
+        Rate rate = Add<Rate>(sdk);
         Add<ZenConfigRequest>(sdk);
         Add<ZenAdRequest>(sdk);
         Add<ConfigDownload>(Obj("ConfigDownload"));
@@ -58,15 +58,23 @@ public static partial class Scenes
         main.ModeTxt = UiText("ModeTxt", canvas, "Plus One");
         main.LeftBtn = UiButton("LeftBtn", canvas, null, new Vector3(-400f, 300f, 0f));
         main.RightBtn = UiButton("RightBtn", canvas, null, new Vector3(400f, 300f, 0f));
+        main.LeftBtn.onClick.AddListener(main.LeftToChooseMode);
+        main.RightBtn.onClick.AddListener(main.RightToChooseMode);
         main.MaxScoreTxt = UiText("MaxScoreTxt", canvas, "0");
         main.MaxNumberTxt = UiText("MaxNumberTxt", canvas, "0");
         main.CompleteTxt = UiText("CompleteTxt", canvas, "0");
         Button play = UiButton("PlayBtn", canvas);
         main.PlayTxt = UiText("PlayTxt", play.transform, "Play");
-        UiButton("SettingBtn", canvas);
-        UiButton("LeaderboardBtn", canvas);
-        UiButton("ShareBtn", canvas);
-        UiButton("MoreGameBtn", canvas);
+        play.onClick.AddListener(main.SkipPlayingScene);
+        UiButton("SettingBtn", canvas).onClick.AddListener(main.SkipSettingScene);
+        UiButton("LeaderboardBtn", canvas).onClick.AddListener(leaderboard.ShowLeaderboard);
+        UiButton("AchievementBtn", canvas).onClick.AddListener(leaderboard.ShowAchievement);
+        UiButton("ShareBtn", canvas).onClick.AddListener(share.Share);
+        UiButton("RateBtn", canvas).onClick.AddListener(rate.RateStar);
+        UiButton("MoreGameLinkBtn", canvas).onClick.AddListener(moreGame.MoreGameLink);
+        UiButton("BannerBtn", canvas).onClick.AddListener(moreGame.ShowBanner);
+        UiButton("VideoBtn", canvas).onClick.AddListener(main.ShowVideoAdEnd);
+        UiButton("InterBtn", canvas).onClick.AddListener(main.ShowInterstitialAd);
 
         Transform icons = Ui("Icons", canvas).transform;
         main.Image = new Image[6];
@@ -86,17 +94,21 @@ public static partial class Scenes
         main.lantara = lantara;
         main.lantaraLogo = UiImage("Logo", lantara.transform);
 
-        // Remove ads: the Android group (with its button) and the store restore button.
+        // Remove ads: the Android group that IAP shows, with its remove and restore buttons (the
+        // store buttons IAP hides are not in this scene).
         GameObject removeAndroid = Hidden(UiImage("RemoveAdAndroid", canvas).gameObject);
         Button removeBtn = UiButton("RemoveAdBtn", removeAndroid.transform, "去广告");
-        Button restoreBtn = UiButton("RestoreBtn", canvas, "Restore");
+        Button restoreBtn = UiButton("RestoreBtn", removeAndroid.transform, "Restore");
         IAP iap = Add<IAP>(Ui("IAP", canvas));
         iap.removeADAndroid = removeAndroid;
-        iap.restoreButton = restoreBtn;
+        removeBtn.onClick.AddListener(iap.RemoveAds);
+        restoreBtn.onClick.AddListener(iap.Restore_IAP);
 
-        ResetAD reset = Add<ResetAD>(UiButton("ResetAD", canvas).gameObject);
+        Button resetBtn = UiButton("ResetAD", canvas);
+        ResetAD reset = Add<ResetAD>(resetBtn.gameObject);
         reset.removeADButton = removeBtn;
         reset.restoreButton = restoreBtn;
+        resetBtn.onClick.AddListener(reset.AdLogSwitch);
 
         BuildDate date = Add<BuildDate>(Ui("BuildDate", canvas));
         date.buildText = UiText("BuildText", canvas);
@@ -104,7 +116,8 @@ public static partial class Scenes
 
         BuildBuyUI(canvas);
         BuildRoles(canvas);
-        BuildMoreGames(canvas);
+        GameObject moreGames = BuildMoreGames(canvas);
+        UiButton("MoreGameBtn", canvas).onClick.AddListener(() => moreGames.SetActive(true));
 
         GameObject bg = Obj("Background", null, new Vector3(0f, 0f, 10f));
         Add<SpriteRenderer>(bg);
@@ -152,18 +165,19 @@ public static partial class Scenes
     }
 
     // The more-games panel: the table fed by MoreGameTableViewController, hidden until opened.
-    static void BuildMoreGames(Transform canvas)
+    static GameObject BuildMoreGames(Transform canvas)
     {
         GameObject panel = Ui("MoreGamePanel", canvas);
         panel.SetActive(false);
         UiText("MoreGameTitle", panel.transform, "More Games");
-        UiButton("WebsiteBtn", panel.transform);
-        UiButton("CloseBtn", panel.transform);
         TableView table = Add<TableView>(Ui("TableView", panel.transform));
         MoreGameTableViewController ctrl = Add<MoreGameTableViewController>(Ui("MoreGameController", panel.transform));
         ctrl.m_tableView = table;
         ctrl.m_cellPrefab = MoreGameCellPrefab();
         ctrl.moreGameUI = panel;
+        UiButton("WebsiteBtn", panel.transform).onClick.AddListener(ctrl.OpenWebsite);
+        UiButton("CloseBtn", panel.transform).onClick.AddListener(ctrl.CloseMoreGame);
+        return panel;
     }
 
     static MoreGameCell cellPrefab;
@@ -197,7 +211,8 @@ public static partial class Scenes
         UiText("SettingTitleEn", setting.Setting_EN.transform, "Settings");
         UiText("SoundLabelEn", setting.Setting_EN.transform, "Sound");
         setting.SoundBtn = UiButton("SoundBtn", canvas);
-        UiButton("ReturnBtn", canvas);
+        setting.SoundBtn.onClick.AddListener(setting.PressSoundBtn);
+        UiButton("ReturnBtn", canvas).onClick.AddListener(setting.ReturnMain);
     }
 
     static void BuildEnd()
@@ -219,7 +234,8 @@ public static partial class Scenes
         end.New = UiImage("New", canvas).gameObject;
         Button again = UiButton("AgainBtn", canvas);
         end.AgainTxt = UiText("AgainTxt", again.transform, "Again");
-        UiButton("HomeBtn", canvas);
+        again.onClick.AddListener(end.PressAgain);
+        UiButton("HomeBtn", canvas).onClick.AddListener(end.PressHome);
 
         // The rate prompt, shown over the end screen.
         end.CommentPanel = Ui("CommentPanel", canvas);
@@ -227,8 +243,8 @@ public static partial class Scenes
         end.CommentChTxt.gameObject.SetActive(false);
         end.CommentEnTxt = UiText("CommentEnTxt", end.CommentPanel.transform, "Enjoying the game? Please rate us!");
         end.CommentEnTxt.gameObject.SetActive(false);
-        UiButton("RateBtn", end.CommentPanel.transform);
-        UiButton("NotNowBtn", end.CommentPanel.transform);
+        UiButton("RateBtn", end.CommentPanel.transform).onClick.AddListener(end.PressComment);
+        UiButton("NotNowBtn", end.CommentPanel.transform).onClick.AddListener(end.PressNotComment);
 
         // Confetti.
         GameObject fx = Ui("SuccessEffect", canvas);

@@ -149,8 +149,9 @@ public static partial class Scenes
         return clips;
     }
 
-    // Everything CommonUIManager reads, under the canvas; returns the canvas for the mode's own parts.
-    static Transform ModeCommonUi(CommonUIManager ui)
+    // Everything CommonUIManager reads, under the canvas, with its buttons wired (restart and sound
+    // to the mode's own handlers); returns the canvas for the mode's own parts.
+    static Transform ModeCommonUi(CommonUIManager ui, System.Action restart, System.Action sound)
     {
         ui.ScciorCamera = ModeCameras();
 
@@ -180,11 +181,15 @@ public static partial class Scenes
         // game buttons: restart, sound, tools and their totals, the free-tools timer
         ui.GameControls = Ui("GameControls", canvas);
         Transform controls = ui.GameControls.transform;
-        UiButton("RestartBtn", controls, null, new Vector3(-400f, 880f, 0f));
-        ui.SoundImg = UiButton("SoundBtn", controls, null, new Vector3(400f, 880f, 0f)).GetComponent<Image>();
+        UiButton("RestartBtn", controls, null, new Vector3(-400f, 880f, 0f)).onClick.AddListener(restart);
+        Button soundBtn = UiButton("SoundBtn", controls, null, new Vector3(400f, 880f, 0f));
+        soundBtn.onClick.AddListener(sound);
+        ui.SoundImg = soundBtn.GetComponent<Image>();
         ui.ScciorBtn = UiButton("ScciorBtn", controls, null, new Vector3(-300f, -820f, 0f));
+        ui.ScciorBtn.onClick.AddListener(ui.PressScciorBtn);
         ui.TotalScciorTxt = UiText("TotalScciorTxt", controls, "0", new Vector3(-250f, -780f, 0f));
         ui.FreashBtn = UiButton("FreashBtn", controls, null, new Vector3(0f, -820f, 0f));
+        ui.FreashBtn.onClick.AddListener(ui.PressFreashBtn);
         ui.TotalFreashTxt = UiText("TotalFreashTxt", controls, "0", new Vector3(50f, -780f, 0f));
         ui.FreeTimeTxt = UiText("FreeTimeTxt", controls, "00:00", new Vector3(-400f, -900f, 0f));
         ui.ShakeTip = Hidden(Ui("ShakeTip", controls, new Vector3(-150f, -700f, 0f)));
@@ -193,7 +198,7 @@ public static partial class Scenes
         // free tools offer
         ui.FreePanel = Hidden(Ui("FreePanel", canvas));
         UiImage("FreePanelBg", ui.FreePanel.transform);
-        UiButton("FreeToolsBtn", ui.FreePanel.transform, "Free");
+        UiButton("FreeToolsBtn", ui.FreePanel.transform, "Free").onClick.AddListener(ui.PressFreeTools);
 
         // crazy time banner
         ui.CrazyTimePanel = Hidden(Ui("CrazyTimePanel", canvas, new Vector3(0f, 600f, 0f)));
@@ -220,7 +225,7 @@ public static partial class Scenes
         ui.TeachPanel = Hidden(Ui("TeachPanel", canvas));
         ui.TeachOnePic = UiImage("TeachOnePic", ui.TeachPanel.transform, null, new Vector3(0f, 300f, 0f));
         ui.TeachTwoPic = UiImage("TeachTwoPic", ui.TeachPanel.transform, null, new Vector3(0f, -300f, 0f));
-        UiButton("TeachCloseBtn", ui.TeachPanel.transform, "OK", new Vector3(0f, -800f, 0f));
+        UiButton("TeachCloseBtn", ui.TeachPanel.transform, "OK", new Vector3(0f, -800f, 0f)).onClick.AddListener(ui.CloseTeachPanel);
 
         // sounds
         ui.OprationMusicManager = Obj("OprationMusicManager");
@@ -254,7 +259,7 @@ public static partial class Scenes
     {
         GameObject uiGo = Obj("UIManager");
         OneUIManager ui = Add<OneUIManager>(uiGo);
-        Transform canvas = ModeCommonUi(ui);
+        Transform canvas = ModeCommonUi(ui, ui.PressRestart, ui.PrssSoundBtn);
 
         ui.HealthArr = ModeHealthBar(canvas);
 
@@ -264,8 +269,8 @@ public static partial class Scenes
         ui.Revival_EN = Hidden(Ui("Revival_EN", ui.RevivalPanel.transform));
         UiText("RevivalEnTxt", ui.Revival_EN.transform, "Watch a video to revive");
         ui.RevivalTimeTxt = UiText("RevivalTimeTxt", ui.RevivalPanel.transform, "5");
-        UiButton("WatchVideoBtn", ui.RevivalPanel.transform, "Revive");
-        UiButton("NotWatchBtn", ui.RevivalPanel.transform, "No thanks");
+        UiButton("WatchVideoBtn", ui.RevivalPanel.transform, "Revive").onClick.AddListener(ui.WatchVideoForRevival);
+        UiButton("NotWatchBtn", ui.RevivalPanel.transform, "No thanks").onClick.AddListener(ui.NotWatchVideoBtn);
 
         GameObject initGo = Obj("InitManager");
         OneInitManager init = Add<OneInitManager>(initGo);
@@ -296,7 +301,7 @@ public static partial class Scenes
 
         GameObject uiGo = Obj("UIManager");
         TwoUIManager ui = Add<TwoUIManager>(uiGo);
-        Transform canvas = ModeCommonUi(ui);
+        Transform canvas = ModeCommonUi(ui, ui.PressReStart, ui.PressSoundBtn);
 
         Transform next = Ui("Next", canvas, new Vector3(350f, 650f, 0f)).transform;
         ui.NextLanguageTxt = UiText("NextLanguageTxt", next, "Next", new Vector3(0f, 80f, 0f));
@@ -314,7 +319,7 @@ public static partial class Scenes
         // ThreeInitManager.Awake already uses ThreeUIManager.Instance, so the UI wakes first.
         GameObject uiGo = Obj("UIManager");
         ThreeUIManager ui = Add<ThreeUIManager>(uiGo);
-        Transform canvas = ModeCommonUi(ui);
+        Transform canvas = ModeCommonUi(ui, ui.PressReStart, ui.PressSoundBtn);
 
         Transform next = Ui("Next", canvas, new Vector3(350f, 650f, 0f)).transform;
         ui.NextLanguageTxt = UiText("NextLanguageTxt", next, "Next", new Vector3(0f, 80f, 0f));
@@ -342,9 +347,9 @@ public static partial class Scenes
     {
         GameObject uiGo = Obj("UIManager");
         SevenUIManager ui = Add<SevenUIManager>(uiGo);
-        Transform canvas = ModeCommonUi(ui);
+        Transform canvas = ModeCommonUi(ui, ui.PressRestart, ui.PressSoundBtn);
 
-        UiButton("NextOneBtn", ui.GameControls.transform, null, new Vector3(300f, -820f, 0f));
+        UiButton("NextOneBtn", ui.GameControls.transform, null, new Vector3(300f, -820f, 0f)).onClick.AddListener(ui.VideoRewardNewChess);
         ui.TotalNextOneTxt = UiText("TotalNextOneTxt", ui.GameControls.transform, "0", new Vector3(350f, -780f, 0f));
         Image rotate = UiImage("Rotate", canvas, null, new Vector3(0f, -600f, 0f));
 
@@ -391,7 +396,7 @@ public static partial class Scenes
     {
         GameObject uiGo = Obj("UIManager");
         TwoModeUIManager ui = Add<TwoModeUIManager>(uiGo);
-        Transform canvas = ModeCommonUi(ui);
+        Transform canvas = ModeCommonUi(ui, ui.PressRestart, ui.PressSoundBtn);
 
         Transform sum = Ui("Sum", canvas, new Vector3(350f, 650f, 0f)).transform;
         ui.SumNumberImg = Hidden(UiImage("SumNumberImg", sum).gameObject).GetComponent<Image>();

@@ -15,25 +15,29 @@ public class Player
 {
     public const string Help =
         "commands (one a line):\n" +
-        "  call Type.Method [args]   call a public method on the live component of that type (a button's onClick);\n" +
-        "                            static methods of any game type too; args: numbers, true/false, enum names,\n" +
-        "                            object names (for GameObject/component parameters), null, \"quoted text\"\n" +
-        "  tap NAME                  touch down and up at the object's position (a board cell is named col,row)\n" +
-        "  drag A B [C ...]          touch down on A, move over each next, up on the last (@x,y is a point)\n" +
-        "  uidrag NAME DX [DY]       UI pointer down, drag by DX,DY and up on the object (carousel)\n" +
+        "  tap NAME                  press a UI button, or touch down and up at the object (a board cell is named\n" +
+        "                            col,row; @x,y is a world point); where names repeat, Parent/Child names one\n" +
+        "  drag A B [C ...]          touch down on A, move over each next, up on the last (objects or @x,y points)\n" +
+        "  uidrag NAME DX [DY]       UI pointer down, drag by DX,DY pixels and up on the object (carousel)\n" +
         "  key NAME                  a key press for one frame (key A)\n" +
-        "  send NAME Message         GameObject.SendMessage: call that method (any access) on the object's scripts\n" +
-        "  set NAME on|off           GameObject.SetActive, what a button opening or closing a panel calls\n" +
+        "  call Type.Method [args]   the game's static calls that no button reaches:\n" +
+        "                            ChessBoardUtil.LoadPrefabFromBundle URL NAME, StringDecryptor.DecryptString TEXT true|false\n" +
+        "  send NAME Message         GameObject.SendMessage of OnPauseGame or OnResumeGame\n" +
         "  wait SECONDS              run frames of 1/60 s\n" +
         "  show                      the screen as text\n" +
         "  info NAME                 one object: position, look, its scripts' plain fields\n" +
         "  help, quit\n" +
-        "call, set, tap, drag, uidrag and key run 0.5 s of frames afterwards so that loads and short animations\n" +
+        "tap, drag, uidrag, key, call and send run 0.5 s of frames afterwards so that loads and short animations\n" +
         "settle; use wait for longer ones. Debug.Log lines are printed as they happen.";
+
+    // The game's public static calls that no button reaches (jobs 19 and 20).
+    static readonly string[] Calls = { "ChessBoardUtil.LoadPrefabFromBundle", "StringDecryptor.DecryptString" };
+    // The messages the code declares for SendMessage (PauseBehaviour).
+    static readonly string[] Messages = { "OnPauseGame", "OnResumeGame" };
 
     public float Settle = 0.5f;
 
-    public Player(string dataDir, int seed, string lang, string server, bool noFill)
+    public Player(string dataDir, int seed, string lang, string server, bool noFill, bool skipVideo)
     {
         Engine.Reset(dataDir);
         // Relative paths of the game (the screenshots of key A) land in the data folder.
@@ -45,6 +49,7 @@ public class Player
             Engine.ServerOverride = server;
         }
         ServiceSettings.NoFill = noFill;
+        ServiceSettings.SkipVideo = skipVideo;
         Engine.ResourcesRoot = Path.Combine(RepoRoot(), "Assets", "Resources");
         Scenes.RegisterAll();
         Engine.LoadScene("Start");
@@ -75,9 +80,19 @@ public class Player
             {
                 case "call": return Call(a);
                 case "tap":
-                    Need(a, 2);
-                    Touch(new List<string> { a[1], a[1] });
-                    break;
+                    {
+                        Need(a, 2);
+                        Button button = a[1].StartsWith("@") ? null : Obj(a[1]).GetComponent<Button>();
+                        if (button != null)
+                        {
+                            Engine.PressButton(button);
+                        }
+                        else
+                        {
+                            Touch(new List<string> { a[1], a[1] });
+                        }
+                        break;
+                    }
                 case "drag":
                     Need(a, 3);
                     Touch(a.GetRange(1, a.Count - 1));
@@ -96,10 +111,9 @@ public class Player
                 case "send":
                     {
                         Need(a, 3);
-                        // Messages (OnPauseGame ...), not any private method of a script.
-                        if (!a[2].StartsWith("On"))
+                        if (Array.IndexOf(Messages, a[2]) < 0)
                         {
-                            return "error: send takes a message name On...";
+                            return "error: send takes " + string.Join(" or ", Messages);
                         }
                         int n = 0;
                         foreach (Component c in GameComps(Obj(a[1])))
@@ -117,10 +131,6 @@ public class Player
                         }
                         break;
                     }
-                case "set":
-                    Need(a, 3);
-                    Obj(a[1]).SetActive(a[2] == "on" || a[2] == "true");
-                    break;
                 case "key":
                     Need(a, 2);
                     Engine.KeyDown((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true));
@@ -161,17 +171,26 @@ public class Player
         return float.Parse(s, CultureInfo.InvariantCulture);
     }
 
-    static GameObject Obj(string name)
+    // An object by its name, or by a path Parent/Child where names repeat (active ones first).
+    static GameObject Obj(string path)
     {
-        GameObject go = Engine.Find(name);
+        string[] names = path.Split('/');
+        GameObject go = Engine.Objects.Where(g => Matches(g.transform, names, names.Length - 1))
+            .OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault();
         if (go == null)
         {
-            throw new ArgumentException("no object named " + name);
+            throw new ArgumentException("no object named " + path);
         }
         return go;
     }
 
-    // A touch across the named objects (or @x,y points): down on the first, moves, up on the last.
+    static bool Matches(Transform t, string[] names, int i)
+    {
+        return i < 0 || (t != null && t.name == names[i] && Matches(t.parent, names, i - 1));
+    }
+
+    // A touch across the named objects (or @x,y world points): down on the first, moves, up on
+    // the last, at their screen points (a UI object's position is its screen point).
     static void Touch(List<string> names)
     {
         List<Vector3> pts = new List<Vector3>();
@@ -180,11 +199,12 @@ public class Player
             if (n.StartsWith("@"))
             {
                 string[] xy = n.Substring(1).Split(',');
-                pts.Add(new Vector3(F(xy[0]), F(xy[1]), 0f));
+                pts.Add(Engine.ScreenPoint(new Vector3(F(xy[0]), F(xy[1]), 0f)));
             }
             else
             {
-                pts.Add(Obj(n).transform.position);
+                GameObject go = Obj(n);
+                pts.Add(go.GetComponent<RectTransform>() != null ? go.transform.position : Engine.ScreenPoint(go.transform.position));
             }
         }
         Engine.TouchBegin(pts[0]);
@@ -204,121 +224,30 @@ public class Player
 
     // ---- call ----
 
-    static readonly MethodInfo GetComp = typeof(GameObject).GetMethods()
-        .First(m => m.Name == "GetComponent" && m.IsGenericMethod && m.GetParameters().Length == 0);
-
-    public static Component Comp(GameObject go, Type t)
-    {
-        Component c = (Component)GetComp.MakeGenericMethod(t).Invoke(go, null);
-        return c == null ? null : c;
-    }
-
-    static Type FindType(string name)
-    {
-        // The game's own classes only: not the engine, and not the static service stand-ins (the
-        // billing stand-in answers unpaid; only a test's own call may set a product paid).
-        foreach (Type t in typeof(Main).Assembly.GetTypes())
-        {
-            if ((t.Name == name || t.FullName == name) && !(t.IsAbstract && t.IsSealed))
-            {
-                return t;
-            }
-        }
-        throw new ArgumentException("no game class " + name);
-    }
-
-    // The live component of type t: on an active object first.
-    static Component Live(Type t)
-    {
-        Component any = null;
-        foreach (GameObject go in Engine.Objects.ToList())
-        {
-            Component c = Comp(go, t);
-            if (c != null)
-            {
-                if (go.activeInHierarchy)
-                {
-                    return c;
-                }
-                any = any ?? c;
-            }
-        }
-        return any;
-    }
-
     string Call(List<string> a)
     {
         Need(a, 2);
+        if (Array.IndexOf(Calls, a[1]) < 0)
+        {
+            throw new ArgumentException("call takes " + string.Join(" or ", Calls) + "; buttons are pressed with tap");
+        }
         int dot = a[1].LastIndexOf('.');
-        if (dot < 0)
-        {
-            throw new ArgumentException("write call Type.Method");
-        }
-        Type t = FindType(a[1].Substring(0, dot));
-        string name = a[1].Substring(dot + 1);
+        Type t = typeof(Main).Assembly.GetType(a[1].Substring(0, dot));
         List<string> args = a.GetRange(2, a.Count - 2);
-        MethodInfo m = t.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
-            .Where(x => x.Name == name && Fits(x, args.Count))
-            .OrderBy(x => x.GetParameters().Length).FirstOrDefault();
-        if (m == null)
-        {
-            string has = string.Join(" ", t.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly)
-                .Where(x => !x.IsSpecialName).Select(x => x.Name).Distinct());
-            throw new ArgumentException("no public method " + name + " on " + t.Name + " taking " + args.Count + " arguments (it has: " + has + ")");
-        }
-        object target = null;
-        if (!m.IsStatic)
-        {
-            if (!typeof(Component).IsAssignableFrom(t))
-            {
-                throw new ArgumentException(t.Name + " is not a component; only its static methods can be called");
-            }
-            target = Live(t);
-            if (target == null)
-            {
-                throw new ArgumentException("no " + t.Name + " in the scene");
-            }
-        }
+        MethodInfo m = t.GetMethod(a[1].Substring(dot + 1), BindingFlags.Public | BindingFlags.Static);
         ParameterInfo[] ps = m.GetParameters();
+        if (args.Count != ps.Length)
+        {
+            throw new ArgumentException(a[1] + " takes " + ps.Length + " arguments");
+        }
         object[] vals = new object[ps.Length];
         for (int i = 0; i < ps.Length; i++)
         {
-            vals[i] = i < args.Count ? Convert(args[i], ps[i].ParameterType) : ps[i].DefaultValue;
+            vals[i] = System.Convert.ChangeType(args[i], ps[i].ParameterType, CultureInfo.InvariantCulture);
         }
-        object r = m.Invoke(target, vals);
+        object r = m.Invoke(null, vals);
         Engine.Run(Settle);
-        return m.ReturnType == typeof(void) ? "" : "= " + (r == null ? "null" : r.ToString());
-    }
-
-    static bool Fits(MethodInfo m, int n)
-    {
-        ParameterInfo[] ps = m.GetParameters();
-        return n <= ps.Length && ps.Skip(n).All(p => p.IsOptional);
-    }
-
-    static object Convert(string s, Type t)
-    {
-        if (s == "null")
-        {
-            return null;
-        }
-        if (t == typeof(string) || t == typeof(object))
-        {
-            return s;
-        }
-        if (t.IsEnum)
-        {
-            return Enum.Parse(t, s, true);
-        }
-        if (t == typeof(GameObject))
-        {
-            return Obj(s);
-        }
-        if (typeof(Component).IsAssignableFrom(t))
-        {
-            return Comp(Obj(s), t);
-        }
-        return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
+        return "= " + (r == null ? "null" : r.ToString());
     }
 
     static List<string> Split(string line)
@@ -495,6 +424,15 @@ public class Player
     }
 
     static List<Type> gameTypes;
+
+    static readonly MethodInfo GetComp = typeof(GameObject).GetMethods()
+        .First(m => m.Name == "GetComponent" && m.IsGenericMethod && m.GetParameters().Length == 0);
+
+    static Component Comp(GameObject go, Type t)
+    {
+        Component c = (Component)GetComp.MakeGenericMethod(t).Invoke(go, null);
+        return c == null ? null : c;
+    }
 
     // The project's scripts on an object (the engine keeps its component list to itself).
     static IEnumerable<Component> GameComps(GameObject go)

@@ -9,7 +9,7 @@ public static class Program
     {
         string data = null, lang = "en", server = null;
         int seed = 1;
-        bool noFill = false;
+        bool noFill = false, skipVideo = false;
         for (int i = 0; i < args.Length; i++)
         {
             string next = i + 1 < args.Length ? args[i + 1] : null;
@@ -20,8 +20,9 @@ public static class Program
                 case "--lang": lang = next; i++; break;
                 case "--server": server = next; i++; break;
                 case "--no-fill": noFill = true; break;
+                case "--skip-video": skipVideo = true; break;
                 case "--help":
-                    Console.WriteLine("dotnet run --project host -- [--data DIR] [--seed N] [--lang zh|en] [--server URL] [--no-fill]");
+                    Console.WriteLine("dotnet run --project host -- [--data DIR] [--seed N] [--lang zh|en] [--server URL] [--no-fill] [--skip-video]");
                     Console.WriteLine(Player.Help);
                     return 0;
                 default:
@@ -38,7 +39,7 @@ public static class Program
         {
             data = Path.Combine(Player.RepoRoot(), ".data");
         }
-        Player player = new Player(data, seed, lang, server, noFill);
+        Player player = new Player(data, seed, lang, server, noFill, skipVideo);
         bool echo = Console.IsInputRedirected;
         string line;
         while ((line = Console.ReadLine()) != null)

@@ -13,7 +13,7 @@ public class EndTests
         int from = g.Log.Length;
         if (g.Show().Contains("TeachPanel"))
         {
-            g.Do("call OneUIManager.CloseTeachPanel");
+            g.Do("tap TeachCloseBtn");
         }
         foreach (string tap in taps)
         {
@@ -23,7 +23,7 @@ public class EndTests
         string atZero = g.Show();
         if (atZero.Contains("RevivalPanel"))
         {
-            g.Do("call OneUIManager.NotWatchVideoBtn");
+            g.Do("tap NotWatchBtn");
         }
         for (int i = 0; i < 600 && Engine.ActiveScene != "End"; i++)
         {
@@ -38,7 +38,7 @@ public class EndTests
     {
         using (Game g = new Game())
         {
-            g.Do("call Main.SkipPlayingScene");
+            g.Do("tap PlayBtn");
             Assert.Contains("xx-Score_Mode01 6", PlayPlusOneToEnd(g, "tap 3,1"));
             string s = g.Show();
             Assert.Contains("scene: End", s);
@@ -47,11 +47,11 @@ public class EndTests
             Assert.Contains("MaxNumTxt: 7", s);
             Assert.Contains("CountTxt: 1", s);
             Assert.Contains("New[new]", s);
-            Assert.Contains("OpenURL https://", g.Do("call EndUIManager.PressComment"));
+            Assert.Contains("OpenURL https://", g.Do("tap RateBtn"));
             Assert.Equal(1, PlayerPrefs.GetInt("ShowComment"));
             Assert.DoesNotContain("CommentPanel", g.Show());
 
-            Assert.Contains("PlayTimes_PlusOne EndPressAgain", g.Do("call EndUIManager.PressAgain"));
+            Assert.Contains("PlayTimes_PlusOne EndPressAgain", g.Do("tap AgainBtn"));
             Assert.Equal("Model1", Engine.ActiveScene);
             Assert.Equal(2, PlayerPrefs.GetInt("Model1PlayCount"));
             Assert.Equal(2, PlayerPrefs.GetInt("Count"));
@@ -62,20 +62,20 @@ public class EndTests
             Assert.Contains("BestTxt: 6", s);
             Assert.Contains("CountTxt: 2", s);
             Assert.DoesNotContain("New[", s);
-            g.Do("call EndUIManager.PressNotComment");
+            g.Do("tap NotNowBtn");
             Assert.Equal(0, PlayerPrefs.GetInt("Count"));
             Assert.DoesNotContain("CommentPanel", g.Show());
 
-            g.Do("call EndUIManager.PressHome");
+            g.Do("tap HomeBtn");
             s = g.Show();
             Assert.Contains("scene: Start", s);
             Assert.Contains("ModeTxt: Plus One", s);
             Assert.Contains("MaxScoreTxt: 6", s);
             Assert.Contains("MaxNumberTxt: " + PlayerPrefs.GetInt("Model1MaxNum"), s);
             Assert.Contains("CompleteTxt: 2", s);
-            g.Do("call Main.RightToChooseMode");
+            g.Do("tap RightBtn");
             Assert.Contains("MaxScoreTxt: 0", g.Show());
-            g.Do("call Main.LeftToChooseMode");
+            g.Do("tap LeftBtn");
             Assert.Contains("MaxScoreTxt: 6", g.Show());
         }
     }
@@ -85,7 +85,7 @@ public class EndTests
     {
         using (Game g = new Game("zh"))
         {
-            g.Do("call Main.SkipPlayingScene");
+            g.Do("tap PlayBtn");
             PlayPlusOneToEnd(g);
             string s = g.Show();
             Assert.Contains("OverTxt: 游戏结束", s);

@@ -23,14 +23,14 @@ public class MenuTests
             Assert.Equal(3, PlayerPrefs.GetInt("TotalNextOne"));
             Assert.Equal(6, g.Log.Split("--report score").Length - 1);
 
-            g.Do("call Main.RightToChooseMode");
+            g.Do("tap RightBtn");
             s = g.Show();
             Assert.Contains("ModeTxt: Match Two", s);
             Assert.Contains("LeftBtn  RightBtn ", s);
             Assert.Contains("Icon1=#999999  Icon2=#FFC208", s);
             Assert.Equal(2, PlayerPrefs.GetInt("Mode"));
 
-            g.Do("call Main.SkipPlayingScene");
+            g.Do("tap PlayBtn");
             Assert.Equal("Model2", Engine.ActiveScene);
             Assert.Equal(1, PlayerPrefs.GetInt("Model2PlayCount"));
             Assert.Equal(1, PlayerPrefs.GetInt("Count"));
@@ -43,26 +43,26 @@ public class MenuTests
         Game g = new Game();
         try
         {
-            g.Do("call Main.SkipSettingScene");
+            g.Do("tap SettingBtn");
             string s = g.Show();
             Assert.Contains("scene: Setting", s);
             Assert.Contains("SoundLabelEn: Sound", s);
             Assert.Contains("SoundBtn[soundon]", s);
             Assert.Contains("Music(bgm)", s);
 
-            g.Do("call Setting.PressSoundBtn");
+            g.Do("tap SoundBtn");
             s = g.Show();
             Assert.Contains("SoundBtn[soundoff]", s);
             Assert.DoesNotContain("Music(bgm)", s);
             Assert.Equal(0, PlayerPrefs.GetInt("Sound"));
-            g.Do("call Setting.ReturnMain");
+            g.Do("tap ReturnBtn");
             Assert.Contains("scene: Start", g.Show());
 
             g = g.Relaunch();
             Assert.DoesNotContain("Music(bgm)", g.Show());
-            g.Do("call Main.SkipSettingScene");
+            g.Do("tap SettingBtn");
             Assert.Contains("SoundBtn[soundoff]", g.Show());
-            g.Do("call Setting.PressSoundBtn", "call Setting.ReturnMain");
+            g.Do("tap SoundBtn", "tap ReturnBtn");
             s = g.Show();
             Assert.Contains("scene: Start", s);
             Assert.Contains("Music(bgm)", s);
@@ -80,17 +80,17 @@ public class MenuTests
         Game g = new Game();
         try
         {
-            g.Do("call Main.LeftToChooseMode");
+            g.Do("tap LeftBtn");
             Assert.Contains("ModeTxt: Plus One", g.Show());
             Assert.False(PlayerPrefs.HasKey("Mode"));
 
             string[] labels = { "Match Two", "Add Three", "Merge Seven", "Make Ten", "2N" };
             for (int i = 0; i < labels.Length; i++)
             {
-                g.Do("call Main.RightToChooseMode");
+                g.Do("tap RightBtn");
                 Assert.Contains("ModeTxt: " + labels[i], g.Show());
             }
-            g.Do("call Main.RightToChooseMode");
+            g.Do("tap RightBtn");
             string s = g.Show();
             Assert.Contains("ModeTxt: 2N", s);
             Assert.Contains("LeftBtn  RightBtn(off)", s);
@@ -103,7 +103,7 @@ public class MenuTests
             Assert.Contains("LeftBtn  RightBtn(off)", s);
             Assert.Contains("Icon5=#999999  Icon6=#FFC208", s);
 
-            g.Do("call Main.LeftToChooseMode");
+            g.Do("tap LeftBtn");
             s = g.Show();
             Assert.Contains("ModeTxt: Make Ten", s);
             Assert.Contains("LeftBtn  RightBtn ", s);
@@ -128,9 +128,9 @@ public class MenuTests
                 if (i > 0)
                 {
                     g = g.Relaunch();
-                    g.Do("call Main.RightToChooseMode");
+                    g.Do("tap RightBtn");
                 }
-                g.Do("call Main.SkipPlayingScene");
+                g.Do("tap PlayBtn");
                 Assert.Equal(scenes[i], Engine.ActiveScene);
                 Assert.Equal(1, PlayerPrefs.GetInt(counts[i]));
                 Assert.Equal(i + 1, PlayerPrefs.GetInt("Count"));
@@ -150,7 +150,7 @@ public class MenuTests
             Assert.Contains("Lantara", g.Show());
             g.Do("wait 1");
             Assert.DoesNotContain("Lantara", g.Show());
-            g.Do("call Main.SkipSettingScene", "call Setting.ReturnMain");
+            g.Do("tap SettingBtn", "tap ReturnBtn");
             Assert.DoesNotContain("Lantara", g.Show());
         }
     }
@@ -166,17 +166,17 @@ public class MenuTests
             Assert.Contains("ModeLabelCh: 模式", s);
             Assert.DoesNotContain("ModeLabelEn", s);
             Assert.Contains("RemoveAdBtnText: 去广告", s);
-            g.Do("call Main.RightToChooseMode");
+            g.Do("tap RightBtn");
             Assert.Contains("ModeTxt: 配二", g.Show());
-            g.Do("set MoreGamePanel on");
+            g.Do("tap MoreGameBtn");
             Assert.Contains("Title: 数字连线\n  SubTitle: 连起相同的数字\n  EnterButtonText: 进入", g.Show());
-            g.Do("set MoreGamePanel off");
+            g.Do("tap CloseBtn");
 
-            Assert.Contains("简单有趣的数字游戏", g.Do("call SocialShare.Share"));
-            g.Do("call IAP.RemoveAds");
+            Assert.Contains("简单有趣的数字游戏", g.Do("tap ShareBtn"));
+            g.Do("tap RemoveAdBtn");
             Assert.Contains("PopTipText: 失败", g.Show());
 
-            g.Do("call Main.SkipSettingScene");
+            g.Do("tap SettingBtn");
             s = g.Show();
             Assert.Contains("SettingTitleCh: 设置", s);
             Assert.DoesNotContain("SettingTitleEn", s);

@@ -17,12 +17,12 @@ public class ModeTests
     {
         for (int i = 1; i < mode; i++)
         {
-            g.Do("call Main.RightToChooseMode");
+            g.Do("tap RightBtn");
         }
-        g.Do("call Main.SkipPlayingScene");
+        g.Do("tap PlayBtn");
         if (g.Show().Contains("TeachPanel"))
         {
-            g.Do("call CommonUIManager.CloseTeachPanel");
+            g.Do("tap TeachCloseBtn");
         }
         g.Do("wait 1.5");
     }
@@ -97,9 +97,9 @@ public class ModeTests
         using (Game g = new Game())
         {
             Save(g, "panel1.json", P1.Split('/'), "SaveModel1Panel", 1, "Model1Health", 5);
-            g.Do("call Main.SkipPlayingScene");
+            g.Do("tap PlayBtn");
             Assert.Contains("TeachOnePic[jc1_1En]", g.Show());
-            g.Do("call OneUIManager.CloseTeachPanel", "tap 0,4", "wait 1");
+            g.Do("tap TeachCloseBtn", "tap 0,4", "wait 1");
             // 1 rose to 2 and linked the two 2s above: 2 x 3 tiles = 6, the tile became 3, the
             // column fell and two new tiles came from above.
             string[] b = Board(g);
@@ -133,7 +133,7 @@ public class ModeTests
         using (Game g = Start(3, A3))
         {
             string next = Text(g, "NextNumberTxt");
-            g.Do("drag @0,-2 @0,38", "wait 1");
+            g.Do("drag 2,2 2,1", "wait 1");
             string[] b = Board(g);
             // 1 + 2 = 3 (no score), 3 + 3 = 6 (scores 6), 2 and 2 stay apart.
             Assert.StartsWith("3 6 2 ", b[0]);
@@ -228,7 +228,7 @@ public class ModeTests
         {
             Assert.Contains("ScciorBtn  FreashBtn(off)", g.Show());
             Assert.Equal("3", Text(g, "TotalScciorTxt"));
-            g.Do("call CommonUIManager.PressScciorBtn", "tap 1,1", "wait 1");
+            g.Do("tap ScciorBtn", "tap 1,1", "wait 1");
             // The 24 is gone: the 20 above fell into its place.
             Assert.StartsWith("41 20 ", Board(g)[1]);
             Assert.Equal("2", Text(g, "TotalScciorTxt"));
@@ -236,7 +236,7 @@ public class ModeTests
             Assert.Equal(5, PlayerPrefs.GetInt("Model1Health"));
 
             // The second use spends this game's scissors: the button goes off with one left in stock.
-            g.Do("call CommonUIManager.PressScciorBtn", "tap 2,1", "wait 1");
+            g.Do("tap ScciorBtn", "tap 2,1", "wait 1");
             Assert.Contains("ScciorBtn(off)", g.Show());
             Assert.Equal("1", Text(g, "TotalScciorTxt"));
         }
@@ -322,7 +322,7 @@ public class ModeTests
         {
             g.Do("tap 1,1");
             Assert.Contains("RevivalPanel", g.Show());
-            g.Do("call OneUIManager.WatchVideoForRevival");
+            g.Do("tap WatchVideoBtn");
             Assert.Equal(5, PlayerPrefs.GetInt("Model1Health"));
             Assert.DoesNotContain("RevivalPanel", g.Show());
 
@@ -338,10 +338,26 @@ public class ModeTests
         }
     }
 
+    [Fact]
+    public void PlusOne_ReviveVideoClosedBeforeItsEnd_EndsTheGame()
+    {
+        using (Game g = new Game(skipVideo: true))
+        {
+            Save(g, "panel1.json", P1.Split('/'), "SaveModel1Panel", 1, "Model1Health", 1);
+            Play(g, 1);
+            g.Do("tap 1,1");
+            Assert.Contains("closed before its end", g.Do("tap WatchVideoBtn"));
+            Assert.DoesNotContain("RevivalPanel", g.Show());
+            Assert.Equal(0, PlayerPrefs.GetInt("Model1Health"));
+            g.Do("wait 3");
+            Assert.Equal("End", Engine.ActiveScene);
+        }
+    }
+
     [Theory]
     [InlineData(1, P1, "tap 0,4")]
     [InlineData(2, M2, "drag 0,0 1,0")]
-    [InlineData(3, A3, "drag @0,-2 @0,38")]
+    [InlineData(3, A3, "drag 2,2 2,1")]
     [InlineData(4, S7, "drag NewChessOne @0.02,-0.03")]
     [InlineData(5, T10, "drag 0,0 1,0 2,0")]
     [InlineData(6, N2, "drag 0,0 1,0 2,0")]
@@ -358,7 +374,7 @@ public class ModeTests
             Assert.StartsWith("Progress0=#F29E78 Progress1=#ADBFC2", progress);
             Assert.NotEqual("0", score);
             g = g.Relaunch();
-            g.Do("call Main.SkipPlayingScene", "wait 1");
+            g.Do("tap PlayBtn", "wait 1");
             Assert.Equal(before, Board(g));
             Assert.Equal(score, Text(g, "ScoreTxt"));
             Assert.Equal(progress, string.Join(" ", System.Text.RegularExpressions.Regex.Matches(g.Show(), "Progress\\d=#\\w+")));
@@ -372,7 +388,7 @@ public class ModeTests
 
     [Theory]
     [InlineData(2, M2, "drag 0,0 0,1")]
-    [InlineData(3, "2 . . . ./2 . . . ./. . . . ./. . . . ./. . . . .", "drag @0,-2 @0,38")]
+    [InlineData(3, "2 . . . ./2 . . . ./. . . . ./. . . . ./. . . . .", "drag 2,2 2,1")]
     [InlineData(4, S7, "drag NewChessOne @-3.46,-0.03")]
     [InlineData(5, T10, "drag 0,0 1,0")]
     [InlineData(6, N2, "drag 0,0 0,1")]
@@ -392,7 +408,7 @@ public class ModeTests
     {
         using (Game g = Start(3, ". . . . 1/. 3 . 3 ./. . . . ./. . . . ./. . . . ."))
         {
-            g.Do("drag @0,-2 @-40,-2", "wait 1");
+            g.Do("drag 4,1 0,1", "wait 1");
             string[] b = Board(g);
             Assert.StartsWith("1 ", b[0]);
             Assert.StartsWith("6 ", b[1]);
@@ -403,7 +419,7 @@ public class ModeTests
     // New mark for a record (not below an earlier best).
     [Theory]
     [InlineData(2, "64 64 1 2 1/32 64 4 8 4/1 2 1 2 1/4 8 4 8 4/1 2 1 2 1", "drag 0,0 1,0", "Model2Score", 0, 128, 128, "128")]
-    [InlineData(3, "12 24 48 96 192/48 96 192 12 24/192 12 24 48 96/24 48 96 192 12/. 192 12 24 48", "drag @0,-2 @0,-42", "Model3Score", 30, 30, 30, "192")]
+    [InlineData(3, "12 24 48 96 192/48 96 192 12 24/192 12 24 48 96/24 48 96 192 12/. 192 12 24 48", "drag 2,1 2,2", "Model3Score", 30, 30, 30, "192")]
     [InlineData(4, "3 4 3 4 3/4 3 4 3 4/3 4 . 4 3/4 3 4 3 4/3 4 3 4 3", "drag NewChessOne @0.02,-3.51", "ModeSevenScore", 50, 50, 80, "4")]
     [InlineData(5, "20 20 12 13 14/15 16 17 18 19/21 22 23 24 25/26 27 28 29 30/31 32 33 34 35", "drag 0,0 1,0", "ModeTenScore", 0, 40, 40, "40")]
     [InlineData(6, "16 16 12 13 14/15 17 18 19 20/21 22 23 24 25/26 27 28 29 30/31 33 34 35 36", "drag 0,0 1,0", "ModeTwonScore", 0, 32, 32, "36")]
@@ -444,12 +460,12 @@ public class ModeTests
     {
         using (Game g = Start(2, M2, "Model2FreashCount", 2, "VideoTimeAboutFreash", 0))
         {
-            g.Do("call CommonUIManager.PressFreashBtn");
+            g.Do("tap FreashBtn");
             Assert.Equal(1, PlayerPrefs.GetInt("Model2FreashCount"));
             Assert.Equal("2", Text(g, "TotalFreashTxt"));
             // The free tools were taken long ago: the offer shows; its video adds one of each.
             Assert.Contains("FreePanel", g.Show());
-            g.Do("call CommonUIManager.PressFreeTools");
+            g.Do("tap FreeToolsBtn");
             Assert.Equal("3", Text(g, "TotalFreashTxt"));
             Assert.Equal("4", Text(g, "TotalScciorTxt"));
             Assert.Equal("05:00", Text(g, "FreeTimeTxt"));
@@ -477,7 +493,7 @@ public class ModeTests
         using (Game g = Start(4, S7))
         {
             // The stand-in's video is watched to the end: a new block is dealt each time.
-            g.Do("call SevenUIManager.VideoRewardNewChess", "call SevenUIManager.VideoRewardNewChess");
+            g.Do("tap NextOneBtn", "tap NextOneBtn");
             Assert.StartsWith("NewChessTwo active", g.Do("info NewChessTwo"));
             Assert.Contains("local (-0.8, 0, 0)", g.Do("info CubeA"));
             // A tap turns the pair a quarter: the left half goes on top.
@@ -499,7 +515,7 @@ public class ModeTests
             // The new-block video until a single 7 is dealt (blocks go up to the board's largest).
             for (int i = 0; i < 20 && !g.Do("info NewChessOne").Contains("active pos (0, -6.45, 0) local (0, 0, 0) scale (1, 1, 1) children 1 sprite y #FFFFFF label '7'"); i++)
             {
-                g.Do("call SevenUIManager.VideoRewardNewChess");
+                g.Do("tap NextOneBtn");
             }
             g.Do("drag NewChessOne @0.02,-0.03");
             Assert.Contains("GoodImg[clear]", g.Show());
@@ -514,7 +530,7 @@ public class ModeTests
     // time, the second scores double.
     [Theory]
     [InlineData(2, "4 4 8 2 8/2 8 16 32 64/1 2 1 2 1/64 32 16 8 4/4 8 2 1 2", "drag 0,0 1,0", "drag 1,0 2,0", 3799, "40")]
-    [InlineData(3, ". 3 . . ./. . . . ./. 3 . . ./. 6 . . ./. . . . .", "drag @0,-2 @0,38", "drag @0,-2 @0,38", 1499, "30")]
+    [InlineData(3, ". 3 . . ./. . . . ./. 3 . . ./. 6 . . ./. . . . .", "drag 2,2 2,1", "drag 2,2 2,1", 1499, "30")]
     [InlineData(5, T10, "drag 0,0 1,0 2,0", "drag 0,2 1,2 1,3 2,3 3,3 4,3", 1099, "30")]
     [InlineData(6, "4 4 4 2 8/2 8 16 32 64/8 2 8 2 8/64 32 16 8 4/4 8 2 16 16", "drag 0,0 1,0 2,0", "drag 3,4 4,4", 1299, "72")]
     public void CrazyTime_DoublesTheScoreOfEachMode(int mode, string board, string first, string second, int round, string score)
@@ -539,7 +555,7 @@ public class ModeTests
         using (Game g = Start(mode, board, countKey, 2))
         {
             Assert.DoesNotContain("ScciorBtn(off)", g.Show());
-            g.Do("call CommonUIManager.PressScciorBtn", "tap " + cell, "wait 1");
+            g.Do("tap ScciorBtn", "tap " + cell, "wait 1");
             Assert.Equal(after, Board(g)[row]);
             Assert.Equal("2", Text(g, "TotalScciorTxt"));
             Assert.Equal(1, PlayerPrefs.GetInt(countKey));
@@ -578,7 +594,7 @@ public class ModeTests
         using (Game g = Start(3, five, "Model3PutoffCount", 2, "Model3FreashCount", 2))
         {
             Assert.Contains("ScciorBtn(off)  FreashBtn(off)", g.Show());
-            g.Do("call CommonUIManager.PressScciorBtn", "tap 1,0", "wait 1");
+            g.Do("tap ScciorBtn", "tap 1,0", "wait 1");
             Assert.Equal(five.Split('/'), Board(g));
         }
     }
@@ -590,7 +606,7 @@ public class ModeTests
         {
             Save(g, "panel7.json", S7.Split('/'), "ModeSevenInit", 1);
             Play(g, 4);
-            g.Do("call SevenUIManager.VideoRewardNewChess");
+            g.Do("tap NextOneBtn");
             Assert.Equal("No resources", Text(g, "PopTipTxt"));
             Assert.Matches("text 'No resources' size \\d+ color #FFFFFF[0-9A-F]{2}", g.Do("info PopTipTxt"));
             g.Do("wait 2");
@@ -603,7 +619,7 @@ public class ModeTests
     {
         using (Game g = Start(3, "3 6 . . ./3 6 . . ./3 6 . . ./. 6 . . ./. . . . ."))
         {
-            g.Do("drag @0,-2 @0,38", "wait 1");
+            g.Do("drag 2,2 2,1", "wait 1");
             string[] b = Board(g);
             Assert.StartsWith("6 12 ", b[0]);
             Assert.StartsWith("3 12 ", b[1]);

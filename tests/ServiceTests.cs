@@ -17,11 +17,11 @@ public class ServiceTests
         {
             Assert.Contains("[ads] distribution lantara: 100", g.Log);
             Assert.Contains("lantara", File.ReadAllText(Path.Combine(g.Data, "playerprefs.json")));
-            Assert.Contains("[ads] banner shown BOTTOM_Y_0", g.Do("call MoreGame.ShowBanner"));
+            Assert.Contains("[ads] banner shown BOTTOM_Y_0", g.Do("tap BannerBtn"));
 
             // Early in play the game-over interstitial is only preloaded and the End screen has no
             // ad break.
-            g.Do("call Main.SkipPlayingScene");
+            g.Do("tap PlayBtn");
             string log = EndTests.PlayPlusOneToEnd(g);
             Assert.Contains("[ads] inter loaded", log);
             Assert.DoesNotContain("AdBreak", g.Show());
@@ -29,7 +29,7 @@ public class ServiceTests
 
             // Once due: the ad break on entering the mode again, the game-over interstitial, and
             // after another period of play the End screen's ad break.
-            g.Do("wait 90", "call EndUIManager.PressAgain");
+            g.Do("wait 90", "tap AgainBtn");
             Assert.Contains("AdBreak", g.Show());
             Assert.Contains("xx-InterAdsPos EndPressAgain", g.Do("wait 1"));
             log = EndTests.PlayPlusOneToEnd(g, "wait 50");
@@ -49,12 +49,12 @@ public class ServiceTests
     {
         using (Game g = new Game())
         {
-            Assert.Contains(": failed (unpaid)", g.Do("call IAP.RemoveAds"));
+            Assert.Contains(": failed (unpaid)", g.Do("tap RemoveAdBtn"));
             string s = g.Show();
             Assert.DoesNotContain("LoadingOverlay", s);
             Assert.Contains("PopTipText: fail", s);
             Assert.Contains("RemoveAdBtn", s);
-            Assert.Contains("[billing] restore: 0 product(s)", g.Do("wait 3", "call IAP.Restore_IAP"));
+            Assert.Contains("[billing] restore: 0 product(s)", g.Do("wait 3", "tap RestoreBtn"));
             s = g.Show();
             Assert.Contains("PopTipText: fail", s);
             Assert.Contains("RemoveAdBtn", s);
@@ -79,7 +79,7 @@ public class ServiceTests
 
             // AdTimeStore: the next launch goes on from the stored play time.
             g = g.Relaunch(Server.Stock);
-            g.Do("call ResetAD.AdLogSwitch");
+            g.Do("tap ResetAD");
             Assert.Matches(new Regex("LogShowText: 2[01]-45 i:1 v:1 0"), g.Show());
         }
         finally
@@ -99,7 +99,7 @@ public class ServiceTests
             Assert.Equal(1f, Configuration.CrazyTimeScoreRate[1]);
             Assert.Equal(3f, Configuration.CrazyAdWaitTimes);
             Assert.Equal(1, Configuration.CrazyFirstCheck);
-            g.Do("call ResetAD.AdLogSwitch");
+            g.Do("tap ResetAD");
             Assert.Contains("-45 i:1", g.Show());
         }
         // An interstitial period that does not parse ends the reading there: the keys before it
@@ -111,7 +111,7 @@ public class ServiceTests
             Assert.Equal("googleplay", ZenConfigRequest.MarketId);
             Assert.Equal(1f, Configuration.CrazyTimeScoreRate[1]);
             Assert.Equal(0, Configuration.CrazyFirstCheck);
-            g.Do("call ResetAD.AdLogSwitch");
+            g.Do("tap ResetAD");
             Assert.Contains("-60 i:1", g.Show());
         }
     }
@@ -121,10 +121,10 @@ public class ServiceTests
     {
         using (Game g = new Game("en", Server.With("configitem", t => t.Replace("\"no\"", "\"yes\""))))
         {
-            g.Do("call Main.SkipPlayingScene");
+            g.Do("tap PlayBtn");
             Assert.Equal("Start", Engine.ActiveScene);
             Assert.False(PlayerPrefs.HasKey("Count"));
-            g.Do("call Main.SkipSettingScene");
+            g.Do("tap SettingBtn");
             Assert.Equal("Setting", Engine.ActiveScene);
         }
     }
@@ -137,14 +137,14 @@ public class ServiceTests
             Assert.Contains("--download moregame.json completed!", g.Log);
             Assert.Contains("icon_102.png not exist local", g.Log);
             Assert.True(File.Exists(Path.Combine(g.Data, "icon_102.png")));
-            g.Do("set MoreGamePanel on");
+            g.Do("tap MoreGameBtn");
             string s = g.Show();
             Assert.Contains("Number: 2\n  Title: Number Link\n  SubTitle: Link the equal numbers\n  EnterButtonText: Enter", s);
             Assert.Contains("Number: 3\n  Title: Block Drop", s);
             Assert.Equal(1, ((AppItemCell)AppItemManager.instance.cells[1]).icon.width);
-            Assert.Contains("--on clicked com.example.", g.Do("call MoreGameTableViewController.OnCellClicked EnterButton"));
-            Assert.Contains("OpenURL http://www.studio.example/", g.Do("call MoreGameTableViewController.OpenWebsite"));
-            g.Do("call MoreGameTableViewController.CloseMoreGame");
+            Assert.Contains("--on clicked com.example.numberlink", g.Do("tap MoreGameCellInstance_2/EnterButton"));
+            Assert.Contains("OpenURL http://www.studio.example/", g.Do("tap WebsiteBtn"));
+            g.Do("tap CloseBtn");
             Assert.DoesNotContain("MoreGamePanel", g.Show());
         }
     }
@@ -158,7 +158,7 @@ public class ServiceTests
             g = g.Relaunch();
             Assert.DoesNotContain("--download", g.Log);
             Assert.Contains("icon_102.png exist local", g.Log);
-            g.Do("set MoreGamePanel on");
+            g.Do("tap MoreGameBtn");
             Assert.Contains("Title: Number Link", g.Show());
             Assert.Equal(1, ((AppItemCell)AppItemManager.instance.cells[1]).icon.width);
         }
@@ -173,12 +173,12 @@ public class ServiceTests
     {
         using (Game g = new Game())
         {
-            Assert.Contains("--show leaderboard", g.Do("call Leaderboard.ShowLeaderboard"));
-            Assert.Contains("Social.ShowAchievementsUI", g.Do("call Leaderboard.ShowAchievement"));
-            Assert.Contains("[share] My Share: ", g.Do("call SocialShare.Share"));
+            Assert.Contains("--show leaderboard", g.Do("tap LeaderboardBtn"));
+            Assert.Contains("Social.ShowAchievementsUI", g.Do("tap AchievementBtn"));
+            Assert.Contains("[share] My Share: ", g.Do("tap ShareBtn"));
             Assert.Contains("Simple and fun number game", g.Log);
-            Assert.Contains("OpenURL https://play.google.com/", g.Do("call Rate.RateStar"));
-            Assert.Contains("OpenURL http://studio.example", g.Do("call MoreGame.MoreGameLink"));
+            Assert.Contains("OpenURL https://play.google.com/", g.Do("tap RateBtn"));
+            Assert.Contains("OpenURL http://studio.example", g.Do("tap MoreGameLinkBtn"));
         }
     }
 
@@ -188,8 +188,8 @@ public class ServiceTests
         using (Game g = new Game())
         {
             Assert.Contains("[analytics] init ", g.Log);
-            g.Do("call Main.RightToChooseMode", "call Main.RightToChooseMode");
-            string log = g.Do("call Main.SkipPlayingScene");
+            g.Do("tap RightBtn", "tap RightBtn");
+            string log = g.Do("tap PlayBtn");
             Assert.Contains("[analytics] event xx-EntryMode 03\n", log);
             Assert.Contains("[analytics] event xx-EntryTimes_Mode03 1\n", log);
             Assert.Contains("[analytics] event PlayTimes_AddThree MainStart\n", log);
@@ -212,25 +212,25 @@ public class ServiceTests
     public void PaidPurchase_RemovesAds_UntilTheResetToggle()
     {
         Game g = new Game();
-        string product = Regex.Match(g.Do("call IAP.RemoveAds"), @"purchase (\S+):").Groups[1].Value;
+        string product = Regex.Match(g.Do("tap RemoveAdBtn"), @"purchase (\S+):").Groups[1].Value;
         try
         {
             Billing.SetPaid(product);
-            Assert.Contains("[ads] ads removed", g.Do("call IAP.RemoveAds"));
+            Assert.Contains("[ads] ads removed", g.Do("tap RemoveAdBtn"));
             string s = g.Show();
             Assert.DoesNotContain("RemoveAdBtn", s);
             Assert.DoesNotContain("LoadingOverlay", s);
-            Assert.Contains("banner skipped: ads removed", g.Do("call MoreGame.ShowBanner"));
+            Assert.Contains("banner skipped: ads removed", g.Do("tap BannerBtn"));
 
             g = g.Relaunch();
             Assert.DoesNotContain("RemoveAdBtn", g.Show());
-            g.Do("wait 90", "call Main.SkipPlayingScene");
+            g.Do("wait 90", "tap PlayBtn");
             EndTests.PlayPlusOneToEnd(g);
             Assert.DoesNotContain("AdBreak", g.Show());
             Assert.DoesNotContain("[ads] inter shown", g.Log);
 
-            g.Do("call EndUIManager.PressHome");
-            Assert.Contains("[ads] banner shown", g.Do("call ResetAD.AdLogSwitch"));
+            g.Do("tap HomeBtn");
+            Assert.Contains("[ads] banner shown", g.Do("tap ResetAD"));
             Assert.Contains("RemoveAdBtn", g.Show());
             Assert.Equal(0, PlayerPrefs.GetInt("ad_removed"));
         }
@@ -246,12 +246,12 @@ public class ServiceTests
     {
         using (Game g = new Game("en", Server.With("configitem", t => t.Replace("\"AdTest\", \"conValue\": \"0\"", "\"AdTest\", \"conValue\": \"1\""))))
         {
-            Assert.Contains("[ads] distribution lantara-test: 50", g.Do("call ResetAD.AdLogSwitch"));
+            Assert.Contains("[ads] distribution lantara-test: 50", g.Do("tap ResetAD"));
             string s = g.Show();
             Assert.Contains("PopTipText: success", s);
             Assert.Contains("BuildText: Build ", s);
             Assert.Contains("lantara-test", File.ReadAllText(Path.Combine(g.Data, "playerprefs.json")));
-            g.Do("call ResetAD.AdLogSwitch");
+            g.Do("tap ResetAD");
             Assert.DoesNotContain("BuildText", g.Show());
         }
     }
@@ -261,9 +261,9 @@ public class ServiceTests
     {
         using (Game g = new Game("en", null, true))
         {
-            Assert.Contains("banner not shown: no fill", g.Do("call MoreGame.ShowBanner"));
-            Assert.Contains("video not shown LantaraVideo: no fill", g.Do("call Main.ShowVideoAdEnd"));
-            g.Do("wait 90", "call Main.SkipPlayingScene");
+            Assert.Contains("banner not shown: no fill", g.Do("tap BannerBtn"));
+            Assert.Contains("video not shown LantaraVideo: no fill", g.Do("tap VideoBtn"));
+            g.Do("wait 90", "tap PlayBtn");
             string log = EndTests.PlayPlusOneToEnd(g);
             Assert.DoesNotContain("RevivalPanel", log);
             Assert.Contains("[ads] inter: no fill", log);

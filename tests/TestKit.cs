@@ -17,15 +17,16 @@ public sealed class Game : IDisposable
     public readonly Player P;
     public readonly string Data;
     readonly string lang;
-    readonly bool noFill;
+    readonly bool noFill, skipVideo;
     readonly StringWriter log = new StringWriter();
     readonly TextWriter oldOut = Console.Out, oldErr = Console.Error;
 
     // data: an earlier game's folder, for a relaunch; null for a new install.
-    public Game(string lang = "en", string server = null, bool noFill = false, string data = null)
+    public Game(string lang = "en", string server = null, bool noFill = false, string data = null, bool skipVideo = false)
     {
         this.lang = lang;
         this.noFill = noFill;
+        this.skipVideo = skipVideo;
         Data = data ?? Directory.CreateTempSubdirectory("game").FullName;
         foreach (Type t in typeof(Main).Assembly.GetTypes())
         {
@@ -54,7 +55,7 @@ public sealed class Game : IDisposable
         Engine.ServerOverride = "http://127.0.0.1:1";
         Console.SetOut(log);
         Console.SetError(log);
-        P = new Player(Data, 1, lang, server, noFill);
+        P = new Player(Data, 1, lang, server, noFill, skipVideo);
     }
 
     // Everything printed so far (Debug.Log lines, command outputs, engine errors).
@@ -88,7 +89,7 @@ public sealed class Game : IDisposable
     public Game Relaunch(string server = null)
     {
         Dispose();
-        return new Game(lang, server, noFill, Data);
+        return new Game(lang, server, noFill, Data, skipVideo);
     }
 
     public void Dispose()

@@ -1,6 +1,7 @@
 // Stand-in for the ad network's rewarded video (the SDK is not here).
 // A video is ready at once; showing it logs a line and runs the reward callback, as for a viewer
-// who watched to the end. With ServiceSettings.NoFill nothing is ready and showing runs the fail
+// who watched to the end, or with ServiceSettings.SkipVideo the fail callback, as for one who
+// closed it before. With ServiceSettings.NoFill nothing is ready and showing runs the fail
 // callback. The callbacks are dropped after each show.
 using System;
 using UnityEngine;
@@ -37,7 +38,12 @@ namespace CalbeTor
         public void ShowADVideo(string placement)
         {
             Action callback;
-            if (VideoReady())
+            if (VideoReady() && ServiceSettings.SkipVideo)
+            {
+                Debug.Log("[ads] video shown " + placement + ", closed before its end");
+                callback = failCallback;
+            }
+            else if (VideoReady())
             {
                 Debug.Log("[ads] video shown " + placement + ", watched to the end");
                 callback = rewardCallback;

@@ -159,10 +159,20 @@ namespace UnityEngine
             }
         }
 
-        // The screen maps 1:1 onto the world.
+        // Orthographic, centred on the 1080x1920 screen: this many pixels a world unit.
+        internal const float PixelsPerUnit = 100f;
+
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
-            return position;
+            Vector3 c = transform.position;
+            return new Vector3(c.x + (position.x - Screen.width / 2f) / PixelsPerUnit, c.y + (position.y - Screen.height / 2f) / PixelsPerUnit, position.z);
+        }
+
+        // The way back, for the host's touches at world objects.
+        internal Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Vector3 c = transform.position;
+            return new Vector3(Screen.width / 2f + (position.x - c.x) * PixelsPerUnit, Screen.height / 2f + (position.y - c.y) * PixelsPerUnit, 0f);
         }
     }
 

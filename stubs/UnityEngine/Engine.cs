@@ -9,6 +9,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace UnityStandIn
 {
@@ -38,6 +39,7 @@ namespace UnityStandIn
         static TouchPhase? queuedTouch;
         static Action queuedPointer;
         static GameObject pressed;
+        static Button pressedButton;
         internal static string pendingScene;
 
         internal static event Action Resetting;
@@ -149,6 +151,7 @@ namespace UnityStandIn
             queuedTouch = null;
             queuedPointer = null;
             pressed = null;
+            pressedButton = null;
             Input.touching = false;
             Input.keyDown = KeyCode.None;
             Input.pointer = Vector3.zero;
@@ -266,6 +269,22 @@ namespace UnityStandIn
             Step();
         }
 
+        // A tap on a UI button: the touch goes to the button (the EventSystem), not to the
+        // colliders behind it, and the button clicks when the finger lifts.
+        public static void PressButton(Button button)
+        {
+            Vector3 p = button.transform.position;
+            pressedButton = button;
+            Touch(TouchPhase.Began, p);
+            Touch(TouchPhase.Ended, p);
+        }
+
+        // The screen point of a world point, through the main camera.
+        public static Vector3 ScreenPoint(Vector3 world)
+        {
+            return Camera.main.WorldToScreenPoint(world);
+        }
+
         public static void KeyDown(KeyCode key)
         {
             Input.keyDown = key;
@@ -330,13 +349,19 @@ namespace UnityStandIn
             {
                 if (Input.phase == TouchPhase.Began)
                 {
-                    pressed = HitTest(Input.pointer);
+                    pressed = pressedButton == null ? HitTest(Input.pointer) : null;
                     SendAll(pressed, "OnMouseDown");
                 }
                 else if (Input.phase == TouchPhase.Ended)
                 {
                     SendAll(pressed, "OnMouseUp");
                     pressed = null;
+                    Button button = pressedButton;
+                    pressedButton = null;
+                    if (button != null)
+                    {
+                        Guard("Button.onClick", button.Press);
+                    }
                 }
                 else
                 {
@@ -348,9 +373,16 @@ namespace UnityStandIn
             pointer?.Invoke();
         }
 
-        // The enabled, active BoxCollider2D whose box holds the point; the last created wins.
-        static GameObject HitTest(Vector3 p)
+        // The enabled, active BoxCollider2D whose box holds the screen point's world point; the
+        // last created wins.
+        static GameObject HitTest(Vector3 screen)
         {
+            Camera camera = Camera.main;
+            if (camera == null)
+            {
+                return null;
+            }
+            Vector3 p = camera.ScreenToWorldPoint(screen);
             BoxCollider2D hit = null;
             foreach (GameObject go in Objects)
             {

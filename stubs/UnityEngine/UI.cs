@@ -22,9 +22,18 @@ namespace UnityEngine.UI
     {
         public bool interactable { get; set; } = true;
 
-        // Listeners added at run time are not copied by Instantiate, as in Unity. Nothing here
-        // clicks: the host's "call" runs a button's method directly.
+        // The scene's listeners (wired by the host's builders) and those the code adds; neither
+        // is copied by Instantiate here.
         public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
+
+        // A press (Engine.PressButton) clicks only while the button is active and interactable.
+        internal void Press()
+        {
+            if (enabled && gameObject.activeInHierarchy && interactable)
+            {
+                onClick.Invoke();
+            }
+        }
 
         public class ButtonClickedEvent
         {
@@ -33,6 +42,14 @@ namespace UnityEngine.UI
             public void AddListener(Action call)
             {
                 listeners.Add(call);
+            }
+
+            internal void Invoke()
+            {
+                foreach (Action call in listeners.ToArray())
+                {
+                    call();
+                }
             }
         }
     }
