@@ -655,7 +655,8 @@ public class CommonUIManager : MonoBehaviour
             return false;
         }
         TextFontScaler.UpdateButtonInteractable(key, button, board);
-        return button.interactable && PlayerPrefs.GetInt(totalKey) > 0;
+        button.interactable = button.interactable && PlayerPrefs.GetInt(totalKey) > 0;
+        return button.interactable;
     }
 
     private void SelectScissors(bool on)
@@ -713,8 +714,7 @@ public class CommonUIManager : MonoBehaviour
 
     private static void ReportScore(int best, string leaderboardId)
     {
-        // The leaderboard object lives in the menu; from a mode screen it may be gone.
-        if (leaderboardId != null && Leaderboard.instance != null)
+        if (leaderboardId != null)
         {
             Leaderboard.instance.ReportScore(best, leaderboardId);
         }

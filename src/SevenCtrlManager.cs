@@ -968,8 +968,6 @@ public class SevenCtrlManager : MonoBehaviour
             merge_timing.BeginTiming();
             merge_timing.TimingHandler += ResetSevenMode;
             StartCoroutine(ScoreMergeRoutine(targetObj, score));
-            ClearListen();
-            ChessSaveStorage.SaveBoard(SevenInitManager.Instance.ChessArray, "panel7.json");
         }
     }
 
@@ -1018,6 +1016,12 @@ public class SevenCtrlManager : MonoBehaviour
                 SevenInitManager.Instance.Rotate.gameObject.SetActive(false);
             }
             Invoke("InvokeScan", 0.2f);
+        }
+        else
+        {
+            // The board is saved once the clear has emptied its cells.
+            ClearListen();
+            ChessSaveStorage.SaveBoard(SevenInitManager.Instance.ChessArray, "panel7.json");
         }
     }
 

@@ -200,6 +200,12 @@ public class ThreeUIManager : CommonUIManager
             // If crazy time is still running, track 0 fades back in before the restart.
             MusicManager.Instance.PlayWithFadeIn(0, true, 0.5f, 0.5f);
         }
+        // The new board sets SaveModel3Panel again before Start reads it, so the game's score,
+        // tool counts and round are cleared here, as the End scene does.
+        PlayerPrefs.SetInt("Model3Score", 0);
+        PlayerPrefs.SetInt("Model3PutoffCount", 2);
+        PlayerPrefs.SetInt("Model3FreashCount", 2);
+        GameProgress.GetInstance().ResetRound(GameProgress.Mode.AddThree);
         Restart("SaveModel3Panel", "Model3PlayCount", "Count");
     }
     public void ShowScorePopup(int score)//增加效果

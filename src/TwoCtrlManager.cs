@@ -411,13 +411,14 @@ public class TwoCtrlManager : MonoBehaviour
         else if(GameProgress.GetInstance().CurrentTool
             == GameProgress.ToolSelect.Sccior)
         {
+            // A tap between tiles finds no tile and leaves the scissors selected.
+            GameObject scciorObj = ChessBoardUtil.GetPieceAt(scissorPos, TwoInitManager.Instance.ChessArray);
+            if (scciorObj == null) return;
+
             GameProgress.GetInstance().CurrentTool = GameProgress.ToolSelect.None;
             GameProgress.GetInstance().IsReady = false;
 
             GetComponentInChildren<BoxCollider2D>().enabled = false;
-
-            // If scissorPos is not over a tile, scciorObj is null and CreateClone will throw.
-            GameObject scciorObj = ChessBoardUtil.GetPieceAt(scissorPos, TwoInitManager.Instance.ChessArray);
 
             GameObject clone = CreateClone(scciorObj);
 

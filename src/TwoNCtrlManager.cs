@@ -233,11 +233,13 @@ public class TwoNCtrlManager : MonoBehaviour
         }
         else if (GameProgress.GetInstance().CurrentTool == GameProgress.ToolSelect.Sccior)
         {
+            // A tap between tiles finds no tile and leaves the scissors selected.
+            GameObject cutChess = ChessBoardUtil.GetPieceAt(pos, TwoNInitManager.Instance.ChessArray);
+            if (cutChess == null) return;
             GameProgress.GetInstance().IsReady = false;
             // The tool is used once per press, so it is set back to None before the cut begins.
             GameProgress.GetInstance().CurrentTool = GameProgress.ToolSelect.None;
             transform.GetComponent<BoxCollider2D>().enabled = false;
-            GameObject cutChess = ChessBoardUtil.GetPieceAt(pos, TwoNInitManager.Instance.ChessArray);
             GameObject clone = DetachChess(cutChess);
 
             Tween shrinkTween = clone.transform.DOScale(Vector3.zero, 0.2f);

@@ -508,9 +508,10 @@ public class ModeTests
     }
 
     [Fact]
-    public void MergeSeven_ThreeSevensClearTheirSurroundingsForTheirSum()
+    public void MergeSeven_ThreeSevensClearTheirSurroundingsForTheirSum_TheClearedBoardIsSaved()
     {
-        using (Game g = Start(4, "7 7 . 5 4/3 2 1 6 ./. . . . ./. . . . ./. . . . ."))
+        Game g = Start(4, "7 7 . 5 4/3 2 1 6 ./. . . . ./. . . . ./. . . . .");
+        try
         {
             // The new-block video until a single 7 is dealt (blocks go up to the board's largest).
             for (int i = 0; i < 20 && !g.Do("info NewChessOne").Contains("active pos (0, -6.45, 0) local (0, 0, 0) scale (1, 1, 1) children 1 sprite y #FFFFFF label '7'"); i++)
@@ -521,8 +522,16 @@ public class ModeTests
             Assert.Contains("GoodImg[clear]", g.Show());
             g.Do("wait 1");
             // 7 x 3 plus the cleared 5, 2, 1 and 6 around the merge.
-            Assert.Equal(new[] { ". . . . 4", "3 . . . .", ". . . . .", ". . . . .", ". . . . ." }, Board(g));
+            string[] cleared = { ". . . . 4", "3 . . . .", ". . . . .", ". . . . .", ". . . . ." };
+            Assert.Equal(cleared, Board(g));
             Assert.Equal("35", Text(g, "ScoreTxt"));
+            g = g.Relaunch();
+            g.Do("tap PlayBtn", "wait 1");
+            Assert.Equal(cleared, Board(g));
+        }
+        finally
+        {
+            g.Dispose();
         }
     }
 
@@ -559,6 +568,61 @@ public class ModeTests
             Assert.Equal(after, Board(g)[row]);
             Assert.Equal("2", Text(g, "TotalScciorTxt"));
             Assert.Equal(1, PlayerPrefs.GetInt(countKey));
+        }
+    }
+
+    // A scissors tap between two tiles finds none: the scissors stay selected and the board live.
+    [Theory]
+    [InlineData(2, M2, "Model2PutoffCount")]
+    [InlineData(6, N2, "ModeTwonSccior")]
+    public void Scissors_TapBetweenTilesKeepsThemSelected(int mode, string board, string countKey)
+    {
+        using (Game g = Start(mode, board, countKey, 2))
+        {
+            g.Do("tap ScciorBtn", "tap @-3.15,2.2", "wait 1");
+            Assert.Equal(board.Split('/'), Board(g));
+            g.Do("tap 2,1", "wait 1");
+            Assert.Equal(1, PlayerPrefs.GetInt(countKey));
+        }
+    }
+
+    // With the stock used up a scissors press is refused and the button goes off, though the
+    // board and this game's count would allow it.
+    [Fact]
+    public void Tools_NoStock_PressRefusedAndButtonOff()
+    {
+        using (Game g = Start(3, A3, "Model3PutoffCount", 2, "TotalPut", 0))
+        {
+            Assert.DoesNotContain("ScciorBtn(off)", g.Show());
+            g.Do("tap ScciorBtn", "tap 1,0", "wait 1");
+            Assert.Contains("ScciorBtn(off)", g.Show());
+            Assert.Equal(A3.Split('/'), Board(g));
+        }
+    }
+
+    [Fact]
+    public void AddThree_RestartStartsANewGame()
+    {
+        using (Game g = Start(3, A3, "Model3Score", 42, "Model3PutoffCount", 1, "CrazyTimeMode_3_RoundScore", 500))
+        {
+            Assert.Equal("42", Text(g, "ScoreTxt"));
+            g.Do("tap RestartBtn", "wait 1");
+            Assert.Equal("0", Text(g, "ScoreTxt"));
+            Assert.NotEqual(A3.Split('/'), Board(g));
+            Assert.Equal(2, PlayerPrefs.GetInt("Model3PutoffCount"));
+            Assert.Equal(0, PlayerPrefs.GetInt("CrazyTimeMode_3_RoundScore"));
+        }
+    }
+
+    // A new best is reported to the mode's leaderboard when it is reached; the menu shows it.
+    [Fact]
+    public void NewBest_ReachesTheModesLeaderboard()
+    {
+        using (Game g = Start(2, "64 64 1 2 1/32 64 4 8 4/1 2 1 2 1/4 8 4 8 4/1 2 1 2 1"))
+        {
+            Assert.Contains("--report score", g.Do("drag 0,0 1,0"));
+            g.Do("wait 4", "tap HomeBtn");
+            Assert.Contains("leaderboard_mode_2: 128", g.Do("tap LeaderboardBtn"));
         }
     }
 

@@ -50,6 +50,8 @@ public class ServiceTests
         using (Game g = new Game())
         {
             Assert.Contains(": failed (unpaid)", g.Do("tap RemoveAdBtn"));
+            // The overlay's 90-second end is started with the purchase.
+            g.Do("info 90Seconds");
             string s = g.Show();
             Assert.DoesNotContain("LoadingOverlay", s);
             Assert.Contains("PopTipText: fail", s);
@@ -173,7 +175,8 @@ public class ServiceTests
     {
         using (Game g = new Game())
         {
-            Assert.Contains("--show leaderboard", g.Do("tap LeaderboardBtn"));
+            // The first launch reported 0 to each board.
+            Assert.Contains("--show leaderboard\nSocial.ShowLeaderboardUI\n  leaderboard_mode_1: 0\n", g.Do("tap LeaderboardBtn"));
             Assert.Contains("Social.ShowAchievementsUI", g.Do("tap AchievementBtn"));
             Assert.Contains("[share] My Share: ", g.Do("tap ShareBtn"));
             Assert.Contains("Simple and fun number game", g.Log);

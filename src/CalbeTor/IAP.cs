@@ -105,6 +105,7 @@ namespace CalbeTor
         {
             Configuration.instance.PlayButtonClicked();
             BuyUICallback.instance.LoadingActive();
+            GameProgress.GetInstance().StartLoadingTimeout();
 
             IAPInternal.instance.SetRemoveSuccess(remove_ads_success_cb);
             IAPInternal.instance.SetBuyFailed(buy_fail_cb);

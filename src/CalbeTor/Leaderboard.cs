@@ -26,21 +26,25 @@ namespace CalbeTor
         public void AuthenticateToGameCenter(AuthenticateCallBack callBack)
         {
             Debug.Log("--AuthenticateToGameCenter");
+            Social.localUser.Authenticate(success => callBack(success));
         }
 
         void SocialAuthenticateCheckLeaderboard(bool success)
         {
+            autherticated = success;
         }
 
         public void ReportScore(long score, string leaderboardID)
         {
 			Debug.Log("--report score");
+            Social.ReportScore(score, leaderboardID, success => { });
         }
 
         public void ShowLeaderboard()
         {
             Configuration.instance.PlayButtonClicked();
 			Debug.Log("--show leaderboard");
+            Social.ShowLeaderboardUI();
         }
 
         public void ShowAchievement()

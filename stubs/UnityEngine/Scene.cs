@@ -206,11 +206,48 @@ namespace UnityEngine
         }
     }
 
+    // The platform's game service: sign-in answers yes, each leaderboard keeps the best score
+    // reported to it while the game runs, and the leaderboard UI prints them.
     public static class Social
     {
+        static readonly SortedDictionary<string, long> best = new SortedDictionary<string, long>();
+
+        public static LocalUser localUser { get; } = new LocalUser();
+
+        public static void ReportScore(long score, string board, Action<bool> callback)
+        {
+            if (!best.TryGetValue(board, out long old) || score > old)
+            {
+                best[board] = score;
+            }
+            callback(true);
+        }
+
+        public static void ShowLeaderboardUI()
+        {
+            Console.Out.WriteLine("Social.ShowLeaderboardUI");
+            foreach (KeyValuePair<string, long> board in best)
+            {
+                Console.Out.WriteLine("  " + board.Key + ": " + board.Value);
+            }
+        }
+
         public static void ShowAchievementsUI()
         {
             Console.Out.WriteLine("Social.ShowAchievementsUI");
+        }
+
+        internal static void Clear()
+        {
+            best.Clear();
+        }
+
+        public sealed class LocalUser
+        {
+            public void Authenticate(Action<bool> callback)
+            {
+                callback(true);
+            }
         }
     }
 
