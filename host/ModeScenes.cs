@@ -27,9 +27,11 @@ public static partial class Scenes
     {
         Engine.RegisterPrefab("Prefabs/chessPrefab", ChessAsset());
         Engine.RegisterPrefab("Prefabs/ChessTwo", ChessTwoAsset());
-        // The same prefabs in the asset bundles InitManager names (ChessBoardUtil.LoadPrefabFromBundle).
-        Engine.RegisterPrefab(AssetBundlePaths.GetAssetBundlePath(InitManager.chessABName) + "/" + InitManager.chessName, ChessAsset());
-        Engine.RegisterPrefab(AssetBundlePaths.GetAssetBundlePath(InitManager.particleABName) + "/" + InitManager.particleName, ChessTwoAsset());
+        // The same prefabs in the asset bundles InitManager names (ChessBoardUtil.LoadPrefabFromBundle),
+        // in the bundle folders AssetBundlePaths names.
+        string bundles = Application.dataPath + "!assets/Assetbundles/prefab/";
+        Engine.RegisterPrefab(bundles + InitManager.chessABName + "/" + InitManager.chessName, ChessAsset());
+        Engine.RegisterPrefab(bundles + InitManager.particleABName + "/" + InitManager.particleName, ChessTwoAsset());
     }
 
     // ---------------------------------------------------------------- prefabs

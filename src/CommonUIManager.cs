@@ -12,50 +12,55 @@ using UnityEngine.UI;
 /// </summary>
 public class CommonUIManager : MonoBehaviour
 {
-    // ---- board and tutorial ----
-    public GameObject InitManager;          // the board builder (the mode's Init script); off during the tutorial
-    public GameObject CtrlManager;          // the board input object: the mode's Ctrl script and its BoxCollider2D
-    public GameObject TeachPanel;           // tutorial panel, shown on the first visit only; its button is wired to CloseTeachPanel
-    public Image TeachOnePic;               // tutorial page 1 (Image inside TeachPanel)
-    public Image TeachTwoPic;               // tutorial page 2 (Image inside TeachPanel)
+    public GameObject InitManager;
+    /// <summary>
+    /// The board input object: the mode's Ctrl script and its BoxCollider2D.
+    /// </summary>
+    public GameObject CtrlManager;
+    public GameObject TeachPanel;
+    public Image TeachOnePic;
+    public Image TeachTwoPic;
 
-    // ---- score ----
-    public Text ScoreTxt;                   // current score label
-    public Text BestScoreTxt;               // best score label
-    public GameObject Good;                 // praise pop-up ("good/cool/wonderful"), an Image child; hides itself after its pop
-    public GameObject ScorePopPrefab;       // floating "+score" prefab: a TextMesh child and a RewardProgress that flies it to ScoreTxt
+    public Text ScoreTxt;
+    public Text BestScoreTxt;
+    public GameObject Good;
+    public GameObject ScorePopPrefab;
 
-    // ---- screen ----
-    public GameObject GameControls;         // the game buttons (restart, sound, tools); hidden while the revive panel is up
-    public Text PopTipTxt;                  // short tip ("No resources"), hidden at rest; its object has PoptipMove and PoptipAlfa
+    public GameObject GameControls;
+    public Text PopTipTxt;
 
-    // ---- sound ----
-    public Image SoundImg;                  // sound button icon (soundon / soundoff sprite)
-    public GameObject ScoreMusicManager;    // AudioSource for praise sounds
-    public GameObject OprationMusicManager; // AudioSource for move / merge / tool sounds
-    public AudioClip[] ClipArray;           // move and combo clips (at least 9: PlusOne indexes 0..8)
+    public Image SoundImg;
+    public GameObject ScoreMusicManager;
+    public GameObject OprationMusicManager;
+    /// <summary>
+    /// Move and combo clips; Plus One indexes 0 to 8.
+    /// </summary>
+    public AudioClip[] ClipArray;
 
-    // ---- tools ----
-    public Button ScciorBtn;                // scissors tool button (wired to PressScciorBtn)
-    public Button FreashBtn;                // refresh tool button (wired to PressFreashBtn)
-    public Text TotalScciorTxt;             // scissors in stock ("TotalPut")
-    public Text TotalFreashTxt;             // refreshes in stock ("TotalFreash")
-    public Text TotalNextOneTxt;            // new blocks in stock ("TotalNextOne"); MergeSeven only
-    public GameObject ScciorCamera;         // the scissors view: a Camera (not "Main Camera"), enabled while the scissors are selected
-    public GameObject ShakeTip;             // tip next to the tool buttons, shown while they shake after idle time
-    public GameObject FreePanel;            // free-tools offer (button wired to PressFreeTools), shown when the timer has run out
-    public Text FreeTimeTxt;                // time left until the next free tools, "mm:ss"
+    public Button ScciorBtn;
+    public Button FreashBtn;
+    public Text TotalScciorTxt;
+    public Text TotalFreashTxt;
+    public Text TotalNextOneTxt;
+    /// <summary>
+    /// The scissors view: a Camera, enabled while the scissors are selected.
+    /// </summary>
+    public GameObject ScciorCamera;
+    public GameObject ShakeTip;
+    public GameObject FreePanel;
+    public Text FreeTimeTxt;
 
-    // ---- crazy time ----
-    public Image[] ProgressImgs;            // progress colour segments, left to right, each with a ProgressFlash
-    public GameObject CrazyTimePanel;       // crazy-time banner (double score), shown while crazy time runs
-    public Text CrazyTimeTxt;               // seconds left of crazy time, inside CrazyTimePanel
-    public GameObject crazyParticle;        // effects layer over the board; the scroll decor rises in it; hidden behind the revive panel
-    public GameObject ScrollDecorPrefab;    // decor sprite (SpriteRenderer + ScrollBlockMove) spawned during crazy time
+    public Image[] ProgressImgs;
+    public GameObject CrazyTimePanel;
+    public Text CrazyTimeTxt;
+    /// <summary>
+    /// The effects layer over the board, where the crazy-time decor rises.
+    /// </summary>
+    public GameObject crazyParticle;
+    public GameObject ScrollDecorPrefab;
 
-    // ---- MakeTen / TwoN title ----
-    public GameObject ModeCh;               // Chinese mode title (Text child)
-    public GameObject ModeEn;               // English mode title (Text child)
+    public GameObject ModeCh;
+    public GameObject ModeEn;
 
     // The bonus phase lasts 30 seconds (GameProgress.GetCrazyTimeProgress); CrazyTimeElapsed counts
     // it down to 0, and 0 means no crazy time.

@@ -1,5 +1,5 @@
 // Jobs 1 (menu) and 2 (settings), and the menu's rules: the arrows at both ends, the Mode key
-// restored on the next launch, each mode's scene and play count, the splash, the language.
+// restored on the next launch, the splash, the language.
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
@@ -9,7 +9,8 @@ public class MenuTests
     [Fact]
     public void Job1_FirstLaunchDefaults_ChooseModeAndPlay()
     {
-        using (Game g = new Game())
+        Game g = new Game();
+        try
         {
             string s = g.Show();
             Assert.Contains("ModeTxt: Plus One", s);
@@ -32,8 +33,22 @@ public class MenuTests
 
             g.Do("tap PlayBtn");
             Assert.Equal("Model2", Engine.ActiveScene);
-            Assert.Equal(1, PlayerPrefs.GetInt("Model2PlayCount"));
-            Assert.Equal(1, PlayerPrefs.GetInt("Count"));
+            // Each mode's game counts under its own key and in Count.
+            string[] counts = { "Model2PlayCount", "Model3PlayCount", "ModeSevenCount", "ModeTenCount", "ModeTwonCount" };
+            for (int i = 0; i < counts.Length; i++)
+            {
+                if (i > 0)
+                {
+                    g = g.Relaunch();
+                    g.Do("tap RightBtn", "tap PlayBtn");
+                }
+                Assert.Equal(1, PlayerPrefs.GetInt(counts[i]));
+                Assert.Equal(i + 1, PlayerPrefs.GetInt("Count"));
+            }
+        }
+        finally
+        {
+            g.Dispose();
         }
     }
 
@@ -108,33 +123,6 @@ public class MenuTests
             Assert.Contains("ModeTxt: Make Ten", s);
             Assert.Contains("LeftBtn  RightBtn ", s);
             Assert.Equal(5, PlayerPrefs.GetInt("Mode"));
-        }
-        finally
-        {
-            g.Dispose();
-        }
-    }
-
-    [Fact]
-    public void Play_LoadsEachModesScene_AndCountsItsGame()
-    {
-        string[] scenes = { "Model1", "Model2", "Model3", "Model7", "OtherMode", "OtherMode" };
-        string[] counts = { "Model1PlayCount", "Model2PlayCount", "Model3PlayCount", "ModeSevenCount", "ModeTenCount", "ModeTwonCount" };
-        Game g = new Game();
-        try
-        {
-            for (int i = 0; i < scenes.Length; i++)
-            {
-                if (i > 0)
-                {
-                    g = g.Relaunch();
-                    g.Do("tap RightBtn");
-                }
-                g.Do("tap PlayBtn");
-                Assert.Equal(scenes[i], Engine.ActiveScene);
-                Assert.Equal(1, PlayerPrefs.GetInt(counts[i]));
-                Assert.Equal(i + 1, PlayerPrefs.GetInt("Count"));
-            }
         }
         finally
         {

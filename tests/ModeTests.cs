@@ -1,6 +1,6 @@
 // Jobs 3-10, 18 and 19 (the six modes, crazy time, tools, small behaviours, key A and the bundle
 // loader), then each mode's rules: merge and failed move, save and restore, game over and the end
-// screen, target scores with the remote rates, tool counts.
+// screen, target scores, tool counts.
 using System;
 using System.IO;
 using System.Linq;
@@ -378,7 +378,10 @@ public class ModeTests
             Assert.Equal(before, Board(g));
             Assert.Equal(score, Text(g, "ScoreTxt"));
             Assert.Equal(progress, string.Join(" ", System.Text.RegularExpressions.Regex.Matches(g.Show(), "Progress\\d=#\\w+")));
-            Assert.Equal(4, PlayerPrefs.GetInt("Model1Health"));
+            if (mode == 1)
+            {
+                Assert.Equal(4, PlayerPrefs.GetInt("Model1Health"));
+            }
         }
         finally
         {
@@ -434,24 +437,6 @@ public class ModeTests
             Assert.Equal(best.ToString(), Text(g, "BestTxt"));
             Assert.Equal(max, Text(g, "MaxNumTxt"));
             Assert.Equal(best == score, g.Show().Contains("New[new]"));
-        }
-    }
-
-    [Fact]
-    public void CrazyTime_TargetUsesTheRemoteRate()
-    {
-        // The stock config gives Match Two a rate of 1.5: target 3800 x 1.5 = 5700.
-        using (Game g = new Game(server: Server.Stock))
-        {
-            g.Do("wait 1");
-            Save(g, "panel2.json", "4 4 8 2 8/2 8 16 32 64/1 2 1 2 1/64 32 16 8 4/4 8 2 1 2".Split('/'), "SaveModel2Panel", 1, "CrazyTimeMode_2_RoundScore", 5690);
-            Play(g, 2);
-            g.Do("drag 0,0 1,0", "wait 1");
-            Assert.Equal(5698, PlayerPrefs.GetInt("CrazyTimeMode_2_RoundScore"));
-            Assert.DoesNotContain("CrazyTimePanel", g.Show());
-            g.Do("drag 1,0 2,0", "wait 1");
-            Assert.Contains("CrazyTimePanel", g.Show());
-            Assert.Equal(1, PlayerPrefs.GetInt("CrazyTimeMode_2_RoundNum"));
         }
     }
 

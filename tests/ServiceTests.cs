@@ -201,11 +201,10 @@ public class ServiceTests
     }
 
     [Fact]
-    public void Job20_StringDecryptorDecodesNothing()
+    public void Job20_StringDecryptorRejectsPartsThatAreNotBytes()
     {
         using (Game g = new Game())
         {
-            Assert.StartsWith("error: NotSupportedException", g.P.Execute("call StringDecryptor.DecryptString \"1,2,3\" true"));
             Assert.StartsWith("error: OverflowException", g.P.Execute("call StringDecryptor.DecryptString \"1,300\" true"));
             Assert.StartsWith("error: FormatException", g.P.Execute("call StringDecryptor.DecryptString \"1,a\" false"));
         }

@@ -46,7 +46,6 @@ namespace CalbeTor
 	    }
 
 		public void BuyProductID(string productId) {
-			currentProductId = productId;
 			Answer(Billing.Purchase(productId));
 		}
 		

@@ -28,9 +28,9 @@ public static class Billing
     }
 
     /// <summary>
-    /// For tests only; SetPaid(id, false) undoes it.
+    /// For tests only (internal, visible to them alone); SetPaid(id, false) undoes it.
     /// </summary>
-    public static void SetPaid(string productId, bool isPaid = true)
+    internal static void SetPaid(string productId, bool isPaid = true)
     {
         if (isPaid)
         {
