@@ -159,7 +159,6 @@ namespace UnityStandIn
             Clock = 0;
             UnityEngine.Time.time = 0f;
             Resetting?.Invoke();
-            Social.Clear();
             Directory.CreateDirectory(dataDir);
             Application.persistentDataPath = dataDir;
             PlayerPrefs.Load(Path.Combine(dataDir, "playerprefs.json"));

@@ -212,6 +212,11 @@ namespace UnityEngine
     {
         static readonly SortedDictionary<string, long> best = new SortedDictionary<string, long>();
 
+        static Social()
+        {
+            Engine.Resetting += best.Clear;
+        }
+
         public static LocalUser localUser { get; } = new LocalUser();
 
         public static void ReportScore(long score, string board, Action<bool> callback)
@@ -235,11 +240,6 @@ namespace UnityEngine
         public static void ShowAchievementsUI()
         {
             Console.Out.WriteLine("Social.ShowAchievementsUI");
-        }
-
-        internal static void Clear()
-        {
-            best.Clear();
         }
 
         public sealed class LocalUser
