@@ -39,6 +39,7 @@ public class Player
 
     public Player(string dataDir, int seed, string lang, string server, bool noFill, bool skipVideo)
     {
+        dataDir = Path.GetFullPath(dataDir);
         Engine.Reset(dataDir);
         // Relative paths of the game (the screenshots of key A) land in the data folder.
         Directory.SetCurrentDirectory(dataDir);
@@ -101,7 +102,7 @@ public class Player
                     {
                         Need(a, 3);
                         GameObject go = Obj(a[1]);
-                        Vector2 p = (Vector2)go.transform.position;
+                        Vector2 p = (Vector2)Engine.ScreenPoint(go.transform.position);
                         Vector2 q = new Vector2(p.x + F(a[2]), p.y + (a.Count > 3 ? F(a[3]) : 0f));
                         Engine.PointerDown(go, p);
                         Engine.PointerDrag(go, p, q);
@@ -190,7 +191,7 @@ public class Player
     }
 
     // A touch across the named objects (or @x,y world points): down on the first, moves, up on
-    // the last, at their screen points (a UI object's position is its screen point).
+    // the last, at their screen points.
     static void Touch(List<string> names)
     {
         List<Vector3> pts = new List<Vector3>();
@@ -203,8 +204,7 @@ public class Player
             }
             else
             {
-                GameObject go = Obj(n);
-                pts.Add(go.GetComponent<RectTransform>() != null ? go.transform.position : Engine.ScreenPoint(go.transform.position));
+                pts.Add(Engine.ScreenPoint(Obj(n).transform.position));
             }
         }
         Engine.TouchBegin(pts[0]);
@@ -302,6 +302,16 @@ public class Player
         }
 
         Board(live, sb);
+        // Merge Seven's block waiting in the tray: its number(s) in the tile's label order.
+        foreach (GameObject g in live.Where(g => g.name == "NewChessOne" || g.name == "NewChessTwo"))
+        {
+            sb.Append("waiting:");
+            foreach (TextMesh tm in g.GetComponentsInChildren<TextMesh>())
+            {
+                sb.Append(' ').Append(tm.text);
+            }
+            sb.Append('\n');
+        }
 
         List<string> buttons = new List<string>();
         List<string> images = new List<string>();

@@ -135,10 +135,14 @@ public static partial class Scenes
         return c;
     }
 
-    // A Canvas stand-in root: a UI object named Canvas (no Canvas type in the API).
+    // A Canvas stand-in root: a UI object named Canvas (no Canvas type in the API), as a Screen
+    // Space - Camera canvas: at the camera's centre, scaled to the camera's 100 pixels a unit, so
+    // its children keep their pixel layout and their world points go through the camera.
     public static Transform Canvas(string name = "Canvas")
     {
-        return Ui(name, null, new Vector3(540f, 960f, 0f)).transform;
+        Transform canvas = Ui(name, null).transform;
+        canvas.localScale = new Vector3(0.01f, 0.01f, 0.01f);
+        return canvas;
     }
 
     public static Camera MainCamera(string name = "Main Camera")

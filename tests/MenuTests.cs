@@ -1,5 +1,6 @@
 // Jobs 1 (menu) and 2 (settings), and the menu's rules: the arrows at both ends, the Mode key
 // restored on the next launch, the splash, the language.
+using System.IO;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
@@ -140,6 +141,18 @@ public class MenuTests
             Assert.DoesNotContain("Lantara", g.Show());
             g.Do("tap SettingBtn", "tap ReturnBtn");
             Assert.DoesNotContain("Lantara", g.Show());
+        }
+    }
+
+    [Fact]
+    public void RelativeDataFolder_KeepsTheGameAndItsSaves()
+    {
+        Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory("cwd").FullName);
+        using (Game g = new Game(data: "d1"))
+        {
+            g.Do("tap PlayBtn");
+            Assert.Equal("Model1", Engine.ActiveScene);
+            Assert.True(File.Exists("playerprefs.json"));
         }
     }
 

@@ -4,6 +4,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
@@ -99,7 +100,9 @@ public class ModeTests
             Save(g, "panel1.json", P1.Split('/'), "SaveModel1Panel", 1, "Model1Health", 5);
             g.Do("tap PlayBtn");
             Assert.Contains("TeachOnePic[jc1_1En]", g.Show());
-            g.Do("tap TeachCloseBtn", "tap 0,4", "wait 1");
+            string tap = g.Do("tap TeachCloseBtn", "tap 0,4", "wait 1");
+            // The "+6" flies to the score label's world point (780 pixels above the canvas centre).
+            Assert.Contains(",target (0.0, 7.8, 0.0)", tap);
             // 1 rose to 2 and linked the two 2s above: 2 x 3 tiles = 6, the tile became 3, the
             // column fell and two new tiles came from above.
             string[] b = Board(g);
@@ -150,7 +153,7 @@ public class ModeTests
     {
         using (Game g = Start(4, S7))
         {
-            int v = int.Parse(g.Do("info NewChessOne").Split('\'')[1]);
+            int v = int.Parse(Regex.Match(g.Show(), @"waiting: (\d+)\n").Groups[1].Value);
             // The block lands 2 units above the finger; cells (2,0) and (2,4) sit at y 1.97 / -4.99.
             g.Do(v == 1 ? "drag NewChessOne @0.02,-0.03" : "drag NewChessOne @0.02,-6.99", "wait 1");
             string[] b = Board(g);
@@ -479,7 +482,7 @@ public class ModeTests
         {
             // The stand-in's video is watched to the end: a new block is dealt each time.
             g.Do("tap NextOneBtn", "tap NextOneBtn");
-            Assert.StartsWith("NewChessTwo active", g.Do("info NewChessTwo"));
+            Assert.Matches(@"waiting: \d+ \d+\n", g.Show());
             Assert.Contains("local (-0.8, 0, 0)", g.Do("info CubeA"));
             // A tap turns the pair a quarter: the left half goes on top.
             g.Do("tap NewChessTwo");
@@ -505,6 +508,8 @@ public class ModeTests
             }
             g.Do("drag NewChessOne @0.02,-0.03");
             Assert.Contains("GoodImg[clear]", g.Show());
+            // The pop-up sits on the tile the sevens merged on (world 0.02, 1.97), in canvas pixels.
+            Assert.Contains("active pos (0.02, 1.97, 0) local (2, 197, 0)", g.Do("info Good"));
             g.Do("wait 1");
             // 7 x 3 plus the cleared 5, 2, 1 and 6 around the merge.
             string[] cleared = { ". . . . 4", "3 . . . .", ". . . . .", ". . . . .", ". . . . ." };
@@ -658,7 +663,10 @@ public class ModeTests
             g.Do("tap NextOneBtn");
             Assert.Equal("No resources", Text(g, "PopTipTxt"));
             Assert.Matches("text 'No resources' size \\d+ color #FFFFFF[0-9A-F]{2}", g.Do("info PopTipTxt"));
-            g.Do("wait 2");
+            // It rises 3 units in 2 s, easing in: 1.85 after 1.5 s.
+            g.Do("wait 1");
+            Assert.Contains("pos (0, 1.85, 0)", g.Do("info PopTipTxt"));
+            g.Do("wait 1");
             Assert.Null(Text(g, "PopTipTxt"));
         }
     }

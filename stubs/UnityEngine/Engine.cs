@@ -273,7 +273,7 @@ namespace UnityStandIn
         // colliders behind it, and the button clicks when the finger lifts.
         public static void PressButton(Button button)
         {
-            Vector3 p = button.transform.position;
+            Vector3 p = ScreenPoint(button.transform.position);
             pressedButton = button;
             Touch(TouchPhase.Began, p);
             Touch(TouchPhase.Ended, p);
