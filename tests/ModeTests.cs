@@ -373,14 +373,14 @@ public class ModeTests
             string[] before = Board(g);
             string score = Text(g, "ScoreTxt");
             // The round's progress towards crazy time: the first colour lit.
-            string progress = string.Join(" ", System.Text.RegularExpressions.Regex.Matches(g.Show(), "Progress\\d=#\\w+"));
+            string progress = string.Join(" ", Regex.Matches(g.Show(), "Progress\\d=#\\w+"));
             Assert.StartsWith("Progress0=#F29E78 Progress1=#ADBFC2", progress);
             Assert.NotEqual("0", score);
             g = g.Relaunch();
             g.Do("tap PlayBtn", "wait 1");
             Assert.Equal(before, Board(g));
             Assert.Equal(score, Text(g, "ScoreTxt"));
-            Assert.Equal(progress, string.Join(" ", System.Text.RegularExpressions.Regex.Matches(g.Show(), "Progress\\d=#\\w+")));
+            Assert.Equal(progress, string.Join(" ", Regex.Matches(g.Show(), "Progress\\d=#\\w+")));
             if (mode == 1)
             {
                 Assert.Equal(4, PlayerPrefs.GetInt("Model1Health"));
