@@ -78,10 +78,10 @@ public partial class ChessBoardUtil
     {
         GameObject gameObject;
         string path = AssetBundlePaths.GetAssetBundlePath(url);//获得asset bundle的路径
-        // Loads the bundle without unloading it, so calling this again for the same bundle can
-        // fail while the first is still loaded.
+        // The bundle is unloaded once the prefab is taken, so the same bundle loads again later.
         AssetBundle bundle = AssetBundle.LoadFromFile(path);//加载
         gameObject = bundle.LoadAsset<GameObject>(name);
+        bundle.Unload(false);
         if (gameObject != null)
         {
             Debug.Log("--asset load not null");

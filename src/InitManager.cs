@@ -233,6 +233,8 @@ public class TwoNInitManager : InitManager
                 {
                     ExChange(temp, ChessArray[0, 0]);
                     ExChange(anoChess, ChessArray[1, 0]);
+                    // One pair is enough; a later swap could part it again.
+                    return;
                 }
             }
         }

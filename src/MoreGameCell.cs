@@ -33,6 +33,6 @@ public class MoreGameCell : TableViewCell
 
     public void ResetCell()
     {
-
+        inited = false;
     }
 }

@@ -22,6 +22,13 @@ public class MoreGameImageDownload : MonoBehaviour
 	{
 		if (pending && www.isDone) {
 
+			// A failed download is neither saved nor listed; the next launch tries it again.
+			if (!string.IsNullOrEmpty(www.error)) {
+				pending = false;
+				DestroyObject(this.gameObject);
+				return;
+			}
+
 			Debug.LogFormat("--download {0} completed!", dstImagePath);
 
 			if (dstAppCell != null) {

@@ -62,23 +62,23 @@ public class MoreGameTableViewController : MonoBehaviour, ITableDataSource
         TableViewCell cell_temp = tableView.DequeueReusableCellWithIdentifier(m_cellPrefab.reuseIdentifier);
 
         MoreGameCell cell = cell_temp as MoreGameCell;
-        // Content and the click listener are set only when a new cell is instantiated; a dequeued
-        // cell is returned as it was.
+        // The click listener is set only when a new cell is instantiated; a dequeued cell is
+        // filled again with its new row.
         if (cell == null)
         {
             cell = Instantiate(m_cellPrefab) as MoreGameCell;
             cell.name = "MoreGameCellInstance_" + ++cellCounter;
             {
-                // Guards against a row beyond the list; such a cell stays unpopulated.
-                if (row < AppItemManager.instance.cells.Count)
-                {
-                    AppItemCell appInfo = (AppItemCell) (AppItemManager.instance.cells[row]);
-                    cell.Populate(row, appInfo);
-                }
-
                 Button btn = cell.enterButton;
                 btn.onClick.AddListener(() => OnCellClicked(btn.gameObject));
             }
+        }
+        // Guards against a row beyond the list; such a cell stays unpopulated.
+        if (row < AppItemManager.instance.cells.Count)
+        {
+            AppItemCell appInfo = (AppItemCell) (AppItemManager.instance.cells[row]);
+            cell.ResetCell();
+            cell.Populate(row, appInfo);
         }
 
 

@@ -92,9 +92,8 @@ public class MusicManager : MonoBehaviour
       this.audioSource.clip = this.LoadClip(clipId);
       this.audioSource.clip.LoadAudioData();
       this.audioSource.loop = loop;
-      // Volume is set to the target before the fade-in tween, so that tween starts and ends at the
-      // same level.
-      this.audioSource.volume = this.targetVolume;
+      // The new clip starts silent and the tween fades it in to the target volume.
+      this.audioSource.volume = 0.0f;
       this.audioSource.Play();
       DOTween.To(() => this.audioSource.volume, value => this.audioSource.volume = value, this.targetVolume, fadeInTime);
     });

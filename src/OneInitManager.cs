@@ -105,7 +105,11 @@ public class OneInitManager : CommonInitManager
             GameObject newChessPrefab = Instantiate(Prefab, new Vector3(Start_x + ColSpace * x, Start_y - RowSpace * y, Prefab.transform.position.z), Quaternion.identity) as GameObject;
             ChessBoardUtil.SetupPiece(x, y, ChessArray, newChessPrefab, transform);
 
-            ChessArray[x, y].AddComponent<Chess>();
+            // The prefab already carries a Chess, which LoadBoard fills; a second copy is not added.
+            if (ChessArray[x, y].GetComponent<Chess>() == null)
+            {
+                ChessArray[x, y].AddComponent<Chess>();
+            }
         }
 
         

@@ -33,11 +33,11 @@ public class ProgressFlash : MonoBehaviour
         _colorTweenR_.Kill(kill);
         _colorTweenG_.Kill(kill);
         _colorTweenB_.Kill(kill);
+        _colorTweenR_ = null;
     }
 
     public bool IsFlashing()
     {
-        // A killed tween stays non-null, so IsStopped can report false after KillTweens.
         return _colorTweenR_ == null ? false : _colorTweenR_.IsActive();
     }
     public bool IsStopped()

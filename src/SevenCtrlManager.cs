@@ -993,7 +993,9 @@ public class SevenCtrlManager : MonoBehaviour
         int _tmpCombo = 1;
         if (GameProgress.GetInstance().CrazyTimeElapsed > 0f)
             _tmpCombo = 2;
-        _tmpTotal = _tmpTotal * _tmpCombo;
+        // The merge's own score is already multiplied by the combo; only the cleared cells' sum is
+        // multiplied here.
+        _tmpTotal = _value * _tmpCombo + score;
         SetValueByClone(targetObj, _tmpTotal, _tmpCombo);
         GameProgress.GetInstance().AddRoundScore(GameProgress.Mode.MergeSeven, SevenUIManager.Instance, _tmpTotal);
         Debug.Log("---------------------------------merge seven");

@@ -189,8 +189,8 @@ public class SevenUIManager : CommonUIManager
         {
             Good.transform.position = m_goodPos;
             // Praise levels here: 2 is good, 3 is cool, 4 and up is wonderful. Combos below 2, and
-            // a null combo, return before the pop-up shows, since a lifted null compares false.
-            if (combo < 2)
+            // a null combo, return before the pop-up shows.
+            if (combo == null || combo < 2)
             {
                 return;
             }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
 using System;
+using System.Linq;
 
 public class TenCtrlManager : MonoBehaviour
 {
@@ -111,9 +112,10 @@ public class TenCtrlManager : MonoBehaviour
             case GameProgress.ToolSelect.None:
                 {
                     GameObject chessObj = ChessBoardUtil.GetPieceAt(inputVector3, TenInitManager.Instance.ChessArray);
+                    // A touch between tiles starts no chain, so the last one must not linger.
+                    chessList.Clear();
                     if (chessObj != null)
                     {
-                        chessList.Clear();
                         chessList.Add(chessObj);
                         SetChessGroupBg(chessObj);
 
@@ -677,7 +679,9 @@ public class TenCtrlManager : MonoBehaviour
                         }
                     }
                 }
-                return -1;
+                // No pair fits, or the neighbours below ten are 8s and 9s: the smallest neighbour
+                // gets its complement to ten. Example: 8 and 9 give 2.
+                return 10 - chess.NeighborList.Min(n => n.GetComponent<Chess>().RealNum);
             }
         }
         else
@@ -906,14 +910,18 @@ public class TenCtrlManager : MonoBehaviour
             }
             else
             {
-                // Below ten the cell stays in the group and the search recurses through each of
-                // its neighbours. A failed branch is not removed here; IsHaveMove trims the list
-                // afterwards.
+                // Below ten the cell joins the group and the search recurses through each of its
+                // neighbours. A branch that does not reach ten is taken out again, so the group
+                // stays a chain.
                 var item = next;
                 group.Add(item);
                 for (int i = 0; i < next.GetComponent<Chess>().NeighborList.Count; i++)
                 {
                     GetMakeTen(next.GetComponent<Chess>().NeighborList[i], group);
+                }
+                if (GetTotallValue(group) != 10)
+                {
+                    group.Remove(item);
                 }
             }
         }
@@ -926,6 +934,8 @@ public class TenCtrlManager : MonoBehaviour
         for (int i = 0; i < ListTween.Count; i++)
         {
             ListTween[i].Kill();
+            // The pulse stops at full size (ListTween follows similarList's order).
+            TenInitManager.Instance.ChessArray[similarList[i].col, similarList[i].row].transform.localScale = oldScale;
         }
         ListTween.Clear();
     }

@@ -202,6 +202,11 @@ public class ThreeCtrlManager : MonoBehaviour {
                     break;
             }
         }
+        // MoveNumber turns the board on after each line; while tiles fly it stays off until
+        // CheckOver, and only a swipe that moved nothing leaves it on.
+        if (moveRecordList.Count > 0) {
+            (transform.GetComponent<BoxCollider2D>()).enabled = false;
+        }
     }
 
     /// <summary>

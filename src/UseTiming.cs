@@ -60,14 +60,13 @@ public class UseTiming : MonoBehaviour
         // call can show it.
         if (PlayTimer.CurrTime >= 1.5 * interCD && AdsManager.instance.IsInterReady())
         {
-            // On the End scene the ad shows regardless of mode unlock flags, and only the
-            // in-memory time is zeroed; the saved countTime and timer state are left as they are.
+            // On the End scene the ad shows regardless of mode unlock flags.
             if (SceneManager.GetActiveScene().name.Equals("End"))
             {
                 Debug.Log("--ThreeTiming inter end show");
                 AdsManager.instance.ShowADInter();
                 TrackEvent.Track("InterTiming", "Timing", "End" + track);
-                PlayTimer.CurrTime = 0;
+                ResetTimer();
             }
             else if (CheckEnableModeShow())
             {

@@ -21,7 +21,9 @@ public class WebDataSave : MonoBehaviour
     {
         get
         {
-            if (m_instance == null)
+            // A behaviour made with new has no engine object and compares equal to null, so the
+            // reference itself is checked.
+            if (ReferenceEquals(m_instance, null))
             {
                 m_instance = new WebDataSave();
             }

@@ -288,9 +288,13 @@ public class ModeTests
             g.Do("key A", "key A");
             Assert.True(File.Exists(Path.Combine(g.Data, "0.PNG")));
             Assert.True(File.Exists(Path.Combine(g.Data, "1.PNG")));
-            string r = g.Do("call ChessBoardUtil.LoadPrefabFromBundle newchess chessPrefab");
-            Assert.Contains("--asset load not null", r);
-            Assert.Contains("= chessPrefab", r);
+            // The bundle loads again on a second call.
+            for (int i = 0; i < 2; i++)
+            {
+                string r = g.Do("call ChessBoardUtil.LoadPrefabFromBundle newchess chessPrefab");
+                Assert.Contains("--asset load not null", r);
+                Assert.Contains("= chessPrefab", r);
+            }
         }
     }
 
@@ -384,6 +388,8 @@ public class ModeTests
             if (mode == 1)
             {
                 Assert.Equal(4, PlayerPrefs.GetInt("Model1Health"));
+                // The restored piece keeps the prefab's one Chess.
+                Assert.Single(GameObject.Find("0,0").GetComponentsInChildren<Chess>());
             }
         }
         finally
@@ -405,6 +411,19 @@ public class ModeTests
             g.Do(move, "wait 1");
             Assert.Equal(board.Split('/'), Board(g));
             Assert.Equal("0", Text(g, "ScoreTxt"));
+        }
+    }
+
+    // A second swipe while the first one's tiles still fly is not taken.
+    [Fact]
+    public void AddThree_SwipeDuringTheMoveIsIgnored()
+    {
+        using (Game g = Start(3, ". . . . 1/. 3 . 3 ./. . . . ./. . . . ./. . . . ."))
+        {
+            g.P.Settle = 0f;
+            g.Do("drag 2,2 2,1", "drag 2,2 2,3", "wait 1");
+            string[] top = Board(g)[0].Split(' ');
+            Assert.Equal(new[] { "3", "3", "1" }, new[] { top[1], top[3], top[4] });
         }
     }
 
@@ -495,8 +514,11 @@ public class ModeTests
         }
     }
 
-    [Fact]
-    public void MergeSeven_ThreeSevensClearTheirSurroundingsForTheirSum_TheClearedBoardIsSaved()
+    // 7 x 3 plus the cleared 5, 2, 1 and 6 around the merge; in crazy time each part once doubled.
+    [Theory]
+    [InlineData(false, "35")]
+    [InlineData(true, "70")]
+    public void MergeSeven_ThreeSevensClearTheirSurroundingsForTheirSum_TheClearedBoardIsSaved(bool crazy, string score)
     {
         Game g = Start(4, "7 7 . 5 4/3 2 1 6 ./. . . . ./. . . . ./. . . . .");
         try
@@ -506,15 +528,18 @@ public class ModeTests
             {
                 g.Do("tap NextOneBtn");
             }
+            if (crazy)
+            {
+                GameProgress.GetInstance().CrazyTimeElapsed = 30f;
+            }
             g.Do("drag NewChessOne @0.02,-0.03");
             Assert.Contains("GoodImg[clear]", g.Show());
             // The pop-up sits on the tile the sevens merged on (world 0.02, 1.97), in canvas pixels.
             Assert.Contains("active pos (0.02, 1.97, 0) local (2, 197, 0)", g.Do("info Good"));
             g.Do("wait 1");
-            // 7 x 3 plus the cleared 5, 2, 1 and 6 around the merge.
             string[] cleared = { ". . . . 4", "3 . . . .", ". . . . .", ". . . . .", ". . . . ." };
             Assert.Equal(cleared, Board(g));
-            Assert.Equal("35", Text(g, "ScoreTxt"));
+            Assert.Equal(score, Text(g, "ScoreTxt"));
             g = g.Relaunch();
             g.Do("tap PlayBtn", "wait 1");
             Assert.Equal(cleared, Board(g));
@@ -548,6 +573,8 @@ public class ModeTests
     [InlineData(3, "1 3 2 . ./. . 2 . ./. 3 . . ./2 . . . ./1 1 . . .", "Model3PutoffCount", "1,0", 0, "1 . 2 . .")]
     [InlineData(4, "1 1 3 4 5/. . . . ./. . . . ./. . . . ./2 2 . . .", "ModeSevenSccior", "2,0", 0, "1 1 . 4 5")]
     [InlineData(5, T10, "ModeTenSccior", "2,1", 1, "5 6 4 8 9")]
+    // The top tile's neighbours below ten are 8s and 9s: the new tile is 10 - 8.
+    [InlineData(5, "1 8 9 8 1/9 9 5 9 9/1 1 1 1 1/2 2 2 2 2/9 9 9 9 9", "ModeTenSccior", "2,1", 0, "1 8 2 8 1")]
     [InlineData(6, N2, "ModeTwonSccior", "2,1", 1, "2 8 4 32 64")]
     public void Scissors_RemoveTheTappedTileAndCountDown(int mode, string board, string countKey, string cell, int row, string after)
     {
@@ -681,6 +708,30 @@ public class ModeTests
             Assert.StartsWith("6 12 ", b[0]);
             Assert.StartsWith("3 12 ", b[1]);
             Assert.Equal("30", Text(g, "ScoreTxt"));
+        }
+    }
+
+    // After a merge a touch between tiles selects nothing: the 20 that fell onto the merged
+    // chain's first cell does not join the new 10.
+    [Fact]
+    public void MakeTen_TouchBetweenTilesAfterAMerge_MergesNothing()
+    {
+        using (Game g = Start(5, "20 12 13 14 15/3 7 16 17 18/1 9 19 21 22/23 24 25 26 27/28 29 30 31 32"))
+        {
+            g.Do("drag 0,1 1,1", "wait 2", "tap @-3.15,2.2", "wait 2");
+            Assert.Equal("10", Text(g, "ScoreTxt"));
+            Assert.StartsWith("20 10 ", Board(g)[1]);
+        }
+    }
+
+    // The 3s around the 1 add up to ten only as a branching group, not as a chain: no hint.
+    [Fact]
+    public void MakeTen_NoChainToTen_NoHint()
+    {
+        using (Game g = Start(5, "11 12 13 14 15/16 3 17 3 18/19 20 1 21 22/23 24 25 3 26/27 28 29 30 31"))
+        {
+            g.Do("wait 11");
+            Assert.Contains("scale (1, 1, 1)", g.Do("info 2,2"));
         }
     }
 

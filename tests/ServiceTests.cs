@@ -1,6 +1,7 @@
 // Jobs 12 to 17 and 20: ads, remove ads, remote config, more games, social, analytics and the
 // string decryptor; then their branches: a malformed remote value, the shutdown switch, the
 // more-games cache, a paid purchase (ads removed), the test ad config and --no-fill.
+using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
 using CalbeTor;
@@ -104,17 +105,29 @@ public class ServiceTests
             g.Do("tap ResetAD");
             Assert.Contains("-45 i:1", g.Show());
         }
-        // An interstitial period that does not parse ends the reading there: the keys before it
-        // are applied, the ones after it are not.
+        // An interstitial period that does not parse keeps its default; the keys after it apply.
         server = Server.With("configitem", t => t.Replace("\"45\"", "\"45s\""));
         using (Game g = new Game("en", server))
         {
-            Assert.Contains("FormatException", g.Log);
-            Assert.Equal("googleplay", ZenConfigRequest.MarketId);
-            Assert.Equal(1f, Configuration.CrazyTimeScoreRate[1]);
-            Assert.Equal(0, Configuration.CrazyFirstCheck);
+            Assert.DoesNotContain("FormatException", g.Log);
+            Assert.Equal(1.5f, Configuration.CrazyTimeScoreRate[1]);
+            Assert.Equal(1, Configuration.CrazyFirstCheck);
             g.Do("tap ResetAD");
             Assert.Contains("-60 i:1", g.Show());
+        }
+        // A device whose locale writes a decimal comma reads the server's dots the same.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            using (Game g = new Game("en", Server.Stock))
+            {
+                Assert.Equal(1.5f, Configuration.CrazyTimeScoreRate[1]);
+            }
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
         }
     }
 

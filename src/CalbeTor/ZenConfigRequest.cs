@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic; 
+using System.Globalization;
 using UnityEngine;
 
 namespace CalbeTor
@@ -65,19 +66,28 @@ namespace CalbeTor
                     }
                     else if (items[i].conKey.Equals("InterPeriod"))
                     {
-                        // float.Parse and int.Parse throw on malformed values, which ends the loop
-                        // and leaves later keys unapplied.
-                        Configuration.InterShowPeriod = float.Parse(items[i].conValue);
+                        // A malformed value keeps the existing setting; the later keys still
+                        // apply. Numbers are read with a dot whatever the device's locale.
+                        var interPeriod = 0f;
+                        if (float.TryParse(items[i].conValue, NumberStyles.Float, CultureInfo.InvariantCulture, out interPeriod))
+                        {
+                            Configuration.InterShowPeriod = interPeriod;
+                        }
                         Debug.Log(Configuration.InterShowPeriod);
                     }
                     else if (items[i].conKey.Equals("AdTest"))
                     {
-                        Common.instance.adTestOpen = int.Parse(items[i].conValue) > 0;
+                        var adTest = 0;
+                        if (int.TryParse(items[i].conValue, out adTest))
+                        {
+                            Common.instance.adTestOpen = adTest > 0;
+                        }
                         Debug.Log(Common.instance.adTestOpen);
                     }
                     else if (items[i].conKey.Equals("AdTimeStore"))
                     {
-                        if (int.Parse(items[i].conValue) > 0)
+                        var adTimeStore = 0;
+                        if (int.TryParse(items[i].conValue, out adTimeStore) && adTimeStore > 0)
                         {
                             InterTiming.Instance.AddTimeStore();
                         }
@@ -87,14 +97,18 @@ namespace CalbeTor
                         // Only values above 1.0 are accepted; anything else, or an unparsable
                         // value, keeps the existing setting.
                         var crazyWaitTimes = 3.0f;
-                        if (float.TryParse(items[i].conValue, out crazyWaitTimes) && crazyWaitTimes > 1.0f)
+                        if (float.TryParse(items[i].conValue, NumberStyles.Float, CultureInfo.InvariantCulture, out crazyWaitTimes) && crazyWaitTimes > 1.0f)
                         {
                             Configuration.CrazyAdWaitTimes = crazyWaitTimes;
                         }
                     }
                     else if(items[i].conKey.Equals("CrazyFirstCheck"))
                     {
-                        Configuration.CrazyFirstCheck = int.Parse(items[i].conValue);
+                        var crazyFirstCheck = 0;
+                        if (int.TryParse(items[i].conValue, out crazyFirstCheck))
+                        {
+                            Configuration.CrazyFirstCheck = crazyFirstCheck;
+                        }
                     }
                     else
                     {
@@ -104,7 +118,7 @@ namespace CalbeTor
                         {
                             var t = 1.0f;
                             if (items[i].conKey.Equals(crazyTimeScoreRate[k])
-                                && float.TryParse(items[i].conValue, out t))
+                                && float.TryParse(items[i].conValue, NumberStyles.Float, CultureInfo.InvariantCulture, out t))
                             {
                                 Configuration.CrazyTimeScoreRate[k] = t;
                             }

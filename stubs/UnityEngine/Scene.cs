@@ -251,14 +251,30 @@ namespace UnityEngine
         }
     }
 
-    // An asset bundle is a folder here; its prefabs are registered as "<folder>/<name>".
+    // An asset bundle is a folder here; its prefabs are registered as "<folder>/<name>". As in the
+    // engine, a bundle that is still loaded does not load a second time (null) until Unload.
     public sealed class AssetBundle : Object
     {
+        static readonly HashSet<string> loaded = new HashSet<string>();
         string folder;
+
+        static AssetBundle()
+        {
+            Engine.Resetting += loaded.Clear;
+        }
 
         public static AssetBundle LoadFromFile(string path)
         {
-            return Directory.Exists(path) || Engine.HasBundle(path) ? new AssetBundle { folder = path } : null;
+            if (!(Directory.Exists(path) || Engine.HasBundle(path)) || !loaded.Add(path))
+            {
+                return null;
+            }
+            return new AssetBundle { folder = path };
+        }
+
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            loaded.Remove(folder);
         }
 
         public T LoadAsset<T>(string name) where T : Object

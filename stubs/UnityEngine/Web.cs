@@ -90,6 +90,11 @@ namespace UnityEngine
             get { return call.Done && call.error == null ? call.body : new byte[0]; }
         }
 
+        public string error
+        {
+            get { return call.Done ? call.error : null; }
+        }
+
         public void LoadImageIntoTexture(Texture2D texture)
         {
             texture.LoadImage(bytes);
