@@ -1,4 +1,4 @@
-// Job 11 (the End screen) and the way to it: a Plus One game played to its end.
+// The End screen and the way to it: a Plus One game played to its end.
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
@@ -34,7 +34,7 @@ public class EndTests
     }
 
     [Fact]
-    public void Job11_ResultNewMarkRatePromptAgainAndHome()
+    public void ResultNewMarkRatePromptAgainAndHome()
     {
         using (Game g = new Game())
         {

@@ -1,4 +1,4 @@
-// Jobs 1 (menu) and 2 (settings), and the menu's rules: the arrows at both ends, the Mode key
+// The menu and settings, and the menu's rules: the arrows at both ends, the Mode key
 // restored on the next launch, the splash, the language.
 using System.IO;
 using UnityEngine;
@@ -8,7 +8,7 @@ using Xunit;
 public class MenuTests
 {
     [Fact]
-    public void Job1_FirstLaunchDefaults_ChooseModeAndPlay()
+    public void FirstLaunchDefaults_ChooseModeAndPlay()
     {
         Game g = new Game();
         try
@@ -54,7 +54,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void Job2_SettingsSoundToggle_MusicFollowsAcrossLaunches()
+    public void SettingsSoundToggle_MusicFollowsAcrossLaunches()
     {
         Game g = new Game();
         try

@@ -1,6 +1,6 @@
-// Jobs 3-10, 18 and 19 (the six modes, crazy time, tools, small behaviours, key A and the bundle
-// loader), then each mode's rules: merge and failed move, save and restore, game over and the end
-// screen, target scores, tool counts.
+// The six modes, crazy time, tools, small behaviours, key A and the bundle loader, then each
+// mode's rules: merge and failed move, save and restore, game over and the end screen, target
+// scores, tool counts.
 using System;
 using System.IO;
 using System.Linq;
@@ -93,7 +93,7 @@ public class ModeTests
     // ---- one test per job
 
     [Fact]
-    public void Job3_PlusOne_TutorialThenTapRaisesAndMergesThree()
+    public void PlusOne_TutorialThenTapRaisesAndMergesThree()
     {
         using (Game g = new Game())
         {
@@ -117,7 +117,7 @@ public class ModeTests
     }
 
     [Fact]
-    public void Job4_MatchTwo_DragOntoEqualNeighbourDoublesIt()
+    public void MatchTwo_DragOntoEqualNeighbourDoublesIt()
     {
         using (Game g = Start(2, M2))
         {
@@ -131,7 +131,7 @@ public class ModeTests
     }
 
     [Fact]
-    public void Job5_AddThree_SwipeUpAddsOneAndTwoAndEqualTiles()
+    public void AddThree_SwipeUpAddsOneAndTwoAndEqualTiles()
     {
         using (Game g = Start(3, A3))
         {
@@ -149,7 +149,7 @@ public class ModeTests
     }
 
     [Fact]
-    public void Job6_MergeSeven_PlacedBlockMergesThreeIntoNextNumber()
+    public void MergeSeven_PlacedBlockMergesThreeIntoNextNumber()
     {
         using (Game g = Start(4, S7))
         {
@@ -163,7 +163,7 @@ public class ModeTests
     }
 
     [Fact]
-    public void Job7_MakeTen_ChainSummingTenBecomesTen()
+    public void MakeTen_ChainSummingTenBecomesTen()
     {
         using (Game g = Start(5, T10))
         {
@@ -178,7 +178,7 @@ public class ModeTests
     }
 
     [Fact]
-    public void Job8_TwoN_ChainOfEqualNumbersMerges()
+    public void TwoN_ChainOfEqualNumbersMerges()
     {
         using (Game g = Start(6, N2))
         {
@@ -193,7 +193,7 @@ public class ModeTests
     }
 
     [Fact]
-    public void Job9_CrazyTime_StartsAtTargetDoublesScoreThenEnds()
+    public void CrazyTime_StartsAtTargetDoublesScoreThenEnds()
     {
         // Plus One's target is 900; the round already holds 895.
         using (Game g = Start(1, P1, "Model1Health", 5, "CrazyTimeMode_1_RoundScore", 895))
@@ -225,7 +225,7 @@ public class ModeTests
     }
 
     [Fact]
-    public void Job10_Tools_ScissorsRemoveATileAndCountDown()
+    public void Tools_ScissorsRemoveATileAndCountDown()
     {
         using (Game g = Start(1, P1, "Model1Health", 5, "Model1PutoffCount", 2))
         {
@@ -246,7 +246,7 @@ public class ModeTests
     }
 
     [Fact]
-    public void Job18_PlusOne_FailPuffIsPooledAndScorePopFlies()
+    public void PlusOne_FailPuffIsPooledAndScorePopFlies()
     {
         using (Game g = Start(1, P1, "Model1Health", 5))
         {
@@ -264,7 +264,7 @@ public class ModeTests
     }
 
     [Fact]
-    public void Job18_RoleCarouselSnapsToTheNearestRole()
+    public void RoleCarouselSnapsToTheNearestRole()
     {
         using (Game g = new Game())
         {
@@ -281,7 +281,7 @@ public class ModeTests
     }
 
     [Fact]
-    public void Job19_KeyASavesScreenshots_BundleLoadsPrefab()
+    public void KeyASavesScreenshots_BundleLoadsPrefab()
     {
         using (Game g = Start(4, S7))
         {

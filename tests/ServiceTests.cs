@@ -1,4 +1,4 @@
-// Jobs 12 to 17 and 20: ads, remove ads, remote config, more games, social, analytics and the
+// Ads, remove ads, remote config, more games, social, analytics and the
 // string decryptor; then their branches: a malformed remote value, the shutdown switch, the
 // more-games cache, a paid purchase (ads removed), the test ad config and --no-fill.
 using System.Globalization;
@@ -12,7 +12,7 @@ using Xunit;
 public class ServiceTests
 {
     [Fact]
-    public void Job12_AdConfigBannerAndTimedInterstitialWithAdBreak()
+    public void AdConfigBannerAndTimedInterstitialWithAdBreak()
     {
         using (Game g = new Game("en", Server.Stock))
         {
@@ -46,7 +46,7 @@ public class ServiceTests
     }
 
     [Fact]
-    public void Job13_PurchaseAndRestoreRefused()
+    public void PurchaseAndRestoreRefused()
     {
         using (Game g = new Game())
         {
@@ -66,7 +66,7 @@ public class ServiceTests
     }
 
     [Fact]
-    public void Job14_RemoteConfigApplied_WithStoredPlayTime()
+    public void RemoteConfigApplied_WithStoredPlayTime()
     {
         Game g = new Game("en", Server.Stock);
         try
@@ -145,7 +145,7 @@ public class ServiceTests
     }
 
     [Fact]
-    public void Job15_MoreGamesDownloadedRowsAndButtons()
+    public void MoreGamesDownloadedRowsAndButtons()
     {
         using (Game g = new Game("en", Server.Stock))
         {
@@ -184,7 +184,7 @@ public class ServiceTests
     }
 
     [Fact]
-    public void Job16_SocialLeaderboardShareRateLinks()
+    public void SocialLeaderboardShareRateLinks()
     {
         using (Game g = new Game())
         {
@@ -199,7 +199,7 @@ public class ServiceTests
     }
 
     [Fact]
-    public void Job17_AnalyticsEvents()
+    public void AnalyticsEvents()
     {
         using (Game g = new Game())
         {
@@ -214,7 +214,7 @@ public class ServiceTests
     }
 
     [Fact]
-    public void Job20_StringDecryptorRejectsPartsThatAreNotBytes()
+    public void StringDecryptorRejectsPartsThatAreNotBytes()
     {
         using (Game g = new Game())
         {
