@@ -64,7 +64,7 @@ public class CommonUIManager : MonoBehaviour
 
     // The bonus phase lasts 30 seconds (GameProgress.GetCrazyTimeProgress); CrazyTimeElapsed counts
     // it down to 0, and 0 means no crazy time.
-    private const float CrazyTimeSeconds = 30f;
+    internal const float CrazyTimeSeconds = 30f;
     // The countdown clip plays this many seconds before crazy time ends.
     private const float CrazyCountdownSeconds = 3f;
     // A rising decor sprite is spawned this often during crazy time.
@@ -147,7 +147,7 @@ public class CommonUIManager : MonoBehaviour
     /// <summary>
     /// The tool counts of MakeTen and TwoN, read again when their board is built.
     /// </summary>
-    public void RefreshFlipNum()
+    public void ReloadToolCounts()
     {
         RefreshToolButtons(ToolCount(ScissorKeys), ToolCount(RefreshKeys));
     }
@@ -274,7 +274,7 @@ public class CommonUIManager : MonoBehaviour
     /// Play time of this game (StatTimer), saved and reported each whole second; the tutorial
     /// does not count.
     /// </summary>
-    public void LogCrazyTimeStats()
+    public void TrackPlayTime()
     {
         GameProgress progress = GameProgress.GetInstance();
         GameProgress.Mode mode = progress.CurrentMode;
@@ -546,7 +546,7 @@ public class CommonUIManager : MonoBehaviour
     /// The end-of-game board: input stops, crazy time ends, the tiles pulse one after another,
     /// then UseTiming may show an interstitial and the End scene loads.
     /// </summary>
-    public void ScorePopMatches(GameObject[,] board)
+    public void EndGame(GameObject[,] board)
     {
         if (gameEnded)
         {

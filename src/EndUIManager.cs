@@ -147,11 +147,11 @@ public class EndUIManager : MonoBehaviour
     /// </summary>
     public void PressAgain()
     {
-        GameProgress.Buyed = "EndPressAgain";
+        GameProgress.EntrySource = "EndPressAgain";
         BtnMusicManager.Instance.PlayClickSound();
 
         // There is no default case. For an unmatched mode the click sound plays and
-        // Buyed is set, but no scene loads and no count changes.
+        // EntrySource is set, but no scene loads and no count changes.
         switch (GameProgress.GetInstance().CurrentMode)
         {
             case GameProgress.Mode.PlusOne:

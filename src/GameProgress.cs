@@ -52,7 +52,7 @@ public class GameProgress
 
 	public const string Count = "Count";
 
-	public static string Buyed;
+	public static string EntrySource;
 
 	public const string Model1BestScore = "Model1BestScore";
 
@@ -375,7 +375,7 @@ public class GameProgress
 		}
 		CalbeTor.TrackEvent.Track(key, valueKey, times + "");
 		string eventName = "PlayTimes_" + GetInstance().CurrentMode;
-		string label = Buyed;
+		string label = EntrySource;
 		LantaraSetup.instance.TrackEvent(eventName, label);
 	}
 

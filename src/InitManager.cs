@@ -68,8 +68,8 @@ public class TwoNInitManager : InitManager
 
     private void Start()
     {
-        // Flip count is refreshed before the board is built, in both the fresh and restored cases.
-        TwoModeUIManager.Instance.RefreshFlipNum();
+        // Tool counts are refreshed before the board is built, in both the fresh and restored cases.
+        TwoModeUIManager.Instance.ReloadToolCounts();
         if (PlayerPrefs.GetInt("ModeTwonInit") != 1)
         {
             for (int i = 0; i < ChessArray.GetLength(0); i++)
@@ -331,7 +331,7 @@ public class TenInitManager : InitManager
 
     private void Start()
     {
-        TwoModeUIManager.Instance.RefreshFlipNum();
+        TwoModeUIManager.Instance.ReloadToolCounts();
         InitpanelU();
     }
 

@@ -208,7 +208,7 @@ public class Main : MonoBehaviour
         }
 
         BtnMusicManager.Instance.PlayClickSound();
-        GameProgress.Buyed = "MainStart";
+        GameProgress.EntrySource = "MainStart";
         switch (GameProgress.GetInstance().CurrentMode)
         {
             case GameProgress.Mode.PlusOne:

@@ -671,7 +671,7 @@ public class SevenCtrlManager : MonoBehaviour
         if (CheckCubeIsFull())
         {
             SevenUIManager.Instance.SaveGameResult("ModeSevenInit", "ModeSevenNumber", "ModeSevenScore", "ModeSevenBest", SevenInitManager.Instance.ChessArray, CalbeTor.Configuration.LEADERBOARD_ID[3]);
-            SevenUIManager.Instance.ScorePopMatches(SevenInitManager.Instance.ChessArray);
+            SevenUIManager.Instance.EndGame(SevenInitManager.Instance.ChessArray);
         }
         else
         {

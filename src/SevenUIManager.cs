@@ -61,7 +61,7 @@ public class SevenUIManager : CommonUIManager
             if (GameProgress.GetInstance().IsFirstEnterMode())
             {
                 AdBridge.instance.UnlockAding();
-                InterTiming.Instance.InterShowTiming(GameProgress.Buyed);
+                InterTiming.Instance.InterShowTiming(GameProgress.EntrySource);
             }
         }
         else
@@ -133,7 +133,7 @@ public class SevenUIManager : CommonUIManager
         ShowToolShakeTip();
         UpdateCrazyTimer();
 
-        LogCrazyTimeStats();
+        TrackPlayTime();
         if (GameProgress.GetInstance().CrazyTimeElapsed > 0)
         {
             UpdateProgressColors();

@@ -751,7 +751,7 @@ public class TenCtrlManager : MonoBehaviour
             if (IsHaveMove())
             {
                 TwoModeUIManager.Instance.SaveGameResult("ModeTenInit", "ModeTenNumber", "ModeTenScore", "ModeTenBest", TenInitManager.Instance.ChessArray, CalbeTor.Configuration.LEADERBOARD_ID[4]);
-                TwoModeUIManager.Instance.ScorePopMatches(TenInitManager.Instance.ChessArray);
+                TwoModeUIManager.Instance.EndGame(TenInitManager.Instance.ChessArray);
                 StopUIDance();
             }
             else

@@ -527,7 +527,7 @@ public class ThreeCtrlManager : MonoBehaviour {
         } else {
             ThreeUIManager.Instance.SaveGameResult("SaveModel3Panel", "Model3MaxNum", "Model3Score",
                  "Model3BestScore", ThreeInitManager.Instance.ChessArray, CalbeTor.Configuration.LEADERBOARD_ID[2]);
-            ThreeUIManager.Instance.ScorePopMatches(ThreeInitManager.Instance.ChessArray);
+            ThreeUIManager.Instance.EndGame(ThreeInitManager.Instance.ChessArray);
         }
     }
 

@@ -110,7 +110,7 @@ public class ThreeUIManager : CommonUIManager
         if (GameProgress.GetInstance().IsFirstEnterMode())
         {
             CalbeTor.AdBridge.instance.UnlockAding();
-            CalbeTor.InterTiming.Instance.InterShowTiming(GameProgress.Buyed);
+            CalbeTor.InterTiming.Instance.InterShowTiming(GameProgress.EntrySource);
         }
         InitializePanels();
         // With the board hidden on a first visit the next tile comes from the local 1/2/3 roll and
@@ -155,7 +155,7 @@ public class ThreeUIManager : CommonUIManager
 
         ShowToolShakeTip();
         UpdateCrazyTimer();
-        LogCrazyTimeStats();
+        TrackPlayTime();
         // Progress colours are redrawn every frame only while crazy time is running, and scroll
         // decor spawns only while ScciorCamera is off.
         if (GameProgress.GetInstance().CrazyTimeElapsed > 0)

@@ -630,7 +630,7 @@ public class TwoCtrlManager : MonoBehaviour
                             // stored and the result is shown. The collider stays disabled.
                             TwoUIManager.Instance.SaveGameResult("SaveModel2Panel", "Model2MaxNum", "Model2Score", "Model2BestScore", TwoInitManager.Instance.ChessArray, Configuration.LEADERBOARD_ID[1]);
 
-                            TwoUIManager.Instance.ScorePopMatches(TwoInitManager.Instance.ChessArray);
+                            TwoUIManager.Instance.EndGame(TwoInitManager.Instance.ChessArray);
                         }
 
                         GameProgress.GetInstance().TryStartCrazyTime(GameProgress.Mode.MatchTwo, TwoUIManager.Instance, 0.1f);

@@ -109,7 +109,7 @@ public class TwoModeUIManager : CommonUIManager {
         if (GameProgress.GetInstance().IsFirstEnterMode())
         {
             AdBridge.instance.UnlockAding();
-            InterTiming.Instance.InterShowTiming(GameProgress.Buyed);
+            InterTiming.Instance.InterShowTiming(GameProgress.EntrySource);
 
         }
         // Saved progress is loaded after the unlock check has run.
@@ -127,7 +127,7 @@ public class TwoModeUIManager : CommonUIManager {
         HidePopAfterAnimation(Good);
         ShowToolShakeTip();
         UpdateCrazyTimer();
-        LogCrazyTimeStats();
+        TrackPlayTime();
         // The colour update and the scroll decor run only while CrazyTimeElapsed is above zero.
         if (GameProgress.GetInstance().CrazyTimeElapsed > 0f)
         {

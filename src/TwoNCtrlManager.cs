@@ -548,7 +548,7 @@ public class TwoNCtrlManager : MonoBehaviour
                 if (IsNoMoveLeft())//游戏失败
                 {
                     TwoModeUIManager.Instance.SaveGameResult("ModeTwonInit", "ModeTwonNumber", "ModeTwonScore", "ModeTwonBest", TwoNInitManager.Instance.ChessArray, CalbeTor.Configuration.LEADERBOARD_ID[5]);
-                    TwoModeUIManager.Instance.ScorePopMatches(TwoNInitManager.Instance.ChessArray);
+                    TwoModeUIManager.Instance.EndGame(TwoNInitManager.Instance.ChessArray);
                 }
                 else
                 {

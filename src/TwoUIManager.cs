@@ -120,7 +120,7 @@ public class TwoUIManager : CommonUIManager
         if (GameProgress.GetInstance().IsFirstEnterMode())
         {
             AdBridge.instance.UnlockAding();
-            InterTiming.Instance.InterShowTiming(GameProgress.Buyed);
+            InterTiming.Instance.InterShowTiming(GameProgress.EntrySource);
         }
 
         // Must run before the activeInHierarchy check. It leaves InitManager inactive on the first
@@ -154,7 +154,7 @@ public class TwoUIManager : CommonUIManager
         HidePopAfterAnimation(Good);
         ShowToolShakeTip();
         UpdateCrazyTimer();
-        LogCrazyTimeStats();
+        TrackPlayTime();
         if (GameProgress.GetInstance().CrazyTimeElapsed > 0f)
         {
             UpdateProgressColors();

@@ -105,7 +105,7 @@ namespace OneUI
             if (GameProgress.GetInstance().IsFirstEnterMode())
             {
                 AdBridge.instance.UnlockAding();
-                InterTiming.Instance.InterShowTiming(GameProgress.Buyed);
+                InterTiming.Instance.InterShowTiming(GameProgress.EntrySource);
             }
 
             // Init runs in Start, not Awake, so the tutorial sprites assigned in Awake are already
@@ -159,7 +159,7 @@ namespace OneUI
                                         CtrlManager.GetComponent<BoxCollider2D>().enabled = false;
 
                                         SaveGameResult("SaveModel1Panel", "Model1MaxNum", "Model1Score", "Model1BestScore", OneInitManager.Instance.ChessArray, null);
-                                        ScorePopMatches(OneInitManager.Instance.ChessArray);
+                                        EndGame(OneInitManager.Instance.ChessArray);
                                     }
                                 }
                             }
@@ -206,7 +206,7 @@ namespace OneUI
                             PlayerPrefs.SetInt("End", 0);
                             PlayerPrefs.SetInt("RealEnd", 0);
                             SaveGameResult("SaveModel1Panel", "Model1MaxNum", "Model1Score", "Model1BestScore", OneInitManager.Instance.ChessArray, Configuration.LEADERBOARD_ID[0]);
-                            ScorePopMatches(OneInitManager.Instance.ChessArray);
+                            EndGame(OneInitManager.Instance.ChessArray);
                         }
                     }
                 }
@@ -216,7 +216,7 @@ namespace OneUI
             ShowToolShakeTip();
             UpdateCrazyTimer();
 
-            LogCrazyTimeStats();
+            TrackPlayTime();
             // The progress colors and scroll decor update only while crazy time is running.
             if (GameProgress.GetInstance().CrazyTimeElapsed > 0)
             {
@@ -295,7 +295,7 @@ namespace OneUI
             CancelInvoke("CountWatchTime");
 
             SaveGameResult("SaveModel1Panel", "Model1MaxNum", "Model1Score", "Model1BestScore", OneInitManager.Instance.ChessArray, Configuration.LEADERBOARD_ID[0]);
-            ScorePopMatches(OneInitManager.Instance.ChessArray);
+            EndGame(OneInitManager.Instance.ChessArray);
         }
 
         /// <summary>
@@ -404,7 +404,7 @@ namespace OneUI
                 CancelInvoke("CountWatchTime");
 
                 SaveGameResult("SaveModel1Panel", "Model1MaxNum", "Model1Score", "Model1BestScore", OneInitManager.Instance.ChessArray, Configuration.LEADERBOARD_ID[0]);
-                ScorePopMatches(OneInitManager.Instance.ChessArray);
+                EndGame(OneInitManager.Instance.ChessArray);
             }
         }
 
@@ -456,7 +456,7 @@ namespace OneUI
             CtrlManager.GetComponent<BoxCollider2D>().enabled = false;
 
             SaveGameResult("SaveModel1Panel", "Model1MaxNum", "Model1Score", "Model1BestScore", OneInitManager.Instance.ChessArray, Configuration.LEADERBOARD_ID[0]);
-            ScorePopMatches(OneInitManager.Instance.ChessArray);
+            EndGame(OneInitManager.Instance.ChessArray);
         }
     }
 }
