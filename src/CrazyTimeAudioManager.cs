@@ -34,15 +34,14 @@ public class CrazyTimeAudioManager
   /// </summary>
   private CrazyTimeAudioManager()
   {
-    string key = this.FirstTimeKey;
-    if (PlayerPrefs.HasKey(key))
+    if (PlayerPrefs.HasKey(this.FirstTimeKey))
     {
-      this.FirstTimeFlag = PlayerPrefs.GetInt(key);
+      this.FirstTimeFlag = PlayerPrefs.GetInt(this.FirstTimeKey);
     }
     else
     {
       this.FirstTimeFlag = 0;
-      PlayerPrefs.SetInt(key, 0);
+      PlayerPrefs.SetInt(this.FirstTimeKey, 0);
     }
   }
 
@@ -72,10 +71,10 @@ public class CrazyTimeAudioManager
     {
       audioClip = Resources.Load<UnityEngine.AudioClip>("Audio/" + clipName);
       // Failed loads are not cached, so a missing clip is looked up again on each call.
-      if (audioClip != (UnityEngine.Object) null)
+      if (audioClip != null)
         clipCache[clipName] = audioClip;
     }
-    if (!(audioClip != (UnityEngine.Object) null))
+    if (audioClip == null)
       return;
     audioSource.clip = audioClip;
     audioSource.Play();

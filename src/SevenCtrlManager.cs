@@ -22,7 +22,7 @@ public class SevenCtrlManager : MonoBehaviour
     private Vector3 touchsbeginpoint;
     private Timing merge_timing;
 
-    private Toggle testToggle;
+    private Toggle rotateState;
 
     private bool canCheckCubeList = true;
     /// <summary>
@@ -35,7 +35,7 @@ public class SevenCtrlManager : MonoBehaviour
     private const string pool_obj_name = "cloneObj";
     private GameObjectPool chessPool;
     private const string chess_pool_name = "ChessPool";
-    private const float time_rate = 2.0f;
+    private const float drag_lift = 2.0f;
     private const float initCubeSize = 1.0f;
     private int combo;
     private int rotateCount;
@@ -87,7 +87,7 @@ public class SevenCtrlManager : MonoBehaviour
     void Update()
     {
         merge_timing.UpdateTiming(Time.deltaTime);
-        MoveNewCube();
+        HandleScissorTap();
 
         if (Input.GetKeyDown(KeyCode.A))
         {
@@ -98,7 +98,7 @@ public class SevenCtrlManager : MonoBehaviour
     /// <summary>
     /// 点击选择事件
     /// </summary>
-    void MoveNewCube()
+    void HandleScissorTap()
     {
         if (GameProgress.GetInstance().CurrentTool == GameProgress.ToolSelect.Sccior)
         {
@@ -135,7 +135,7 @@ public class SevenCtrlManager : MonoBehaviour
                     GameProgress.GetInstance().IsReady = true;
                     GetComponent<BoxCollider2D>().enabled = true;
                     SevenUIManager.Instance.ApplyScissorUse("ModeSevenSccior");
-                    ClneObjChildCube();
+                    ShowNewChessArray();
                     TextFontScaler.UpdateButtonInteractable("ModeSevenSccior", SevenUIManager.Instance.ScciorBtn, SevenInitManager.Instance.ChessArray);
                     TextFontScaler.UpdateButtonInteractable("ModeSevenFreash", SevenUIManager.Instance.FreashBtn, SevenInitManager.Instance.ChessArray);
                 };
@@ -215,9 +215,9 @@ public class SevenCtrlManager : MonoBehaviour
         }
     }
 
-    void ClneObjChildCube()
+    void ShowNewChessArray()
     {
-        if (GameProgress.GetInstance().FreshState == 0)
+        if (GameProgress.GetInstance().FreshState == GameProgress.ModeSevenFreashCount.One)
             NewChessArr[0].SetActive(true);
         else if (GameProgress.GetInstance().FreshState == GameProgress.ModeSevenFreashCount.Two)
         {
@@ -282,7 +282,7 @@ public class SevenCtrlManager : MonoBehaviour
     /// <param name="touch_begin_point"></param>
     private void MoveObj(Vector3 touch_begin_point)
     {
-        if (GameProgress.GetInstance().FreshState == 0)
+        if (GameProgress.GetInstance().FreshState == GameProgress.ModeSevenFreashCount.One)
         {
             // The collider stays off for the 0.1 s move so a second press cannot start during it.
             GetComponent<BoxCollider2D>().enabled = false;
@@ -295,9 +295,9 @@ public class SevenCtrlManager : MonoBehaviour
 
             moveObj.SetActive(true);
             touch_begin_point.z = 0;
-            // Lifts the piece time_rate world units above the finger so it stays visible while
+            // Lifts the piece drag_lift world units above the finger so it stays visible while
             // dragging.
-            touch_begin_point.y += time_rate;
+            touch_begin_point.y += drag_lift;
             Tween _tween = moveObj.transform.DOMove(touch_begin_point, 0.1f);
             _tween.onComplete = delegate
             {
@@ -307,7 +307,7 @@ public class SevenCtrlManager : MonoBehaviour
         }
         else if (GameProgress.GetInstance().FreshState == GameProgress.ModeSevenFreashCount.Two)
         {
-            if (this.testToggle != Toggle.Off) return;
+            if (this.rotateState != Toggle.Off) return;
 
             GameObject moveObj = cloneObj.GetChild(1).gameObject;
 
@@ -335,57 +335,57 @@ public class SevenCtrlManager : MonoBehaviour
     void OnMouseDrag()
     {
         if (GameProgress.GetInstance().CurrentTool != GameProgress.ToolSelect.None) return;
-        var drag_dis = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        var drag_point = Camera.main.ScreenToWorldPoint(Input.mousePosition);
         if (Input.touchCount == 1)
             if (Input.GetTouch(0).phase == TouchPhase.Moved)
             {
-                MoveObjDrag(drag_dis);
+                MoveObjDrag(drag_point);
             }
     }
 
-    private void MoveObjDrag(Vector3 drag_dis)
+    private void MoveObjDrag(Vector3 drag_point)
     {
-        if (GameProgress.GetInstance().FreshState == 0)
+        if (GameProgress.GetInstance().FreshState == GameProgress.ModeSevenFreashCount.One)
         {
-            drag_dis.z = 0;
-            drag_dis.y += time_rate;
+            drag_point.z = 0;
+            drag_point.y += drag_lift;
             GameObject movingObj = GetMoveChild();
             if (movingObj == null) return;
-            movingObj.transform.position = drag_dis;
+            movingObj.transform.position = drag_point;
         }
         else if (GameProgress.GetInstance().FreshState == GameProgress.ModeSevenFreashCount.Two)
         {
-            if (this.testToggle != Toggle.Off) return;
+            if (this.rotateState != Toggle.Off) return;
 
-            MoveRotateObj(drag_dis);
+            MoveRotateObj(drag_point);
         }
     }
 
     /// <summary>
     /// 计算偏移量的移动
     /// </summary>
-    /// <param name="drag_dis"></param>
-    private void MoveRotateObj(Vector3 drag_dis)
+    /// <param name="drag_point"></param>
+    private void MoveRotateObj(Vector3 drag_point)
     {
         GameObject moveObj = GetMoveChild();
-        float xVal = Mathf.Abs(drag_dis.x - mouseBeginPos.x);
-        float yVal = Mathf.Abs(drag_dis.y - mouseBeginPos.y);
+        float xVal = Mathf.Abs(drag_point.x - mouseBeginPos.x);
+        float yVal = Mathf.Abs(drag_point.y - mouseBeginPos.y);
         if (SevenInitManager.Instance.Rotate.gameObject.activeInHierarchy)
         {
             if (xVal < 1 && yVal < 1)
             {
-                float disX = drag_dis.x - mouseBeginPos.x;
-                float disY = drag_dis.y - mouseBeginPos.y;
+                float disX = drag_point.x - mouseBeginPos.x;
+                float disY = drag_point.y - mouseBeginPos.y;
                 Vector3 changePos = new Vector3(NewChessArr[1].transform.position.x + disX, NewChessArr[1].transform.position.y + disY, 0);
                 moveObj.transform.position = changePos;
             }
             else
             {
                 SevenInitManager.Instance.Rotate.gameObject.SetActive(false);
-                drag_dis.z = 0;
-                drag_dis.y += time_rate;
+                drag_point.z = 0;
+                drag_point.y += drag_lift;
                 GetComponent<BoxCollider2D>().enabled = false;
-                Tween _tween = moveObj.transform.DOMove(drag_dis, 0.3f);
+                Tween _tween = moveObj.transform.DOMove(drag_point, 0.3f);
                 _tween.onComplete = delegate
                 {
                     GetComponent<BoxCollider2D>().enabled = true;
@@ -395,9 +395,9 @@ public class SevenCtrlManager : MonoBehaviour
         }
         else
         {
-            drag_dis.z = 0;
-            drag_dis.y += time_rate;
-            Tween _tween = moveObj.transform.DOMove(drag_dis, 0.3f);
+            drag_point.z = 0;
+            drag_point.y += drag_lift;
+            Tween _tween = moveObj.transform.DOMove(drag_point, 0.3f);
             _tween.Play();
         }
     }
@@ -438,7 +438,7 @@ public class SevenCtrlManager : MonoBehaviour
         GetComponent<BoxCollider2D>().enabled = false;
         GameProgress.GetInstance().IsReady = false;
 
-        if (GameProgress.GetInstance().FreshState == 0)
+        if (GameProgress.GetInstance().FreshState == GameProgress.ModeSevenFreashCount.One)
         {
             Vector3 up = GetMoveChild().transform.GetChild(0).position;
             //拿到目标方块
@@ -492,7 +492,7 @@ public class SevenCtrlManager : MonoBehaviour
                 }
 
             }
-            else if (testToggle == Toggle.Off)
+            else if (rotateState == Toggle.Off)
             {
                 // Both halves must land on empty cells, otherwise the pair returns to the tray.
                 Vector3 up = GetMoveChild().transform.GetChild(0).position;
@@ -582,7 +582,7 @@ public class SevenCtrlManager : MonoBehaviour
         GameProgress.GetInstance().CurrentTool = GameProgress.ToolSelect.None;
         combo = 0;
         ChessSaveStorage.SaveBoard(SevenInitManager.Instance.ChessArray, "panel7.json");
-        if (GameProgress.GetInstance().FreshState == 0)
+        if (GameProgress.GetInstance().FreshState == GameProgress.ModeSevenFreashCount.One)
         {
             SevenInitManager.Instance.NewChessArray[0].SetActive(true);
         }
@@ -596,7 +596,7 @@ public class SevenCtrlManager : MonoBehaviour
             else
             {
                 SevenInitManager.Instance.DrawNewChess(GetMaxValue());
-                if (GameProgress.GetInstance().FreshState == 0)
+                if (GameProgress.GetInstance().FreshState == GameProgress.ModeSevenFreashCount.One)
                 {
                     if (SevenInitManager.Instance.Rotate.gameObject.activeInHierarchy)
                     {
@@ -613,18 +613,15 @@ public class SevenCtrlManager : MonoBehaviour
     /// </summary>
     private void RotateNextCube(GameObject cubeObj)
     {
-        List<GameObject> _arr;
-        List<GameObject> tmpArr = new List<GameObject>();
-        tmpArr.Add(cubeObj);
-        _arr = tmpArr;
+        List<GameObject> _arr = new List<GameObject> { cubeObj };
         GetObjCloneList(cubeObj, _arr);
         if (_arr.Count < 3)
         {
-            bool _isFreash = GameProgress.GetInstance().IsRoundPassed(GameProgress.Mode.MergeSeven);
-            if (!_isFreash)
+            bool _roundPassed = GameProgress.GetInstance().IsRoundPassed(GameProgress.Mode.MergeSeven);
+            if (!_roundPassed)
                 SevenUIManager.Instance.ShowGoodEffect(combo, null);
             combo = 0;
-            SelectScciorModeIsError();
+            FinishTurn();
             GameProgress.GetInstance().TryStartCrazyTime(GameProgress.Mode.MergeSeven, SevenUIManager.Instance, 0.1f);
         }
         else
@@ -666,7 +663,7 @@ public class SevenCtrlManager : MonoBehaviour
     /// Otherwise state is saved, input is re-enabled and the next piece is drawn from the highest
     /// value on the board.
     /// </summary>
-    private void SelectScciorModeIsError()
+    private void FinishTurn()
     {
         if (CheckCubeIsFull())
         {
@@ -886,10 +883,10 @@ public class SevenCtrlManager : MonoBehaviour
         ResetStep();
         int score = int.Parse(targetObj.GetComponentInChildren<TextMesh>().text) * _listCount;
         int _num = int.Parse(targetObj.GetComponentInChildren<TextMesh>().text) + 1;
-        int _tmpCombo = 1;
+        int multiple = 1;
         if (GameProgress.GetInstance().CrazyTimeElapsed > 0f)
-            _tmpCombo = 2;
-        score = score * _tmpCombo;
+            multiple = 2;
+        score = score * multiple;
         // Values 1 to 6 use atlas sprites. 7 uses its own sprite, and anything past 7 clears the
         // surrounding cells.
         if (_num < 7)
@@ -897,7 +894,7 @@ public class SevenCtrlManager : MonoBehaviour
             targetObj.GetComponentInChildren<TextMesh>().text = _num.ToString();
             targetObj.GetComponentInChildren<SpriteRenderer>().sprite = ResourcesManager.FindSpriteByName(chessSprites, _num);
 
-            SetValueByClone(targetObj, score, _tmpCombo);
+            SetValueByClone(targetObj, score, multiple);
             GameProgress.GetInstance().AddRoundScore(GameProgress.Mode.MergeSeven, SevenUIManager.Instance, score);
 
             combo++;
@@ -908,7 +905,7 @@ public class SevenCtrlManager : MonoBehaviour
         {
             targetObj.GetComponentInChildren<TextMesh>().text = _num.ToString();
             targetObj.GetComponentInChildren<SpriteRenderer>().sprite = Resources.Load<Sprite>("Sprites/BG/y");
-            SetValueByClone(targetObj, score, _tmpCombo);
+            SetValueByClone(targetObj, score, multiple);
             GameProgress.GetInstance().AddRoundScore(GameProgress.Mode.MergeSeven, SevenUIManager.Instance, score);
             combo++;
             SevenUIManager.Instance.PlayComboClip(1 + combo);
@@ -934,16 +931,16 @@ public class SevenCtrlManager : MonoBehaviour
         ResetStep();
         int score = int.Parse(targetObj.GetComponentInChildren<TextMesh>().text) * _listCount;
         int _num = int.Parse(targetObj.GetComponentInChildren<TextMesh>().text) + 1;
-        int _tmpCombo = 1;
+        int multiple = 1;
         if (GameProgress.GetInstance().CrazyTimeElapsed > 0f)
-            _tmpCombo = 2;
-        score = score * _tmpCombo;
+            multiple = 2;
+        score = score * multiple;
         if (_num < 7)
         {
             targetObj.GetComponentInChildren<TextMesh>().text = _num.ToString();
             targetObj.GetComponentInChildren<SpriteRenderer>().sprite = ResourcesManager.FindSpriteByName(chessSprites, _num);
 
-            SetValueByClone(targetObj, score, _tmpCombo);
+            SetValueByClone(targetObj, score, multiple);
             GameProgress.GetInstance().AddRoundScore(GameProgress.Mode.MergeSeven, SevenUIManager.Instance, score);
             combo++;
             SevenUIManager.Instance.PlayComboClip(1 + combo);
@@ -953,7 +950,7 @@ public class SevenCtrlManager : MonoBehaviour
         {
             targetObj.GetComponentInChildren<TextMesh>().text = _num.ToString();
             targetObj.GetComponentInChildren<SpriteRenderer>().sprite = Resources.Load<Sprite>("Sprites/BG/y");
-            SetValueByClone(targetObj, score, _tmpCombo);
+            SetValueByClone(targetObj, score, multiple);
             GameProgress.GetInstance().AddRoundScore(GameProgress.Mode.MergeSeven, SevenUIManager.Instance, score);
             combo++;
             SevenUIManager.Instance.PlayComboClip(1 + combo);
@@ -990,13 +987,13 @@ public class SevenCtrlManager : MonoBehaviour
         int _value = GetValueByClone(targetObj);
         int _tmpTotal = _value + score;
         ResetTargetCube(targetObj);
-        int _tmpCombo = 1;
+        int multiple = 1;
         if (GameProgress.GetInstance().CrazyTimeElapsed > 0f)
-            _tmpCombo = 2;
-        // The merge's own score is already multiplied by the combo; only the cleared cells' sum is
-        // multiplied here.
-        _tmpTotal = _value * _tmpCombo + score;
-        SetValueByClone(targetObj, _tmpTotal, _tmpCombo);
+            multiple = 2;
+        // The merge's own score is already multiplied; only the cleared cells' sum is multiplied
+        // here.
+        _tmpTotal = _value * multiple + score;
+        SetValueByClone(targetObj, _tmpTotal, multiple);
         GameProgress.GetInstance().AddRoundScore(GameProgress.Mode.MergeSeven, SevenUIManager.Instance, _tmpTotal);
         Debug.Log("---------------------------------merge seven");
         GameProgress.GetInstance().TryStartCrazyTime(GameProgress.Mode.MergeSeven, SevenUIManager.Instance, 0.5f);
@@ -1032,9 +1029,9 @@ public class SevenCtrlManager : MonoBehaviour
         ScanAndMerge();
     }
 
-    private void SetValueByClone(GameObject clone, int addValue, int combo = 1)
+    private void SetValueByClone(GameObject clone, int addValue, int multiple = 1)
     {
-        SevenUIManager.Instance.ShowScorePop(clone, addValue, combo);
+        SevenUIManager.Instance.ShowScorePop(clone, addValue, multiple);
         SevenUIManager.Instance.AddScore("ModeSevenScore", "ModeSevenBest", CalbeTor.Configuration.LEADERBOARD_ID[3], addValue);
         SevenUIManager.Instance.RecordMaxChessNumber(SevenInitManager.Instance.ChessArray, "ModeSevenNumber");
     }
@@ -1114,10 +1111,7 @@ public class SevenCtrlManager : MonoBehaviour
     /// <param name="second"></param>
     private void CheckListionerByObj(GameObject first, GameObject second)
     {
-        List<GameObject> _arr;
-        List<GameObject> tmpArr = new List<GameObject>();
-        tmpArr.Add(first);
-        _arr = tmpArr;
+        List<GameObject> _arr = new List<GameObject> { first };
         GetObjCloneList(first, _arr);
         if (_arr.Count < 3)
         {
@@ -1203,12 +1197,12 @@ public class SevenCtrlManager : MonoBehaviour
         if (targetObj.GetComponent<Chess>().Step == 0 && clickObj == _arr[1])
         {
             int score = int.Parse(targetObj.GetComponentInChildren<TextMesh>().text) * _listCount;
-            int _tmpComb = 1;
+            int multiple = 1;
             if (GameProgress.GetInstance().CrazyTimeElapsed > 0f)
             {
-                _tmpComb = 2;
+                multiple = 2;
             }
-            score = score * _tmpComb;
+            score = score * multiple;
             SetValueByClone(targetObj, score, 1);
             GameProgress.GetInstance().AddRoundScore(GameProgress.Mode.MergeSeven, SevenUIManager.Instance, score);
             int _num = int.Parse(targetObj.GetComponentInChildren<TextMesh>().text);
@@ -1323,7 +1317,7 @@ public class SevenCtrlManager : MonoBehaviour
     {
         // On blocks dragging the pair until the rotation animation finishes and sets it back to
         // Off.
-        testToggle = Toggle.On;
+        rotateState = Toggle.On;
         RotateCube(NewChessArr[1].transform.GetChild(0).gameObject);
         RotateCube(NewChessArr[1].transform.GetChild(1).gameObject);
     }
@@ -1344,21 +1338,20 @@ public class SevenCtrlManager : MonoBehaviour
 
     private void RotateObjAni(GameObject _object, int i)
     {
-        GameObject moveObject = _object;
         Tween tween = _object.transform.DOScale(Vector3.zero, 0.15f);
         tween.onComplete = delegate
         {
             if (i == rotatePosArr.Length - 1)
-                moveObject.transform.localPosition = rotatePosArr[0];
+                _object.transform.localPosition = rotatePosArr[0];
             else
-                moveObject.transform.localPosition = rotatePosArr[i + 1];
+                _object.transform.localPosition = rotatePosArr[i + 1];
 
-            Tween scaleTween = moveObject.transform.DOScale(new Vector3(0.8f, 0.8f, 0.8f), 0.15f);
+            Tween scaleTween = _object.transform.DOScale(new Vector3(0.8f, 0.8f, 0.8f), 0.15f);
             scaleTween.onComplete = delegate
             {
-                if (testToggle != Toggle.Off)
+                if (rotateState != Toggle.Off)
                 {
-                    testToggle = Toggle.Off;
+                    rotateState = Toggle.Off;
                 }
                 GameProgress.GetInstance().IsReady = true;
                 GetComponent<BoxCollider2D>().enabled = true;
@@ -1436,7 +1429,6 @@ public class SevenCtrlManager : MonoBehaviour
 
     private void RotateAni(GameObject _object)
     {
-        GameObject moveObject = _object;
         Tween tween = _object.transform.DOScale(Vector3.zero, 0.15f);
         tween.onComplete = delegate
         {
@@ -1448,7 +1440,7 @@ public class SevenCtrlManager : MonoBehaviour
                 if (_value < 2) _value = 2;
                 SevenInitManager.Instance.DrawNewChess(_value);
             }
-            moveObject.transform.DOScale(new Vector3(0.8f, 0.8f, 0.8f), 0.15f);
+            _object.transform.DOScale(new Vector3(0.8f, 0.8f, 0.8f), 0.15f);
         };
     }
 

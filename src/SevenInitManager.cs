@@ -126,9 +126,9 @@ public class SevenInitManager : CommonInitManager
 
         if (HasEmptyCell())
         {
-            int  vs = Random.Range(0, 100);
+            int  roll = Random.Range(0, 100);
             
-            if (vs >=0 && vs <= 48)
+            if (roll >=0 && roll <= 48)
             {
                 GameProgress.GetInstance().FreshState = GameProgress.ModeSevenFreashCount.One;
                 ShowNewChess(GameProgress.GetInstance().FreshState, maxNumber);
@@ -157,8 +157,7 @@ public class SevenInitManager : CommonInitManager
             {
                 if (string.IsNullOrEmpty(ChessArray[h, i].GetComponentInChildren<TextMesh>().text))
                 {
-                    var banner = ChessArray[h, i];
-                    if (HasEmptyNeighbor(banner, h, i))
+                    if (HasEmptyNeighbor(ChessArray[h, i], h, i))
                     {
                         return true;
                     }

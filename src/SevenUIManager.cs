@@ -18,8 +18,8 @@ public class SevenUIManager : CommonUIManager
 
     private Sprite m_teachOne;
     private Sprite m_teachTwo;
-    private Sprite m_remainingSprite;
-    private Sprite m_neverSprite;
+    private Sprite m_soundOnSprite;
+    private Sprite m_soundOffSprite;
     private Vector3 m_goodPos;
     private GameObject m_newBlock;
 
@@ -28,9 +28,9 @@ public class SevenUIManager : CommonUIManager
         Instance = this;
         Application.targetFrameRate = 60;
 
-        m_remainingSprite = Resources.Load<Sprite>("Sprites/icon/soundon");
-        m_neverSprite = Resources.Load<Sprite>("Sprites/icon/soundoff");
-        InitializeUi(m_remainingSprite, m_neverSprite);
+        m_soundOnSprite = Resources.Load<Sprite>("Sprites/icon/soundon");
+        m_soundOffSprite = Resources.Load<Sprite>("Sprites/icon/soundoff");
+        InitializeUi(m_soundOnSprite, m_soundOffSprite);
 
         if (GameProgress.GetInstance().Language == 1)
         {
@@ -149,7 +149,7 @@ public class SevenUIManager : CommonUIManager
     /// </summary>
     public void PressSoundBtn()
     {
-        ToggleSound(m_remainingSprite, m_neverSprite);
+        ToggleSound(m_soundOnSprite, m_soundOffSprite);
     }
 
     /// <summary>

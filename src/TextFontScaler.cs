@@ -15,29 +15,29 @@ public class TextFontScaler
   /// </summary>
   public static void ApplyScoreFontSizes(Text scoreText, Text bestText)
   {
-    int int32 = int.Parse(scoreText.text);
-    float single = float.Parse(bestText.text);
-    if (int32 >= 0 && int32 <= 99999)
+    int score = int.Parse(scoreText.text);
+    float best = float.Parse(bestText.text);
+    if (score >= 0 && score <= 99999)
       scoreText.fontSize = 80;
-    else if (int32 >= 100000 && int32 <= 999999)
+    else if (score >= 100000 && score <= 999999)
       scoreText.fontSize = 75;
-    else if (int32 >= 1000000 && int32 <= 9999999)
+    else if (score >= 1000000 && score <= 9999999)
       scoreText.fontSize = 65;
-    else if (int32 >= 10000000 && int32 <= 99999999)
+    else if (score >= 10000000 && score <= 99999999)
       scoreText.fontSize = 58;
-    else if (int32 >= 10000000 && int32 <= 999999999)
+    else if (score >= 10000000 && score <= 999999999)
       scoreText.fontSize = 53;
     else
       scoreText.fontSize = 43;
     // The best score is parsed as float, so a value past int range still gets a size instead of
     // throwing.
-    if ((double) single >= 0.0 && (double) single <= 99999.0)
+    if (best >= 0.0 && best <= 99999.0)
       bestText.fontSize = 38;
-    else if ((double) single >= 100000.0 && (double) single <= 999999.0)
+    else if (best >= 100000.0 && best <= 999999.0)
       bestText.fontSize = 32;
-    else if ((double) single >= 1000000.0 && (double) single <= 9999999.0)
+    else if (best >= 1000000.0 && best <= 9999999.0)
       bestText.fontSize = 28;
-    else if ((double) single >= 10000000.0 && (double) single <= 100000000.0)
+    else if (best >= 10000000.0 && best <= 100000000.0)
       bestText.fontSize = 25;
     else
       bestText.fontSize = 23;
@@ -48,27 +48,27 @@ public class TextFontScaler
   /// </summary>
   public static void ApplyIntPairFontSizes(Text mainText, Text secondaryText)
   {
-    int int32_1 = int.Parse(mainText.text);
-    int int32_2 = int.Parse(secondaryText.text);
-    if (int32_1 >= 0 && int32_1 <= 99999)
+    int mainValue = int.Parse(mainText.text);
+    int secondaryValue = int.Parse(secondaryText.text);
+    if (mainValue >= 0 && mainValue <= 99999)
       mainText.fontSize = 58;
-    else if (int32_1 >= 100000 && int32_1 <= 999999)
+    else if (mainValue >= 100000 && mainValue <= 999999)
       mainText.fontSize = 46;
-    else if (int32_1 >= 1000000 && int32_1 <= 9999999)
+    else if (mainValue >= 1000000 && mainValue <= 9999999)
       mainText.fontSize = 38;
-    else if (int32_1 >= 10000000 && int32_1 <= 99999999)
+    else if (mainValue >= 10000000 && mainValue <= 99999999)
       mainText.fontSize = 34;
-    else if (int32_1 >= 100000000 && int32_1 <= 999999999)
+    else if (mainValue >= 100000000 && mainValue <= 999999999)
       mainText.fontSize = 31;
     else
       mainText.fontSize = 28;
-    if (int32_2 >= 0 && int32_2 <= 99999)
+    if (secondaryValue >= 0 && secondaryValue <= 99999)
       secondaryText.fontSize = 38;
-    else if (int32_2 >= 100000 && int32_2 <= 999999)
+    else if (secondaryValue >= 100000 && secondaryValue <= 999999)
       secondaryText.fontSize = 32;
-    else if (int32_2 >= 1000000 && int32_2 <= 9999999)
+    else if (secondaryValue >= 1000000 && secondaryValue <= 9999999)
       secondaryText.fontSize = 28;
-    else if (int32_2 >= 10000000 && int32_2 <= 99999999)
+    else if (secondaryValue >= 10000000 && secondaryValue <= 99999999)
       secondaryText.fontSize = 25;
     else
       secondaryText.fontSize = 23;
@@ -80,16 +80,16 @@ public class TextFontScaler
   /// </summary>
   public static void ApplyTextFontSize(Text text)
   {
-    int int32 = int.Parse(text.text);
-    if (int32 >= 0 && int32 <= 99)
+    int value = int.Parse(text.text);
+    if (value >= 0 && value <= 99)
       text.fontSize = 36;
-    else if (int32 >= 100 && int32 <= 999)
+    else if (value >= 100 && value <= 999)
       text.fontSize = 33;
-    else if (int32 >= 1000 && int32 <= 9999)
+    else if (value >= 1000 && value <= 9999)
       text.fontSize = 30;
-    else if (int32 >= 10000 && int32 <= 99999)
+    else if (value >= 10000 && value <= 99999)
       text.fontSize = 22;
-    else if (int32 >= 100000 && int32 <= 999999)
+    else if (value >= 100000 && value <= 999999)
       text.fontSize = 18;
     else
       text.fontSize = 15;
@@ -102,8 +102,8 @@ public class TextFontScaler
   public static int GetSecondsSince2018()
   {
     long ticks = new DateTime(2018, 1, 1, 0, 0, 0, 0).Ticks;
-    long num1 = (DateTime.Now.Ticks - ticks) / 10000L;
-    return (int) (num1 / 1000L);
+    long elapsedMs = (DateTime.Now.Ticks - ticks) / 10000L;
+    return (int) (elapsedMs / 1000L);
   }
 
   /// <summary>
@@ -114,37 +114,37 @@ public class TextFontScaler
     Image[] images,
     int state)
   {
-    Color color1 = new Color(0.68f, 0.75f, 0.76f, 1f);
+    Color emptyColor = new Color(0.68f, 0.75f, 0.76f, 1f);
     switch (state)
     {
       case 0:
         for (int index = 0; index < images.Length; ++index)
-          images[index].color = color1;
+          images[index].color = emptyColor;
         break;
       case 1:
         // State 1 uses its own colour for the single lit marker.
         images[0].color = new Color(0.95f, 0.62f, 0.47f, 1f);
         for (int index = 1; index < images.Length; ++index)
-          images[index].color = color1;
+          images[index].color = emptyColor;
         break;
       case 2:
         for (int index = 0; index <= state - 1; ++index)
           images[index].color = new Color(0.81f, 0.8f, 0.46f, 1f);
         for (int index = state; index < images.Length; ++index)
-          images[index].color = color1;
+          images[index].color = emptyColor;
         break;
       case 3:
         for (int index = 0; index <= state - 1; ++index)
           images[index].color = new Color(0.81f, 0.8f, 0.46f, 1f);
         for (int index = state; index < images.Length; ++index)
-          images[index].color = color1;
+          images[index].color = emptyColor;
         break;
       case 4:
         // State 4 lights indices 0-3 and resets only index 4, so markers beyond the fifth keep
         // their previous colour.
         for (int index = 0; index <= state - 1; ++index)
           images[index].color = new Color(0.55f, 0.78f, 0.29f, 1f);
-        images[4].color = color1;
+        images[4].color = emptyColor;
         break;
       case 5:
         for (int index = 0; index < images.Length; ++index)
@@ -157,8 +157,8 @@ public class TextFontScaler
   {
     // Range(0, 100) yields 0-99: 0-66 (67 of 100) picks between types 1 and 2 by board balance,
     // 67-99 (33 of 100) gives type 3.
-    int num = UnityEngine.Random.Range(0, 100);
-    return num < 0 || num > 33 ? (num < 34 || num > 66 ? 3 : PickBalancedType(ThreeInitManager.Instance.ChessArray, 1, 2)) : PickBalancedType(ThreeInitManager.Instance.ChessArray, 1, 2);
+    int roll = UnityEngine.Random.Range(0, 100);
+    return roll < 0 || roll > 33 ? (roll < 34 || roll > 66 ? 3 : PickBalancedType(ThreeInitManager.Instance.ChessArray, 1, 2)) : PickBalancedType(ThreeInitManager.Instance.ChessArray, 1, 2);
   }
 
   /// <summary>
@@ -171,7 +171,7 @@ public class TextFontScaler
     float screenScale = AdBridge.instance.GetScreenScale();
     // Integer division happens before the float multiply: 100 / 3 * 2.3 gives 69, 100 / 12 * 7
     // gives 56, 100 / 24 * 11 gives 44.
-    int num = 100;
+    int baseFontSize = 100;
     if (realNum < 1000)
     {
       chessObject.GetComponent<Chess>().ShowNum = realNum;
@@ -195,23 +195,23 @@ public class TextFontScaler
     // Sizes follow the visible digit count after abbreviation, so 1000-9999 ("1K".."9K") returns
     // to the full size. A value of 0 matches no earlier bracket and takes the smallest size.
     if (realNum > 0 && realNum <= 99)
-      chessObject.GetComponentInChildren<TextMesh>().fontSize = num;
+      chessObject.GetComponentInChildren<TextMesh>().fontSize = baseFontSize;
     else if (realNum >= 100 && realNum <= 999)
-      chessObject.GetComponentInChildren<TextMesh>().fontSize = (int) (num / 3 * 2.3f);
+      chessObject.GetComponentInChildren<TextMesh>().fontSize = (int) (baseFontSize / 3 * 2.3f);
     else if (realNum >= 1000 && realNum <= 9999)
-      chessObject.GetComponentInChildren<TextMesh>().fontSize = num;
+      chessObject.GetComponentInChildren<TextMesh>().fontSize = baseFontSize;
     else if (realNum >= 10000 && realNum <= 99999)
-      chessObject.GetComponentInChildren<TextMesh>().fontSize = (int) (num / 3 * 2.3f);
+      chessObject.GetComponentInChildren<TextMesh>().fontSize = (int) (baseFontSize / 3 * 2.3f);
     else if (realNum >= 100000 && realNum <= 999999)
-      chessObject.GetComponentInChildren<TextMesh>().fontSize = num / 12 * 7;
+      chessObject.GetComponentInChildren<TextMesh>().fontSize = baseFontSize / 12 * 7;
     else if (realNum >= 1000000 && realNum <= 9999999)
-      chessObject.GetComponentInChildren<TextMesh>().fontSize = (int) (num / 3 * 2.3f);
+      chessObject.GetComponentInChildren<TextMesh>().fontSize = (int) (baseFontSize / 3 * 2.3f);
     else if (realNum >= 10000000 && realNum <= 99999999)
-      chessObject.GetComponentInChildren<TextMesh>().fontSize = num / 12 * 7;
+      chessObject.GetComponentInChildren<TextMesh>().fontSize = baseFontSize / 12 * 7;
     else if (realNum >= 100000000 && realNum <= 999999999)
-      chessObject.GetComponentInChildren<TextMesh>().fontSize = num / 24 * 11;
+      chessObject.GetComponentInChildren<TextMesh>().fontSize = baseFontSize / 24 * 11;
     else
-      chessObject.GetComponentInChildren<TextMesh>().fontSize = num / 24 * 11;
+      chessObject.GetComponentInChildren<TextMesh>().fontSize = baseFontSize / 24 * 11;
   }
 
   /// <summary>
@@ -229,16 +229,16 @@ public class TextFontScaler
     }
     else
     {
-      int num = 0;
+      int filledCount = 0;
       for (int index1 = 0; index1 < chessArray.GetLength(0); ++index1)
       {
         for (int index2 = 0; index2 < chessArray.GetLength(1); ++index2)
         {
           if (!string.IsNullOrEmpty(chessArray[index1, index2].GetComponentInChildren<TextMesh>().text))
-            ++num;
+            ++filledCount;
         }
       }
-      button.interactable = num >= 6;
+      button.interactable = filledCount >= 6;
     }
   }
 
@@ -251,8 +251,8 @@ public class TextFontScaler
     int firstType,
     int secondType)
   {
-    int num1 = 0;
-    int num2 = 0;
+    int oneCount = 0;
+    int twoCount = 0;
     for (int index1 = 0; index1 < chessArray.GetLength(0); ++index1)
     {
       for (int index2 = 0; index2 < chessArray.GetLength(1); ++index2)
@@ -260,14 +260,14 @@ public class TextFontScaler
         if (chessArray[index1, index2].GetComponent<Chess>().RealNum != 0)
         {
           if (chessArray[index1, index2].GetComponent<Chess>().RealNum == 1)
-            ++num1;
+            ++oneCount;
           else if (chessArray[index1, index2].GetComponent<Chess>().RealNum == 2)
-            ++num2;
+            ++twoCount;
         }
       }
     }
     // On a tie the second type is treated as the more common one.
-    return num1 <= num2 ? PickByDifference(num2, num1, secondType, firstType) : PickByDifference(num1, num2, firstType, secondType);
+    return oneCount <= twoCount ? PickByDifference(twoCount, oneCount, secondType, firstType) : PickByDifference(oneCount, twoCount, firstType, secondType);
   }
 
   private static int PickByDifference(
@@ -278,10 +278,10 @@ public class TextFontScaler
   {
     // A gap of five or more always yields the rarer type; below that the common type has a 33 in
     // 100 chance.
-    int num1 = moreCount - fewerCount;
-    if (num1 >= 5)
+    int gap = moreCount - fewerCount;
+    if (gap >= 5)
       return fewerType;
-    int num2 = UnityEngine.Random.Range(0, 100);
-    return num2 >= 0 && num2 < 33 ? moreType : fewerType;
+    int roll = UnityEngine.Random.Range(0, 100);
+    return roll >= 0 && roll < 33 ? moreType : fewerType;
   }
 }
