@@ -10,14 +10,14 @@ public class BtnMusicManager : MonoBehaviour
   private void Awake()
   {
     // A duplicate from a reloaded scene destroys itself so the original keeps its AudioSource.
-    if ((UnityEngine.Object) BtnMusicManager.Instance != (UnityEngine.Object) null && (UnityEngine.Object) BtnMusicManager.Instance != (UnityEngine.Object) this)
+    if (BtnMusicManager.Instance != null && BtnMusicManager.Instance != this)
     {
-      UnityEngine.Object.Destroy((UnityEngine.Object) this.gameObject);
+      UnityEngine.Object.Destroy(this.gameObject);
     }
     else
     {
       BtnMusicManager.Instance = this;
-      UnityEngine.Object.DontDestroyOnLoad((UnityEngine.Object) this.gameObject);
+      UnityEngine.Object.DontDestroyOnLoad(this.gameObject);
     }
   }
 
@@ -28,6 +28,6 @@ public class BtnMusicManager : MonoBehaviour
   {
     if (PlayerPrefs.GetInt("Sound") != 1)
       return;
-    ((Component) this.transform).GetComponent<AudioSource>().Play();
+    this.transform.GetComponent<AudioSource>().Play();
   }
 }

@@ -17,7 +17,7 @@ public partial class ChessBoardUtil
 
         // Drops the piece by 2.1 units per row index, so row 0 does not move and row 4 falls 8.4
         // units over 0.65 seconds after its delay.
-        var tween = chessArray[i, j].transform.DOMoveY(chessArray[i, j].transform.position.y - 2.1f * j, 0.65f).SetEase(Ease.Linear).
+        var tween = chessArray[i, j].transform.DOMoveY(chessArray[i, j].transform.position.y - CommonInitManager.RowSpace * j, 0.65f).SetEase(Ease.Linear).
             SetDelay(GetDelay(i, j));
         tween.onComplete = () =>//下落完成事件
         {
@@ -52,7 +52,6 @@ public partial class ChessBoardUtil
     {
         // Delay is 0.2 s per column i plus 0.05 s per step below row 4; e.g. (2,1) gives 0.4 +
         // 0.15 = 0.55 s. Indexes outside 0..4 add nothing.
-        float delay = 0;
         float da = 0;
         float db = 0;
         switch (i)
@@ -95,8 +94,7 @@ public partial class ChessBoardUtil
             default:
                 break;
         }
-        delay = da + db;
-        return delay;
+        return da + db;
     }
 
 

@@ -32,7 +32,7 @@ public partial class ChessBoardUtil
     public static void SetupPiece(int x, int y, GameObject[,] arr, GameObject chess, Transform parentObject)
     {
         chess.transform.SetParent(parentObject, false);
-        chess.transform.name = (x + "," + y).ToString();
+        chess.transform.name = x + "," + y;
         // Clears the label and sprite so a reused piece shows nothing until it is given a value.
         chess.GetComponentInChildren<TextMesh>().text = null;
         chess.GetComponentInChildren<SpriteRenderer>().sprite = null;
@@ -76,13 +76,12 @@ public partial class ChessBoardUtil
     /// </summary>
     public static GameObject LoadPrefabFromBundle(string url, string name)
     {
-        GameObject gameObject;
         string path = AssetBundlePaths.GetAssetBundlePath(url);//获得asset bundle的路径
         // The bundle is unloaded once the prefab is taken, so the same bundle loads again later.
         AssetBundle bundle = AssetBundle.LoadFromFile(path);//加载
-        gameObject = bundle.LoadAsset<GameObject>(name);
+        GameObject prefab = bundle.LoadAsset<GameObject>(name);
         bundle.Unload(false);
-        if (gameObject != null)
+        if (prefab != null)
         {
             Debug.Log("--asset load not null");
         }
@@ -91,7 +90,7 @@ public partial class ChessBoardUtil
             Debug.Log("--asset load null");
 
         }
-        return gameObject;
+        return prefab;
     }
 
     public static void CaptureScreenshotOnce()

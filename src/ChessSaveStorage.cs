@@ -84,8 +84,7 @@ public class ChessSaveStorage
 
     public static void LoadBoard(string fileName, GameObject[,] board, Sprite[] sprites)
     {
-        var fileLoad = ReadFile(fileName);
-        string json = System.Text.Encoding.UTF8.GetString(fileLoad);
+        string json = System.Text.Encoding.UTF8.GetString(ReadFile(fileName));
 
         // The board passed in must have the same size as the saved one; a saved array shorter than
         // the board throws on indexing.

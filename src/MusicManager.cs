@@ -16,14 +16,14 @@ public class MusicManager : MonoBehaviour
   private void Awake()
   {
     // Duplicates are destroyed before setup, so only the surviving instance builds its caches.
-    if ((UnityEngine.Object) MusicManager.Instance != (UnityEngine.Object) null && (UnityEngine.Object) MusicManager.Instance != (UnityEngine.Object) this)
+    if (MusicManager.Instance != null && MusicManager.Instance != this)
     {
-      UnityEngine.Object.Destroy((UnityEngine.Object) this.gameObject);
+      UnityEngine.Object.Destroy(this.gameObject);
     }
     else
     {
       MusicManager.Instance = this;
-      UnityEngine.Object.DontDestroyOnLoad((UnityEngine.Object) this.gameObject);
+      UnityEngine.Object.DontDestroyOnLoad(this.gameObject);
       this.clipPaths = new Dictionary<int, string>()
       {
         {
@@ -42,21 +42,21 @@ public class MusicManager : MonoBehaviour
 
   private void Start()
   {
-    if (!(bool) ((UnityEngine.Object) ((Component) this.transform).GetComponent<AudioSource>()))
+    if (!this.transform.GetComponent<AudioSource>())
       return;
     // A first launch defaults Sound to 1 and starts playing.
     if (!PlayerPrefs.HasKey("Sound"))
     {
       PlayerPrefs.SetInt("Sound", 1);
-      ((Component) this.transform).GetComponent<AudioSource>().Play();
+      this.transform.GetComponent<AudioSource>().Play();
     }
     else if (PlayerPrefs.GetInt("Sound") == 1)
     {
-      ((Component) this.transform).GetComponent<AudioSource>().Play();
+      this.transform.GetComponent<AudioSource>().Play();
     }
     else
     {
-      ((Component) this.transform).GetComponent<AudioSource>().Stop();
+      this.transform.GetComponent<AudioSource>().Stop();
     }
   }
 
@@ -67,15 +67,15 @@ public class MusicManager : MonoBehaviour
   {
     if (PlayerPrefs.GetInt("Sound") == 1)
     {
-      if (((Component) this.transform).GetComponent<AudioSource>().isPlaying)
+      if (this.transform.GetComponent<AudioSource>().isPlaying)
         return;
-      ((Component) this.transform).GetComponent<AudioSource>().Play();
+      this.transform.GetComponent<AudioSource>().Play();
     }
     else
     {
-      if (!((Component) this.transform).GetComponent<AudioSource>().isPlaying)
+      if (!this.transform.GetComponent<AudioSource>().isPlaying)
         return;
-      ((Component) this.transform).GetComponent<AudioSource>().Stop();
+      this.transform.GetComponent<AudioSource>().Stop();
     }
   }
 
@@ -104,7 +104,7 @@ public class MusicManager : MonoBehaviour
     if (!this.clipCache.ContainsKey(clipId))
     {
       if (!this.clipPaths.ContainsKey(clipId))
-        return (UnityEngine.AudioClip) null;
+        return null;
       UnityEngine.AudioClip audioClip = Resources.Load(this.clipPaths[clipId]) as UnityEngine.AudioClip;
       // A null from Resources is cached too, so a missing asset is not retried.
       this.clipCache.Add(clipId, audioClip);

@@ -9,14 +9,14 @@ public class ObjectTuning
 
     public float Speed;
 
-    public float MinDelay;
+    public float ShrinkSpeed;
 
-    public float MaxDelay;
+    public float StartScale;
 
-    public float Spacing;
+    public float FallSpeed;
 
-    public float Scale;
+    public float DriftSpeed;
 
 
-    public int RepeatCount;
+    public int ScaleDirection;
 }

@@ -8,10 +8,9 @@ public class ResourcesManager : MonoBehaviour
 	/// </summary>
 	public static Sprite FindSpriteByName(Sprite[] sprites, int number)
 	{
-		Sprite[] array = sprites;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < sprites.Length; i++)
 		{
-			Sprite sprite = array[i];
+			Sprite sprite = sprites[i];
 			if (sprite.name == number + "")
 			{
 				return sprite;

@@ -20,9 +20,9 @@ public class ScrollBlockMove : MonoBehaviour {
         if (GameProgress.GetInstance().CrazyTimeElapsed > 0f && GameProgress.GetInstance().CrazyTimeElapsed < 1f)
         {
             float changeAlpha = 1 - GameProgress.GetInstance().CrazyTimeElapsed;
-            Color asd = GetComponent<SpriteRenderer>().color;
-            asd.a = changeAlpha;
-            GetComponent<SpriteRenderer>().color = asd;
+            Color color = GetComponent<SpriteRenderer>().color;
+            color.a = changeAlpha;
+            GetComponent<SpriteRenderer>().color = color;
         }
 
         // Rises 30 units per second and is destroyed above y 10.

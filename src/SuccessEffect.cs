@@ -78,16 +78,14 @@ public class SuccessEffect : MonoBehaviour
         // Spin speed is rotateSpeed plus or minus 20 degrees per second, so the default of 1 lets
         // pieces spin either way.
         _eff.Speed = Random.Range(rotateSpeed - 20, rotateSpeed + 20);
-        _eff.MinDelay = Random.Range(0, scaleSpeed);
-        _eff.MaxDelay = Random.Range(0.1f, 0.2f);
-        // MaxDelay holds the starting scale of 0.1 to 0.2, and MinDelay holds how fast that scale
-        // shrinks per second.
-        _eff.TargetObject.transform.localScale = new Vector3(_eff.MaxDelay, _eff.MaxDelay, _eff.MaxDelay);
-        // Spacing is the downward speed and Scale the sideways drift; both start anywhere in plus
-        // or minus fallSpeed.
-        _eff.Spacing = Random.Range(-fallSpeed, fallSpeed);
-        _eff.Scale = Random.Range(-fallSpeed, fallSpeed); ;
-        _eff.RepeatCount = 1;
+        _eff.ShrinkSpeed = Random.Range(0, scaleSpeed);
+        _eff.StartScale = Random.Range(0.1f, 0.2f);
+        // StartScale is 0.1 to 0.2, and ShrinkSpeed is how fast that scale shrinks per second.
+        _eff.TargetObject.transform.localScale = new Vector3(_eff.StartScale, _eff.StartScale, _eff.StartScale);
+        // FallSpeed and DriftSpeed both start anywhere in plus or minus fallSpeed.
+        _eff.FallSpeed = Random.Range(-fallSpeed, fallSpeed);
+        _eff.DriftSpeed = Random.Range(-fallSpeed, fallSpeed); ;
+        _eff.ScaleDirection = 1;
         int rand = Random.Range(0, 9);
         // Colour table entries are 0-255 channel values, so each is divided by 255 for Unity's 0-1
         // Color.
@@ -118,38 +116,38 @@ public class SuccessEffect : MonoBehaviour
 
         for (int i = 0; i < effects.Count; i++)
         {
-            float _x = effects[i].TargetObject.GetComponent<RectTransform>().anchoredPosition.x + Time.deltaTime * effects[i].Scale;
+            float _x = effects[i].TargetObject.GetComponent<RectTransform>().anchoredPosition.x + Time.deltaTime * effects[i].DriftSpeed;
 
             // A piece shrinks at its own rate, and at under 0.01 it is clamped to 0, which removes
             // it below.
-            float sacle = effects[i].TargetObject.transform.localScale.x - Time.deltaTime * effects[i].MinDelay;
-            if (sacle < 0.01f)
-                sacle = 0;
-            effects[i].TargetObject.transform.localScale = new Vector3(sacle, sacle, effects[i].MaxDelay);
-            float rottoate = effects[i].TargetObject.transform.eulerAngles.z + Time.deltaTime * effects[i].Speed;
-            effects[i].TargetObject.transform.eulerAngles = new Vector3(0, 0, rottoate);
+            float scale = effects[i].TargetObject.transform.localScale.x - Time.deltaTime * effects[i].ShrinkSpeed;
+            if (scale < 0.01f)
+                scale = 0;
+            effects[i].TargetObject.transform.localScale = new Vector3(scale, scale, effects[i].StartScale);
+            float angleZ = effects[i].TargetObject.transform.eulerAngles.z + Time.deltaTime * effects[i].Speed;
+            effects[i].TargetObject.transform.eulerAngles = new Vector3(0, 0, angleZ);
 
             // Fall speed grows by 1000 per second up to 600, so a piece thrown upward with
             // negative speed arcs back down.
-            effects[i].Spacing = effects[i].Spacing + Time.deltaTime * 1000;
-            if (effects[i].Spacing > 600)
-                effects[i].Spacing = 600;
+            effects[i].FallSpeed = effects[i].FallSpeed + Time.deltaTime * 1000;
+            if (effects[i].FallSpeed > 600)
+                effects[i].FallSpeed = 600;
 
-            float _y = effects[i].TargetObject.GetComponent<RectTransform>().anchoredPosition.y - Time.deltaTime * effects[i].Spacing;
+            float _y = effects[i].TargetObject.GetComponent<RectTransform>().anchoredPosition.y - Time.deltaTime * effects[i].FallSpeed;
 
             effects[i].TargetObject.GetComponent<RectTransform>().anchoredPosition = new Vector2(_x, _y);
 
-            if (effects[i].TargetObject.transform.localScale.x > effects[i].MaxDelay)
+            if (effects[i].TargetObject.transform.localScale.x > effects[i].StartScale)
             {
-                effects[i].RepeatCount = -1;
+                effects[i].ScaleDirection = -1;
             }
-            else if (effects[i].TargetObject.transform.localScale.x < -effects[i].MaxDelay)
+            else if (effects[i].TargetObject.transform.localScale.x < -effects[i].StartScale)
             {
-                effects[i].RepeatCount = 1;
+                effects[i].ScaleDirection = 1;
             }
             // A piece is removed once it falls 100 units below half the screen height or has
             // shrunk away.
-            if (effects[i].TargetObject.GetComponent<RectTransform>().anchoredPosition.y < -Screen.height / 2 - 100 || sacle == 0)
+            if (effects[i].TargetObject.GetComponent<RectTransform>().anchoredPosition.y < -Screen.height / 2 - 100 || scale == 0)
             {
                 Destroy(effects[i].TargetObject);
 

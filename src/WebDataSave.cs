@@ -44,10 +44,9 @@ public class WebDataSave : MonoBehaviour
     {
         string filepath = Path.Combine(Application.persistentDataPath, file_name);
 
-        byte[] dataBytes = data;
         // Bytes are decoded as UTF-8 before writing, so byte sequences that are not valid UTF-8
         // become replacement characters.
-        string dataString = Encoding.UTF8.GetString(dataBytes);
+        string dataString = Encoding.UTF8.GetString(data);
         File.WriteAllText(filepath, dataString);
     }
 
@@ -85,8 +84,7 @@ public class WebDataSave : MonoBehaviour
 
             if (File.Exists(path))
             {
-                string str = File.ReadAllText(path, Encoding.UTF8);
-                return str;
+                return File.ReadAllText(path, Encoding.UTF8);
             }
             else
             {

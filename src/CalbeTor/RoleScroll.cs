@@ -128,11 +128,11 @@ namespace CalbeTor
                         }
                     }
 
-                    Vector3 pos_max = roles[0].transform.localPosition;
-                    if (x < -(roles.Length - 1) * move.x_step && pos_max.x >= 0f)
+                    Vector3 pos_0 = roles[0].transform.localPosition;
+                    if (x < -(roles.Length - 1) * move.x_step && pos_0.x >= 0f)
                     {
                         // Rebases as in the rightward case once a full cycle has passed.
-                        move.x = (int) (pos_max.x * 65536);
+                        move.x = (int) (pos_0.x * 65536);
                         move.x_aim = 0;
                     }
                 }
@@ -212,11 +212,11 @@ namespace CalbeTor
         {
             for (int i = 0; i < roles.Length; i++)
             {
-                RectTransform rectT1 = roles[i].GetComponent<RectTransform>();
-                rectT1.sizeDelta = new Vector2(roleWidth * 0.9f, roleHeight * 0.9f);
+                RectTransform roleRect = roles[i].GetComponent<RectTransform>();
+                roleRect.sizeDelta = new Vector2(roleWidth * 0.9f, roleHeight * 0.9f);
                 // Every role needs a child at index 0, which gets the same size.
-                RectTransform rectT2 = roles[i].transform.GetChild(0).gameObject.GetComponent<RectTransform>();
-                rectT2.sizeDelta = new Vector2(roleWidth * 0.9f, roleHeight * 0.9f);
+                RectTransform childRect = roles[i].transform.GetChild(0).gameObject.GetComponent<RectTransform>();
+                childRect.sizeDelta = new Vector2(roleWidth * 0.9f, roleHeight * 0.9f);
             }
 
             move.x = 0;

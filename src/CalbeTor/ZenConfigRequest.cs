@@ -20,7 +20,7 @@ namespace CalbeTor
         /// The index here is the index written into Configuration.CrazyTimeScoreRate, so order must
         /// match that array and its length must not exceed it.
         /// </summary>
-        string[] crazyTimeScoreRate = new string[]{
+        string[] crazyTimeScoreRateKeys = new string[]{
             "CrazyTimeScore_Mode_1",
             "CrazyTimeScore_Mode_2",
             "CrazyTimeScore_Mode_3",
@@ -114,10 +114,10 @@ namespace CalbeTor
                     {
                         // A key matching no entry here is skipped; a matching key with an
                         // unparsable value leaves that rate unchanged.
-                        for (int k = 0; k < crazyTimeScoreRate.Length; ++k)
+                        for (int k = 0; k < crazyTimeScoreRateKeys.Length; ++k)
                         {
                             var t = 1.0f;
-                            if (items[i].conKey.Equals(crazyTimeScoreRate[k])
+                            if (items[i].conKey.Equals(crazyTimeScoreRateKeys[k])
                                 && float.TryParse(items[i].conValue, NumberStyles.Float, CultureInfo.InvariantCulture, out t))
                             {
                                 Configuration.CrazyTimeScoreRate[k] = t;
