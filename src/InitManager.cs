@@ -14,7 +14,7 @@ public class InitManager : CommonInitManager
     public const string particleName = "ChessTwo";
     public const string chessPrefabPath = "Prefabs/chessPrefab";
     public const string particlePrefabPath = "Prefabs/ChessTwo";
-    private Transform transform;
+    private Transform modeRoot;
 
     /// <summary>
     /// Only MakeTen and TwoN build a board here; any other mode leaves both components unadded.
@@ -23,16 +23,16 @@ public class InitManager : CommonInitManager
     {
         if (GameProgress.GetInstance().CurrentMode == GameProgress.Mode.MakeTen)
         {
-            transform = new GameObject(mode10).transform;
+            modeRoot = new GameObject(mode10).transform;
             // The mode's init manager gets its own new GameObject, whose transform becomes the
             // parent of the pieces.
-            transform.gameObject.AddComponent<TenInitManager>();
+            modeRoot.gameObject.AddComponent<TenInitManager>();
             PlayGround.AddComponent<TenCtrlManager>();
         }
         else if (GameProgress.GetInstance().CurrentMode == GameProgress.Mode.TwoN)
         {
-            transform = new GameObject(mode2048).transform;
-            transform.gameObject.AddComponent<TwoNInitManager>();
+            modeRoot = new GameObject(mode2048).transform;
+            modeRoot.gameObject.AddComponent<TwoNInitManager>();
             PlayGround.AddComponent<TwoNCtrlManager>();
         }
     }
@@ -122,7 +122,7 @@ public class TwoNInitManager : InitManager
         if (PlayerPrefs.GetInt("ModeTwonInit") != 1)
         {
             GameObject chess = Instantiate(Prefab,
-                new Vector3(Start_x + 2.1f * i, Start_y, StartMoveZ[j]), Quaternion.identity);
+                new Vector3(Start_x + ColSpace * i, Start_y, StartMoveZ[j]), Quaternion.identity);
             ChessBoardUtil.SetupPiece(i, j, ChessArray, chess, transform);
             //旋转卡片至正确位置		
             chess.transform.localRotation = Quaternion.Euler(Vector3.zero);
@@ -131,7 +131,7 @@ public class TwoNInitManager : InitManager
         else
         {
             GameObject chess = Instantiate(Prefab,
-                new Vector3(Start_x + 2.1f * i, Start_y - 2.1f * j, Prefab.transform.position.z),
+                new Vector3(Start_x + ColSpace * i, Start_y - RowSpace * j, Prefab.transform.position.z),
                 Quaternion.identity);
             ChessBoardUtil.SetupPiece(i, j, ChessArray, chess, transform);
             //旋转卡片至正确位置
@@ -149,8 +149,7 @@ public class TwoNInitManager : InitManager
         int b = Random.Range(0, randomNum.GetLength(1));
         if (randomNum[a, b] != 0)
         {
-            int num = randomNum[a, b];
-            temp.GetComponent<Chess>().RealNum = num;
+            temp.GetComponent<Chess>().RealNum = randomNum[a, b];
             RefreshChessView(temp);
             randomNum[a, b] = 0;
         }
@@ -177,10 +176,9 @@ public class TwoNInitManager : InitManager
             TextFontScaler.UpdateChessNumberLabel(temp);
 
             // The sprite index comes from the exponent: 8 gives 3.
-            double temp2 = Mathf.Log(a, 2);
+            double exponent = Mathf.Log(a, 2);
 
-            int i = CalculateNum((int)temp2);
-            temp.GetComponent<Chess>().SpriteNumber = i;
+            temp.GetComponent<Chess>().SpriteNumber = CalculateNum((int)exponent);
             temp.GetComponentInChildren<SpriteRenderer>().sprite =
                 ResourcesManager.FindSpriteByName(spriteArray, temp.GetComponent<Chess>().SpriteNumber);
             TextFontScaler.UpdateChessNumberLabel(temp);
@@ -382,7 +380,7 @@ public class TenInitManager : InitManager
         if (PlayerPrefs.GetInt("ModeTenInit") != 1)
         {
             GameObject chess = Instantiate(Prefab,
-                new Vector3(Start_x + 2.1f * i, Start_y, StartMoveZ[j]), Quaternion.identity);
+                new Vector3(Start_x + ColSpace * i, Start_y, StartMoveZ[j]), Quaternion.identity);
             ChessBoardUtil.SetupPiece(i, j, ChessArray, chess, transform);
             //旋转卡片至正确位置		
             chess.transform.localRotation = Quaternion.Euler(Vector3.zero);
@@ -391,7 +389,7 @@ public class TenInitManager : InitManager
         else
         {
             GameObject chess = Instantiate(Prefab,
-                new Vector3(Start_x + 2.1f * i, Start_y - 2.1f * j, Prefab.transform.position.z),
+                new Vector3(Start_x + ColSpace * i, Start_y - RowSpace * j, Prefab.transform.position.z),
                 Quaternion.identity);
             ChessBoardUtil.SetupPiece(i, j, ChessArray, chess, transform);
             //旋转卡片至正确位置
@@ -405,8 +403,7 @@ public class TenInitManager : InitManager
         int b = Random.Range(0, randomNum.GetLength(1));
         if (randomNum[a, b] != 0)
         {
-            int num = randomNum[a, b];
-            temp.GetComponent<Chess>().RealNum = num;
+            temp.GetComponent<Chess>().RealNum = randomNum[a, b];
             RefreshChessView(temp);
             randomNum[a, b] = 0;
         }
@@ -432,10 +429,9 @@ public class TenInitManager : InitManager
         else if (a > 10)
         {
             TextFontScaler.UpdateChessNumberLabel(temp);
-            int temp2 = a / 10;
-            double temp3 = Mathf.Log(temp2, 2);
-            int i = CalculateNum((int)temp3);
-            temp.GetComponent<Chess>().SpriteNumber = i;
+            int tens = a / 10;
+            double exponent = Mathf.Log(tens, 2);
+            temp.GetComponent<Chess>().SpriteNumber = CalculateNum((int)exponent);
             temp.GetComponentInChildren<SpriteRenderer>().sprite =
                 ResourcesManager.FindSpriteByName(AtlasSprites, temp.GetComponent<Chess>().SpriteNumber);
             TextFontScaler.UpdateChessNumberLabel(temp);

@@ -5,13 +5,13 @@ public class MoreGameConfigDownload : MonoBehaviour
 {
 	private WWW www;
 	private Boolean pending;
-	private String dstImagePath;
+	private String dstFilePath;
 	private WebDownloadCallback callback;
 
-	public void StartDownload(String url, String imagePath, WebDownloadCallback call)
+	public void StartDownload(String url, String filePath, WebDownloadCallback call)
 	{
 		www = new WWW(url);
-		dstImagePath = imagePath;
+		dstFilePath = filePath;
 		callback = call;
 		pending = true;
 	}
@@ -20,10 +20,10 @@ public class MoreGameConfigDownload : MonoBehaviour
 	{
 		if (pending && www.isDone) {
 
-			Debug.LogFormat("--download {0} completed!", dstImagePath);
+			Debug.LogFormat("--download {0} completed!", dstFilePath);
 
 			if (www.bytes.Length > 0) {
-				WebDataSave.SaveTextDate(dstImagePath, www.bytes);
+				WebDataSave.SaveTextDate(dstFilePath, www.bytes);
 
 				if (callback != null){
 					callback(null);

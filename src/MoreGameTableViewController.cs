@@ -53,20 +53,17 @@ public class MoreGameTableViewController : MonoBehaviour, ITableDataSource
     public float GetHeightForRow(TableView tableView, int row)
     {
         // Every row uses the prefab's own height, so all rows are the same size.
-        float d = ((RectTransform) m_cellPrefab.transform).rect.height;
-        return d;
+        return ((RectTransform) m_cellPrefab.transform).rect.height;
     }
 
     public TableViewCell GetCellForRow(TableView tableView, int row)
     {
-        TableViewCell cell_temp = tableView.DequeueReusableCellWithIdentifier(m_cellPrefab.reuseIdentifier);
-
-        MoreGameCell cell = cell_temp as MoreGameCell;
+        MoreGameCell cell = tableView.DequeueReusableCellWithIdentifier(m_cellPrefab.reuseIdentifier) as MoreGameCell;
         // The click listener is set only when a new cell is instantiated; a dequeued cell is
         // filled again with its new row.
         if (cell == null)
         {
-            cell = Instantiate(m_cellPrefab) as MoreGameCell;
+            cell = Instantiate(m_cellPrefab);
             cell.name = "MoreGameCellInstance_" + ++cellCounter;
             {
                 Button btn = cell.enterButton;
@@ -85,12 +82,12 @@ public class MoreGameTableViewController : MonoBehaviour, ITableDataSource
         return cell;
     }
 
-    public void OnRowVisibilityChanged(int appid, bool result)
+    public void OnRowVisibilityChanged(int row, bool isVisible)
     {
-        if (result)
+        if (isVisible)
         {
-            // appid is used as the row index.
-            MoreGameCell cell = (MoreGameCell) m_tableView.GetCellAtRow(appid);
+            // The cell of a row that becomes visible is reset.
+            MoreGameCell cell = (MoreGameCell) m_tableView.GetCellAtRow(row);
             cell.ResetCell();
         }
     }

@@ -9,7 +9,7 @@ public class TenCtrlManager : MonoBehaviour
 {
 
     GameObject chessPrefab;
-    GameObject chessPrefabTwo;
+    GameObject particlePrefab;
 
     Vector3 sccior_start_Pos;
 
@@ -28,7 +28,7 @@ public class TenCtrlManager : MonoBehaviour
     const string particlePoolName = "particlePool";
 
     GameObjectPool pool;
-    GameObjectPool pool_Two;
+    GameObjectPool particlePool;
     // 方块移动过渡时间
     const float duration = 0.15f;
 
@@ -38,7 +38,7 @@ public class TenCtrlManager : MonoBehaviour
     {
         // 在创建对象池之前在Awake()中获取Prefab
         chessPrefab = Resources.Load<GameObject>("Prefabs/chessPrefab");
-        chessPrefabTwo = Resources.Load<GameObject>("Prefabs/ChessTwo");
+        particlePrefab = Resources.Load<GameObject>("Prefabs/ChessTwo");
     }
     #endregion
 
@@ -53,13 +53,13 @@ public class TenCtrlManager : MonoBehaviour
     {
         instance = this;
         pool = new GameObjectPool(chessPrefab, 5, chessPoolName);
-        pool_Two = new GameObjectPool(chessPrefabTwo, 5, particlePoolName);
+        particlePool = new GameObjectPool(particlePrefab, 5, particlePoolName);
 
         chessBg = Resources.Load<Sprite>("Sprites/Bg/y");
 
-        // IsHaveMove returns false when a move exists, so the idle hint timer starts only while
+        // IsNoMoveLeft returns false when a move exists, so the idle hint timer starts only while
         // the board has a playable group.
-        if (!IsHaveMove())
+        if (!IsNoMoveLeft())
             StartUIDance();
     }
 
@@ -138,12 +138,12 @@ public class TenCtrlManager : MonoBehaviour
     {
         chess.GetComponentInChildren<SpriteRenderer>().sprite = chessBg;
 
-        // The glow particle is taken from pool_Two at the tile's position, so DespawnAt can find
-        // it by that position.
-        GameObject obj = pool_Two.Spawn(chess.transform.position);
+        // The glow particle is taken from particlePool at the tile's position, so DespawnAt can
+        // find it by that position.
+        GameObject obj = particlePool.Spawn(chess.transform.position);
         ParticleSystem ps = obj.transform.GetChild(0).GetComponent<ParticleSystem>();
-        var eet = ps.main;
-        eet.startColor = particleColor;
+        var mainModule = ps.main;
+        mainModule.startColor = particleColor;
         obj.transform.GetChild(0).GetComponent<Renderer>().material = Resources.Load<Material>("Materials/qq");
         obj.transform.GetChild(0).gameObject.SetActive(true);
         TwoModeUIManager.Instance.PlayOperationClip(0);
@@ -209,7 +209,7 @@ public class TenCtrlManager : MonoBehaviour
 
                     TenInitManager.Instance.RefreshChessView(chessList[j]);
 
-                    pool_Two.DespawnAt(chessList[j].transform.position);
+                    particlePool.DespawnAt(chessList[j].transform.position);
                     chessList.Remove(chessList[j]);
                     if (DOTween.IsTweening(j))
                         DOTween.Kill(j);
@@ -236,7 +236,7 @@ public class TenCtrlManager : MonoBehaviour
         int chessLastIndex = chessList.Count - 1;
         // Only the newest tile keeps its glow, so the glow on the previous last tile is removed
         // before the new one is added.
-        pool_Two.DespawnAt(chessList[chessLastIndex].transform.position);
+        particlePool.DespawnAt(chessList[chessLastIndex].transform.position);
         chessList.Add(next);
         SetChessGroupBg(next);
 
@@ -260,7 +260,7 @@ public class TenCtrlManager : MonoBehaviour
     private void OnMouseUpTouch()
     {
         // All glow effects are cleared on release, whatever the outcome.
-        pool_Two.DespawnAll();
+        particlePool.DespawnAll();
 
         GameProgress.ToolSelect toolSelect = GameProgress.GetInstance().CurrentTool;
         {
@@ -311,17 +311,17 @@ public class TenCtrlManager : MonoBehaviour
                                             int end = start + start;
                                             chessList[1].GetComponent<Chess>().RealNum = end;
                                             TenInitManager.Instance.RefreshChessView(chessList[1]);
-                                            int seconds = 1;
+                                            int multiple = 1;
                                             if (GameProgress.GetInstance().CrazyTimeElapsed > 0)
                                             {
-                                                seconds = 2;
+                                                multiple = 2;
                                             }
                                             // The score is the merged value, doubled again while
                                             // crazy time runs. Example: 16 doubles to 32, or 64
                                             // in crazy time.
-                                            end = start * 2 * seconds;
+                                            end = start * 2 * multiple;
                                             GameProgress.GetInstance().AddRoundScore(GameProgress.Mode.MakeTen, TwoModeUIManager.Instance, end);//双倍计算
-                                            TwoModeUIManager.Instance.ShowScorePop(chessList[1], end, seconds);
+                                            TwoModeUIManager.Instance.ShowScorePop(chessList[1], end, multiple);
                                             TwoModeUIManager.Instance.AddScore("ModeTenScore", "ModeTenBest", CalbeTor.Configuration.LEADERBOARD_ID[4], end);
                                             TryToExplode(false);
                                             TwoModeUIManager.Instance.PlayOperationClip(1);
@@ -441,18 +441,17 @@ public class TenCtrlManager : MonoBehaviour
     }
     private void MoveTweenShaking(GameObject original, int index)
     {
-        int itemIndex = index;
         GameObject clone = CloneFromPool(original);
 
         ResetTransform(original, clone);
 
         clone.GetComponentInChildren<SpriteRenderer>().sprite = chessBg;
 
-        clone.transform.DOMove(chessList[itemIndex + 1].transform.position, duration)
+        clone.transform.DOMove(chessList[index + 1].transform.position, duration)
             .SetDelay(index * duration)
             .onComplete = delegate
             {
-                CompleteMoveChess(clone, itemIndex);
+                CompleteMoveChess(clone, index);
             };
     }
     /// <summary>
@@ -469,7 +468,7 @@ public class TenCtrlManager : MonoBehaviour
         // the score is 10, or 20 during crazy time.
         if ((index + 1) == chessList.Count - 1)
         {
-            int num = 10;
+            int score = 10;
 
             // 播放音效
             TwoModeUIManager.Instance.PlayOperationClip(1);
@@ -477,33 +476,33 @@ public class TenCtrlManager : MonoBehaviour
             int count = chessList.Count;
 
             chessList[index + 1].transform.localScale = oldScale;
-            chessList[index + 1].GetComponent<Chess>().RealNum = num;
+            chessList[index + 1].GetComponent<Chess>().RealNum = score;
 
             TenInitManager.Instance.RefreshChessView(chessList[index + 1]);
 
             // 双倍机制
-            int seconds = 1;
+            int multiple = 1;
             if (GameProgress.GetInstance().CrazyTimeElapsed > 0)
             {
-                seconds = 2;
+                multiple = 2;
             }
-            num *= seconds;
+            score *= multiple;
 
             // 累加分数
-            GameProgress.GetInstance().AddRoundScore(GameProgress.Mode.MakeTen, TwoModeUIManager.Instance, num);
+            GameProgress.GetInstance().AddRoundScore(GameProgress.Mode.MakeTen, TwoModeUIManager.Instance, score);
 
-            bool isNow = GameProgress.GetInstance().IsRoundPassed(GameProgress.Mode.MakeTen);
-            if (isNow == false)
+            bool roundPassed = GameProgress.GetInstance().IsRoundPassed(GameProgress.Mode.MakeTen);
+            if (roundPassed == false)
             {
                 TwoModeUIManager.Instance.PlayModeScoreEffect(count);
             }
 
             //展示得分动画
-            TwoModeUIManager.Instance.ShowScorePop(chessList[index + 1], num, seconds);
+            TwoModeUIManager.Instance.ShowScorePop(chessList[index + 1], score, multiple);
 
             //刷新分数排行榜
             //  尝试更新分数
-            TwoModeUIManager.Instance.AddScore("ModeTenScore", "ModeTenBest", CalbeTor.Configuration.LEADERBOARD_ID[4], num);
+            TwoModeUIManager.Instance.AddScore("ModeTenScore", "ModeTenBest", CalbeTor.Configuration.LEADERBOARD_ID[4], score);
             TryToExplode(false);
         }
     }
@@ -539,9 +538,6 @@ public class TenCtrlManager : MonoBehaviour
     }
     private void ClearAndReLoadChess(GameObject orginalChess, GameObject targetChess)
     {
-        // 保存空方块
-        GameObject targetObject = targetChess;
-
         var cloneChess = CloneFromPool(orginalChess);
         // Tiles that fall were possibly scaled while selected, so they are reset to full size
         // before moving.
@@ -549,10 +545,10 @@ public class TenCtrlManager : MonoBehaviour
         {
             cloneChess.transform.localScale = oldScale;
         }
-        cloneChess.transform.DOMove(targetObject.transform.position, duration)
+        cloneChess.transform.DOMove(targetChess.transform.position, duration)
             .onComplete = () =>
             {
-                ChessConvert(targetObject, cloneChess);
+                ChessConvert(targetChess, cloneChess);
             };
     }
     private void ChessConvert(GameObject targetObj, GameObject chess)
@@ -642,7 +638,7 @@ public class TenCtrlManager : MonoBehaviour
         if (IsHaveNumberLess10(chess.NeighborList))
         {
             //有三到七之内的数
-            if (IsHaveNumberBetween353_737(chess.NeighborList))
+            if (IsHaveNumberBetween3And7(chess.NeighborList))
             {
                 for (int i = 0; i < chess.NeighborList.Count; i++)
                 {
@@ -664,11 +660,10 @@ public class TenCtrlManager : MonoBehaviour
                     var neighborChess = chess.NeighborList[i].GetComponent<Chess>();
                     if (neighborChess.RealNum < 3)
                     {
-                        var chess_Temp = neighborChess;
-                        int firstValue = chess_Temp.RealNum;
-                        for (int j = 0; j < chess_Temp.NeighborList.Count; j++)
+                        int firstValue = neighborChess.RealNum;
+                        for (int j = 0; j < neighborChess.NeighborList.Count; j++)
                         {
-                            var chess_Second = chess_Temp.NeighborList[j].GetComponent<Chess>();
+                            var chess_Second = neighborChess.NeighborList[j].GetComponent<Chess>();
                             // A neighbour below 3 is paired with one of its own neighbours whose
                             // sum is at most 7, and the remaining amount to ten is returned.
                             // Example: 2 and 3 give 5.
@@ -710,7 +705,7 @@ public class TenCtrlManager : MonoBehaviour
         }
         return false;
     }
-    private bool IsHaveNumberBetween353_737(List<GameObject> list)
+    private bool IsHaveNumberBetween3And7(List<GameObject> list)
     {
         for (int i = 0; i < list.Count; i++)
         {
@@ -728,13 +723,10 @@ public class TenCtrlManager : MonoBehaviour
     /// <param name="targetObj"></param>
     private void DropChess(GameObject cloneObj, GameObject targetObj)
     {
-        // 副本对象 和 目标对象
-        GameObject clone = cloneObj;
-        GameObject target = targetObj;
-        clone.transform.DOMoveY(target.transform.position.y, duration)
+        cloneObj.transform.DOMoveY(targetObj.transform.position.y, duration)
             .onComplete = () =>
             {
-                ChessMove(clone, target);
+                ChessMove(cloneObj, targetObj);
             };
     }
     private void ChessMove(GameObject clone, GameObject targetObj)
@@ -747,8 +739,8 @@ public class TenCtrlManager : MonoBehaviour
 
         if (IsAllCellsActive())
         {
-            // IsHaveMove returning true here means the scan found no playable group.
-            if (IsHaveMove())
+            // The scan found no playable group, so the game ends.
+            if (IsNoMoveLeft())
             {
                 TwoModeUIManager.Instance.SaveGameResult("ModeTenInit", "ModeTenNumber", "ModeTenScore", "ModeTenBest", TenInitManager.Instance.ChessArray, CalbeTor.Configuration.LEADERBOARD_ID[4]);
                 TwoModeUIManager.Instance.EndGame(TenInitManager.Instance.ChessArray);
@@ -913,15 +905,14 @@ public class TenCtrlManager : MonoBehaviour
                 // Below ten the cell joins the group and the search recurses through each of its
                 // neighbours. A branch that does not reach ten is taken out again, so the group
                 // stays a chain.
-                var item = next;
-                group.Add(item);
+                group.Add(next);
                 for (int i = 0; i < next.GetComponent<Chess>().NeighborList.Count; i++)
                 {
                     GetMakeTen(next.GetComponent<Chess>().NeighborList[i], group);
                 }
                 if (GetTotallValue(group) != 10)
                 {
-                    group.Remove(item);
+                    group.Remove(next);
                 }
             }
         }
@@ -962,7 +953,7 @@ public class TenCtrlManager : MonoBehaviour
     /// <summary>
     /// 判断底部池子是否代表死亡(先判断两数之和大于十的情况，再向横纵取数大于十的情况)
     /// </summary>
-    private bool IsHaveMove()
+    private bool IsNoMoveLeft()
     {
         similarList.Clear();
         // 遍历池子
@@ -993,21 +984,18 @@ public class TenCtrlManager : MonoBehaviour
                     // 加入当前方块
                     lastList.Add(TenInitManager.Instance.ChessArray[i, j]);
 
-                    // 保存当前判断组合
-                    List<GameObject> firstList = lastList;
-
                     for (int k = 0; k < TenInitManager.Instance.ChessArray[i, j].GetComponent<Chess>().NeighborList.Count; k++)
                     {
-                        GetMakeTen(TenInitManager.Instance.ChessArray[i, j].GetComponent<Chess>().NeighborList[k], firstList);
-                        var totalValue = GetTotallValue(firstList);
+                        GetMakeTen(TenInitManager.Instance.ChessArray[i, j].GetComponent<Chess>().NeighborList[k], lastList);
+                        var totalValue = GetTotallValue(lastList);
 
                         if (totalValue == 10)
                         {
                             // 当前集合内方块下标
-                            for (int item = 0; item < firstList.Count; item++)
+                            for (int item = 0; item < lastList.Count; item++)
                             {
-                                var chess = firstList[item].GetComponent<Chess>();
-                                GetIndex(firstList[item], out int out_I, out int out_J);
+                                var chess = lastList[item].GetComponent<Chess>();
+                                GetIndex(lastList[item], out int out_I, out int out_J);
                                 similarList.Add(new PosIndex(out_I, out_J));
                             }
 
@@ -1015,10 +1003,9 @@ public class TenCtrlManager : MonoBehaviour
                         }
                         else // 如果没有，就在下一轮判断前回复
                         {
-                            // firstList and lastList are the same list. Trimming back to its first
-                            // element restores the starting cell before the next neighbour is
-                            // tried.
-                            firstList.RemoveRange(1, firstList.Count - 1);
+                            // Trimming lastList back to its first element restores the starting
+                            // cell before the next neighbour is tried.
+                            lastList.RemoveRange(1, lastList.Count - 1);
                         }
                     }
                 }

@@ -76,7 +76,7 @@ public class ThreeInitManager : CommonInitManager
     }
     private void CreateCell(int x, int y)
     {
-        GameObject go = Instantiate(Prefab, new Vector3(Start_x + 2.1f * x, Start_y - 2.1f * y, Prefab.transform.position.z), Quaternion.identity);
+        GameObject go = Instantiate(Prefab, new Vector3(Start_x + ColSpace * x, Start_y - RowSpace * y, Prefab.transform.position.z), Quaternion.identity);
         go.transform.SetParent(this.transform, false);
         go.transform.name = x + "," + y;
         go.GetComponentInChildren<TextMesh>().text = null;
@@ -201,9 +201,9 @@ public class ThreeInitManager : CommonInitManager
             {
                 // For values of 3 and above, the sprite index is log2(RealNum/3) + 1, taken mod
                 // 10. For example, 3 gives 1, 6 gives 2, 12 gives 3, and 1536 gives 10 mod 10 = 0.
-                int subEmp = cell.GetComponent<Chess>().RealNum / 3;
-                float log = Mathf.Log(subEmp, 2f);
-                int num = (int)((log + 1f) % 10f);
+                int thirds = cell.GetComponent<Chess>().RealNum / 3;
+                float log = Mathf.Log(thirds, 2f);
+                int spriteNumber = (int)((log + 1f) % 10f);
                 if (cell.GetComponent<Chess>().RealNum == 1)
                 {
                     cell.GetComponent<Chess>().SpriteNumber = 11;
@@ -227,14 +227,14 @@ public class ThreeInitManager : CommonInitManager
                 else
                 {
                     // When the mod-10 result is 0, sprite 10 is used.
-                    if (num == 0)
+                    if (spriteNumber == 0)
                     {
-                        num = 10;
+                        spriteNumber = 10;
                     }
-                    cell.GetComponent<Chess>().SpriteNumber = num;
+                    cell.GetComponent<Chess>().SpriteNumber = spriteNumber;
                     cell.GetComponentInChildren<TextMesh>().color = Color.white;
                     TextFontScaler.UpdateChessNumberLabel(cell);
-                    cell.GetComponentInChildren<SpriteRenderer>().sprite = ResourcesManager.FindSpriteByName(mSprites, num);
+                    cell.GetComponentInChildren<SpriteRenderer>().sprite = ResourcesManager.FindSpriteByName(mSprites, spriteNumber);
                     cell.GetComponentInChildren<SpriteRenderer>().color = Color.white;
                 }
             }

@@ -7,7 +7,7 @@ public class TwoNCtrlManager : MonoBehaviour
 {
     public static TwoNCtrlManager Instance;
     private GameObject NormalchessPrefab;
-    private GameObject CtfChessPrefab;
+    private GameObject particlePrefab;
 
     private readonly Vector3 selectedScale = new Vector3(0.8f, 0.8f, 0.8f);
     private List<GameObject> greenChess = new List<GameObject>();
@@ -28,12 +28,12 @@ public class TwoNCtrlManager : MonoBehaviour
     {
         Instance = this;
         NormalchessPrefab = Resources.Load<GameObject>("Prefabs/chessPrefab");
-        CtfChessPrefab = Resources.Load<GameObject>("Prefabs/ChessTwo");
+        particlePrefab = Resources.Load<GameObject>("Prefabs/ChessTwo");
     }
     void Start()
     {
         chessPool = new GameObjectPool(NormalchessPrefab, 5, ChessPoolName);
-        particlePool = new GameObjectPool(CtfChessPrefab, 5, ParticlePoolName);
+        particlePool = new GameObjectPool(particlePrefab, 5, ParticlePoolName);
         newSprite = Resources.Load<Sprite>("Sprites/Bg/y");
     }
     void HighlightChess(GameObject chess, Sprite sprite, Color color)
@@ -275,13 +275,13 @@ public class TwoNCtrlManager : MonoBehaviour
         return clone;
     }
 
-    void CopyChess(GameObject chess1, GameObject source)
+    void CopyChess(GameObject target, GameObject source)
     {
-        chess1.GetComponent<Chess>().RealNum = source.GetComponent<Chess>().RealNum;
-        chess1.GetComponent<Chess>().ShowNum = source.GetComponent<Chess>().ShowNum;
-        chess1.GetComponent<Chess>().SpriteNumber = source.GetComponent<Chess>().SpriteNumber;
-        chess1.GetComponentInChildren<TextMesh>().fontSize = source.GetComponentInChildren<TextMesh>().fontSize;
-        TwoNInitManager.Instance.RefreshChessView(chess1);
+        target.GetComponent<Chess>().RealNum = source.GetComponent<Chess>().RealNum;
+        target.GetComponent<Chess>().ShowNum = source.GetComponent<Chess>().ShowNum;
+        target.GetComponent<Chess>().SpriteNumber = source.GetComponent<Chess>().SpriteNumber;
+        target.GetComponentInChildren<TextMesh>().fontSize = source.GetComponentInChildren<TextMesh>().fontSize;
+        TwoNInitManager.Instance.RefreshChessView(target);
     }
     /// <summary>
     /// 将这个棋子数字设置为假的
@@ -296,14 +296,13 @@ public class TwoNCtrlManager : MonoBehaviour
     }
     void MoveAlongChain(GameObject movingChess, int index)
     {
-        GameObject moveObject = movingChess;
         // Delays grow by index, so the clones travel one after another along the chain, each
         // landing on the next tile's position.
-        Tween moveTween = moveObject.transform.DOMove(greenChess[index + 1].transform.position, 0.15f).SetDelay(index * 0.15f);
+        Tween moveTween = movingChess.transform.DOMove(greenChess[index + 1].transform.position, 0.15f).SetDelay(index * 0.15f);
         moveTween.onComplete = () =>
         {
-            moveObject.transform.localScale = normalScale;
-            chessPool.Despawn(moveObject);
+            movingChess.transform.localScale = normalScale;
+            chessPool.Despawn(movingChess);
             // Only the clone that reaches the last tile scores, merges and triggers the drop, so
             // this block runs once per chain.
             if (index + 1 == greenChess.Count - 1)
@@ -317,15 +316,15 @@ public class TwoNCtrlManager : MonoBehaviour
                 greenChess[index + 1].GetComponent<Chess>().RealNum = mergedValue;
                 #region 得分更新
                 int score = mergedValue;
-                int scissorCount = 1;
+                int multiple = 1;
                 if (GameProgress.GetInstance().CrazyTimeElapsed > 0)
                 {
                     // While the double score time is running the merged value counts twice for
                     // both popup and total.
-                    scissorCount = 2;
+                    multiple = 2;
                 }
-                score *= scissorCount;
-                TwoModeUIManager.Instance.ShowScorePop(greenChess[index + 1], score, scissorCount);
+                score *= multiple;
+                TwoModeUIManager.Instance.ShowScorePop(greenChess[index + 1], score, multiple);
                 /*更新得分*/
 
                 TwoModeUIManager.Instance.AddScore("ModeTwonScore", "ModeTwonBest", CalbeTor.Configuration.LEADERBOARD_ID[5], score);
@@ -356,8 +355,7 @@ public class TwoNCtrlManager : MonoBehaviour
         double y = Mathf.Log(chessNumTemp, 2);
         int leftPow = 0;
         leftPow = (Int32)y;
-        int lastNum = (Int32)Mathf.Pow(2, leftPow);
-        return lastNum;
+        return (int)Mathf.Pow(2, leftPow);
     }
 
     void DropChess(bool isScissor)
@@ -405,13 +403,12 @@ public class TwoNCtrlManager : MonoBehaviour
     }
     void DropTo(GameObject source, GameObject target)
     {
-        GameObject targetObject = target;
         GameObject chess = DetachChess(source);
         chess.transform.localScale = normalScale;
-        Tween dropTween = chess.transform.DOMove(targetObject.transform.position, 0.1f);
+        Tween dropTween = chess.transform.DOMove(target.transform.position, 0.1f);
         dropTween.onComplete = () =>
          {
-             OnDropComplete(targetObject, chess);
+             OnDropComplete(target, chess);
          };
     }
     void OnDropComplete(GameObject target, GameObject movedChess)
@@ -430,8 +427,8 @@ public class TwoNCtrlManager : MonoBehaviour
             {
                 if (TwoNInitManager.Instance.ChessArray[i, j].GetComponent<Chess>().RealNum == 0)
                 {
-                    GameObject appleToNew = SpawnNewChess(i, false);
-                    FallInto(appleToNew, TwoNInitManager.Instance.ChessArray[i, j]);
+                    GameObject newChess = SpawnNewChess(i, false);
+                    FallInto(newChess, TwoNInitManager.Instance.ChessArray[i, j]);
                 }
             }
         }
@@ -443,8 +440,8 @@ public class TwoNCtrlManager : MonoBehaviour
         {
             if (TwoNInitManager.Instance.ChessArray[i, 0].GetComponent<Chess>().RealNum == 0)
             {
-                GameObject appleToNew = SpawnNewChess(i, true);
-                FallInto(appleToNew, TwoNInitManager.Instance.ChessArray[i, 0]);
+                GameObject newChess = SpawnNewChess(i, true);
+                FallInto(newChess, TwoNInitManager.Instance.ChessArray[i, 0]);
             }
         }
     }
@@ -490,9 +487,9 @@ public class TwoNCtrlManager : MonoBehaviour
         return chessNumber;
     }
 
-    int GetNeighborNumber(GameObject clck)
+    int GetNeighborNumber(GameObject cell)
     {
-        Chess chess = clck.GetComponent<Chess>();
+        Chess chess = cell.GetComponent<Chess>();
         if (HasSmallNumber(chess.NeighborList))
         {
             for (int i = 0; i < chess.NeighborList.Count; i++)
@@ -520,20 +517,18 @@ public class TwoNCtrlManager : MonoBehaviour
         }
         return false;
     }
-    void FallInto(GameObject apple, GameObject target)
+    void FallInto(GameObject newChess, GameObject target)
     {
-        GameObject targetObject = target;
-        GameObject moveObject = apple;
-        Tween tween1 = moveObject.transform.DOMoveY(targetObject.transform.position.y, 0.2f);
+        Tween fallTween = newChess.transform.DOMoveY(target.transform.position.y, 0.2f);
 
         // nodeInActiveNum counts falling tiles still in flight; when the last one lands the board
         // scales are reset.
         nodeInActiveNum++;
-        tween1.onComplete = () =>
+        fallTween.onComplete = () =>
         {
-            CopyChess(targetObject, moveObject);
-            TwoNInitManager.Instance.RefreshChessView(targetObject);
-            chessPool.Despawn(moveObject);
+            CopyChess(target, newChess);
+            TwoNInitManager.Instance.RefreshChessView(target);
+            chessPool.Despawn(newChess);
             nodeInActiveNum--;
             if (nodeInActiveNum == 0)
             {
