@@ -21,7 +21,7 @@ public class OneCtrlManager : MonoBehaviour
     const string CHESS_POOL = "chessPool";
     #endregion
 
-    bool newChess = false;
+    bool mergeApplied = false;
     bool hadScan = false;
     bool isBiggest;
 
@@ -167,9 +167,9 @@ public class OneCtrlManager : MonoBehaviour
     {
         // Every Step is set to -1 so only tiles marked in this pass have a layer number.
         ResetChessStep();//step恢复默认值
-        ResetChessScale();//检查step是否已重置
+        CheckChessStepReset();//检查step是否已重置
         hadScan = false;
-        newChess = false;
+        mergeApplied = false;
         bool getSame = false;
         List<GameObject> haveLinkChess = new List<GameObject>();
         haveLinkChess.Clear();
@@ -220,9 +220,9 @@ public class OneCtrlManager : MonoBehaviour
             // combo chain ends.
             ChessSaveStorage.SaveBoard(OneInitManager.Instance.ChessArray, "panel1.json");
             OneUIManager.Instance.RecordMaxChessNumber(OneInitManager.Instance.ChessArray, "Model1MaxNum");
-            bool plusOne =
+            bool crazyTimeStarted =
             GameProgress.GetInstance().TryStartCrazyTime(GameProgress.Mode.PlusOne, OneUIManager.Instance, 0.1f);
-            if (!plusOne)
+            if (!crazyTimeStarted)
                 OneUIManager.Instance.ShowScoreMusic(Combo);
         }
         GameProgress.GetInstance().IsReady = true;
@@ -258,9 +258,8 @@ public class OneCtrlManager : MonoBehaviour
         List<GameObject> getList = new List<GameObject>(linkChessList);
         Dictionary<int, List<GameObject>> scanDictionary = new Dictionary<int, List<GameObject>>();
         scanDictionary.Clear();
-        List<GameObject> gameObjectList;
         //第0步的棋子存储
-        scanDictionary.Add(index, gameObjectList = new List<GameObject>() { getList[0] });
+        scanDictionary.Add(index, new List<GameObject>() { getList[0] });
         getList.RemoveAt(0);
         //给每个棋子打上step标记
         PaintingMarker(getList, scanDictionary, index);
@@ -349,7 +348,7 @@ public class OneCtrlManager : MonoBehaviour
     }
 
     //算法核心，返回的是棋子存储引用，所以伤害值判断要依赖于上一层的transform对象，逻辑调用在changeChessObject里
-    private void LogicUpdate(Chess logicChess, List<GameObject> linkChessList, int scanListCount, int scanObjectCount)
+    private void LogicUpdate(Chess logicChess, List<GameObject> linkChessList, int scanStepCount, int scanListCount)
     {
         //当前层的任意棋子在上一层（step - 1）里能找到与自己相邻的对象
         for (int i = 0; i < linkChessList.Count; i++)
@@ -361,7 +360,7 @@ public class OneCtrlManager : MonoBehaviour
             if (logicChess.NeighborList.IndexOf(linkChessList[i]) == -1 || logicChess.Step - 1 != linkChessList[i].GetComponent<Chess>().Step)
                 continue;
             //找到符合条件的对象
-            ChangeChessObject(logicChess.gameObject, linkChessList[i], scanListCount, scanObjectCount);
+            ChangeChessObject(logicChess.gameObject, linkChessList[i], scanStepCount, scanListCount);
             // Only the first neighbour one layer closer is used as the tile's move target.
             break;
         }
@@ -370,23 +369,21 @@ public class OneCtrlManager : MonoBehaviour
     private void ChangeChessObject(GameObject firstObj, GameObject firstTargetObj, int scanStepCount, int scanListCount)
     {
         //上层对象会被移动到下层对象处
-        GameObject targetObject = firstTargetObj;
-        int scanListCounts = scanListCount;
         //移动过程上层需要生成一个clone，因为下层会隐藏，这样下层的数值才能改变
         GameObject cloneChess = SetCloneChess(firstObj);
         //移动过程是 cloneChess移动，原棋子隐藏
-        cloneChess.transform.DOMove(targetObject.transform.position, 0.1f).SetDelay((scanStepCount - firstObj.GetComponent<Chess>().Step) * 0.1f).onComplete = () =>
+        cloneChess.transform.DOMove(firstTargetObj.transform.position, 0.1f).SetDelay((scanStepCount - firstObj.GetComponent<Chess>().Step) * 0.1f).onComplete = () =>
         {
-            MoveComplete(cloneChess, targetObject, scanListCounts);
+            MoveComplete(cloneChess, firstTargetObj, scanListCount);
         };
     }
 
-    private GameObject SetCloneChess(GameObject cloneChess)
+    private GameObject SetCloneChess(GameObject sourceChess)
     {
-        GameObject cloneObject = CloneChessPool.Spawn(cloneChess.transform.position);//获取一个棋子对象
-        transferObject(cloneObject, cloneChess);//把需要拷贝的棋子的值传递过去
+        GameObject cloneObject = CloneChessPool.Spawn(sourceChess.transform.position);//获取一个棋子对象
+        transferObject(cloneObject, sourceChess);//把需要拷贝的棋子的值传递过去
         // The original is hidden so its cell counts as empty for falling and refilling.
-        cloneChess.SetActive(false);//隐藏需要移动的棋子
+        sourceChess.SetActive(false);//隐藏需要移动的棋子
         OneInitManager.Instance.UpdateCellSprite(cloneObject);//显示这个展示缩放后的棋子对象
         cloneObject.transform.localScale = Vector3.one;//正常大小
         return cloneObject;
@@ -418,19 +415,19 @@ public class OneCtrlManager : MonoBehaviour
         cloneObject.transform.localScale = Vector3.one; //正常大小
         CloneChessPool.Despawn(cloneObject);//缩放回来才放回对象池
         //刷新logic的棋子数值
-        if (targetObject.GetComponent<Chess>().Step != 0 || newChess == true)//逻辑棋子不属于第一层,或者已经收到过信号，那么不创建新的棋子
+        if (targetObject.GetComponent<Chess>().Step != 0 || mergeApplied == true)//逻辑棋子不属于第一层,或者已经收到过信号，那么不创建新的棋子
             return;
-        newChess = true;
-        int head = 1;
+        mergeApplied = true;
+        int multiple = 1;
         if (GameProgress.GetInstance().CrazyTimeElapsed > 0)
-            head = 2;//含锤子效果则double
+            multiple = 2;//含锤子效果则double
         // Score uses the value before the increment: value 3, 4 linked tiles, hammer active gives
         // 3 × 4 × 2 = 24.
-        int scoreInt = targetObject.GetComponent<Chess>().RealNum * scanListCount * head;
+        int scoreInt = targetObject.GetComponent<Chess>().RealNum * scanListCount * multiple;
         targetObject.GetComponent<Chess>().RealNum++;
         OneInitManager.Instance.UpdateCellSprite(targetObject);//更新逻辑棋子的显示数字
         OneUIManager.Instance.AddScore("Model1Score", "Model1BestScore", Configuration.LEADERBOARD_ID[0], scoreInt);
-        OneUIManager.Instance.ShowScorePop(targetObject, scoreInt, head);
+        OneUIManager.Instance.ShowScorePop(targetObject, scoreInt, multiple);
         GameProgress.GetInstance().AddRoundScore(GameProgress.Mode.PlusOne, OneUIManager.Instance, scoreInt);
         //暴击判定
         if (IsBiggestScore(targetObject))//产生最大值才有粒子特效
@@ -448,28 +445,28 @@ public class OneCtrlManager : MonoBehaviour
     //逻辑棋子的坐标寻找
     bool IsBiggestScore(GameObject targetObject)
     {
-        int mttixIndex1 = -1, mttixIndex2 = -1;
-        bool getStep = false;
+        int targetX = -1, targetY = -1;
+        bool found = false;
         for (int i = 0; i < OneInitManager.Instance.ChessArray.GetLength(0); i++)
         {
-            if (getStep)
+            if (found)
                 break;
             for (int j = 0; j < OneInitManager.Instance.ChessArray.GetLength(1); j++)
             {
                 if (OneInitManager.Instance.ChessArray[i, j] == targetObject)
                 {
-                    mttixIndex1 = i;
-                    mttixIndex2 = j;
-                    getStep = true;
+                    targetX = i;
+                    targetY = j;
+                    found = true;
                     break;
                 }
             }
         }
         // True when every cell after the target along the second index is active; those cells are
         // then filled.
-        for (int i = OneInitManager.Instance.ChessArray.GetLength(1) - 1; i > mttixIndex2; i--)
+        for (int i = OneInitManager.Instance.ChessArray.GetLength(1) - 1; i > targetY; i--)
         {
-            if (OneInitManager.Instance.ChessArray[mttixIndex1, i].activeInHierarchy == false)
+            if (OneInitManager.Instance.ChessArray[targetX, i].activeInHierarchy == false)
             {
                 return false;
             }
@@ -555,10 +552,10 @@ public class OneCtrlManager : MonoBehaviour
         }
     }
 
-    private GameObject CloneNewChess(int randomIndex)
+    private GameObject CloneNewChess(int column)
     {
         // New tiles start 2 units above the column's first cell and fall to their target's height.
-        GameObject newChessObject = CloneChessPool.Spawn(new Vector3(OneInitManager.Instance.ChessArray[randomIndex, 0].transform.position.x, OneInitManager.Instance.ChessArray[randomIndex, 0].transform.position.y + 2, OneInitManager.Instance.ChessArray[randomIndex, 0].transform.position.z));
+        GameObject newChessObject = CloneChessPool.Spawn(new Vector3(OneInitManager.Instance.ChessArray[column, 0].transform.position.x, OneInitManager.Instance.ChessArray[column, 0].transform.position.y + 2, OneInitManager.Instance.ChessArray[column, 0].transform.position.z));
         // Random.Range with integers excludes the upper bound, so new values are 1 to 5.
         newChessObject.GetComponentInChildren<TextMesh>().text = Random.Range(1, 6).ToString();
         newChessObject.GetComponentInChildren<SpriteRenderer>().sprite = ResourcesManager.FindSpriteByName(OneInitManager.Instance.SpriteArray, int.Parse(newChessObject.GetComponentInChildren<TextMesh>().text));
@@ -616,7 +613,7 @@ public class OneCtrlManager : MonoBehaviour
     /// <summary>
     /// Only logs cells whose Step is not -1; nothing is changed.
     /// </summary>
-    private static void ResetChessScale()
+    private static void CheckChessStepReset()
     {
         for (int i = 0; i < OneInitManager.Instance.ChessArray.GetLength(0); i++)
         {

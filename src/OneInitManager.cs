@@ -91,7 +91,7 @@ public class OneInitManager : CommonInitManager
         {
             // Fresh pieces all start at the top row height with a per-row Z; the drop animation
             // moves them into place.
-            GameObject newChessPrefab = Instantiate(Prefab, new Vector3(Start_x + ColSpace * x, Start_y, StartMoveZ[y]), Quaternion.identity) as GameObject;
+            GameObject newChessPrefab = Instantiate(Prefab, new Vector3(Start_x + ColSpace * x, Start_y, StartMoveZ[y]), Quaternion.identity);
             ChessBoardUtil.SetupPiece(x, y, ChessArray, newChessPrefab, transform);
 
             InitNumber(x, y);
@@ -102,7 +102,7 @@ public class OneInitManager : CommonInitManager
         {
             // Restored pieces go straight to their final grid position, e.g. x=2, y=3 gives (0.0,
             // -4.1).
-            GameObject newChessPrefab = Instantiate(Prefab, new Vector3(Start_x + ColSpace * x, Start_y - RowSpace * y, Prefab.transform.position.z), Quaternion.identity) as GameObject;
+            GameObject newChessPrefab = Instantiate(Prefab, new Vector3(Start_x + ColSpace * x, Start_y - RowSpace * y, Prefab.transform.position.z), Quaternion.identity);
             ChessBoardUtil.SetupPiece(x, y, ChessArray, newChessPrefab, transform);
 
             // The prefab already carries a Chess, which LoadBoard fills; a second copy is not added.
@@ -165,9 +165,7 @@ public class OneInitManager : CommonInitManager
         }
 
         int value = Random.Range(0, tempList.Count);
-        int num = tempList[value];
-
-        return num;
+        return tempList[value];
 
     }
 
@@ -189,9 +187,7 @@ public class OneInitManager : CommonInitManager
         }
 
         int value = Random.Range(0, tempList.Count);
-        int num = tempList[value];
-
-        return num;
+        return tempList[value];
 
     }
 
@@ -212,12 +208,12 @@ public class OneInitManager : CommonInitManager
     /// </summary>
     public void UpdateCellSprite(GameObject _GameObject)
     {
-        int num = _GameObject.GetComponent<Chess>().RealNum;//真实数
-        int num1 = num % 10;//token数
+        int realNum = _GameObject.GetComponent<Chess>().RealNum;//真实数
+        int spriteNumber = realNum % 10;//token数
 
-        _GameObject.GetComponent<Chess>().SpriteNumber = num1;//1-9再取模赋给Token
+        _GameObject.GetComponent<Chess>().SpriteNumber = spriteNumber;//1-9再取模赋给Token
 
-        _GameObject.GetComponentInChildren<SpriteRenderer>().sprite = ResourcesManager.FindSpriteByName(SpriteArray,num1 == 0?10:num1);
+        _GameObject.GetComponentInChildren<SpriteRenderer>().sprite = ResourcesManager.FindSpriteByName(SpriteArray,spriteNumber == 0?10:spriteNumber);
 
         TextFontScaler.UpdateChessNumberLabel(_GameObject);
 

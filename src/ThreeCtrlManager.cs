@@ -29,9 +29,9 @@ public class ThreeCtrlManager : MonoBehaviour {
     List<int> moreThreeScoreList;
 
     /// <summary>
-    /// 道具是否完成动画
+    /// Whether the last scoring merge started crazy time (the result of TryStartCrazyTime).
     /// </summary>
-    private bool isToolPlayOver = false;
+    private bool crazyTimeStarted = false;
 
     private void Awake() {
         Instance = this;
@@ -212,22 +212,22 @@ public class ThreeCtrlManager : MonoBehaviour {
     /// <summary>
     /// 传入棋盘上一行的数据，进行逆序、碰撞计算,完事再逆序赋值
     /// </summary>
-    void MoveNumber(bool isVertical, bool isReverse, int i) {
+    void MoveNumber(bool isReverse, bool isVertical, int i) {
         // The five cells are copied in the order the slide runs, so that index 0 is always the
         // edge the tiles move toward. IsCrashed can then compress toward index 0 whatever the
         // direction. This size is fixed at 5, which matches the 5×5 board.
         GameObject[] oneArray = new GameObject[5];
         Array.Clear(oneArray, 0, oneArray.Length);
         for (int j = 0; j < 5; j++) {
-            if (!isVertical && isReverse) {
+            if (!isReverse && isVertical) {
                 oneArray[j] = ThreeInitManager.Instance.ChessArray[i, j];
-            } else if (isVertical && isReverse) {
-                // The vertical cases fill the copy in reverse (4 - j), so tiles pack toward the
+            } else if (isReverse && isVertical) {
+                // The reversed cases fill the copy back to front (4 - j), so tiles pack toward the
                 // far edge of the row or column.
                 oneArray[4 - j] = ThreeInitManager.Instance.ChessArray[i, j];
-            } else if (!isVertical && !isReverse) {
+            } else if (!isReverse && !isVertical) {
                 oneArray[j] = ThreeInitManager.Instance.ChessArray[j, i];
-            } else if (isVertical && !isReverse) {
+            } else if (isReverse && !isVertical) {
                 oneArray[4 - j] = ThreeInitManager.Instance.ChessArray[j, i];
             }
         }
@@ -251,7 +251,7 @@ public class ThreeCtrlManager : MonoBehaviour {
             // A slot below notnull was already used as a merge partner or as a target. Skipping it
             // stops one tile from being counted twice.
             if (i < notnull) { continue; }
-            int isNull = 0;
+            int foundPartner = 0;
             if (numberArray[i].GetComponent<Chess>().RealNum != 0) {
                 int one = numberArray[i].GetComponent<Chess>().RealNum;
                 for (int j = i + 1; j < numberArray.Length; j++) {
@@ -276,14 +276,14 @@ public class ThreeCtrlManager : MonoBehaviour {
                             findIndex = j;
                         }
                         notnull++;
-                        isNull = 1;
+                        foundPartner = 1;
                         break;
                     }
                 }
                 // When no non-empty tile follows position i, it is the last tile in the line, so
                 // it only slides to the front. notnull is then reset because the loop has nothing
                 // left to pair.
-                if (isNull == 0) {
+                if (foundPartner == 0) {
                     if (i != notnull) {
                         ChangeNumber(numberArray[i], numberArray[notnull]);
                     }
@@ -302,9 +302,8 @@ public class ThreeCtrlManager : MonoBehaviour {
         ThreeInitManager.Instance.RevealCell(one);
     }
 
-    private void ChangeNumber(GameObject begin, GameObject target) {
+    private void ChangeNumber(GameObject begin, GameObject targetObject) {
         //移动前数字
-        GameObject targetObject = target;
         if (PlayerPrefs.GetInt("Sound") == 1) {
             ThreeUIManager.Instance.OprationMusicManager.GetComponent<AudioSource>().clip = Resources.Load<AudioClip>("Audio/mode3Move");
             ThreeUIManager.Instance.OprationMusicManager.GetComponent<AudioSource>().Play();
@@ -373,12 +372,11 @@ public class ThreeCtrlManager : MonoBehaviour {
         // arrive.
         if (objOne.transform.position == targetObject.transform.position) {
             GameObject flyOne = CopyFlyAndRmBefore(objTwo);
-            TweenCallback func2 = () => {
+            var finish = flyOne.transform.DOMove(targetObject.transform.position, 0.15f);
+            finish.onComplete += () => {
                 chessPool.Despawn(flyOne);
                 AddResult(targetObject, oneNumber, twoNumber);
             };
-            var finish = flyOne.transform.DOMove(targetObject.transform.position, 0.15f);
-            finish.onComplete += delegate { func2.Invoke(); };
         } else {
             GameObject flyOne = CopyFlyAndRmBefore(objOne);
             GameObject flyTwo = CopyFlyAndRmBefore(objTwo);
@@ -421,9 +419,9 @@ public class ThreeCtrlManager : MonoBehaviour {
             // largest one.
             moreThreeScoreList.Add(AddedScore);
             GameProgress.GetInstance().AddRoundScore(GameProgress.Mode.AddThree, ThreeUIManager.Instance, AddedScore);
-            // isToolPlayOver takes the result of the last scoring merge in this move. It can stay
+            // crazyTimeStarted takes the result of the last scoring merge in this move. It can stay
             // true from an earlier move, because it is not reset here.
-            isToolPlayOver = GameProgress.GetInstance().TryStartCrazyTime(GameProgress.Mode.AddThree, ThreeUIManager.Instance, .4f);
+            crazyTimeStarted = GameProgress.GetInstance().TryStartCrazyTime(GameProgress.Mode.AddThree, ThreeUIManager.Instance, .4f);
         }
 
         begin.SetActive(true);
@@ -450,7 +448,7 @@ public class ThreeCtrlManager : MonoBehaviour {
     #region 商店Joker
     private void PutNextObj() {
         ClearLastRecord();
-        if (!isToolPlayOver) {
+        if (!crazyTimeStarted) {
             ThreeUIManager.Instance.ShowScorePopup(CompareScoreThan());
         }
         List<Vector3> intermediateList = new List<Vector3>();

@@ -53,14 +53,14 @@ public class TwoCtrlManager : MonoBehaviour
     /// </summary>
     Vector3 scissorPos;
 
-    readonly Vector3 ORIGINALSIZE = new Vector3(0.8f, 0.8f, 0.8f);
+    readonly Vector3 PRESSED_SIZE = new Vector3(0.8f, 0.8f, 0.8f);
 
-    readonly Vector3 CLONESIZE = new Vector3(1f, 1f, 1f);
+    readonly Vector3 NORMAL_SIZE = new Vector3(1f, 1f, 1f);
 
     /// <summary>
     /// 保留連鎖中的最大值，避免影響移動/合併音效
     /// </summary>
-    bool isGreaterNow;
+    bool hoverSoundPlayed;
     /// <summary>
     /// Instance is set in Awake so other managers can reach it in their Start. The pools are
     /// created here before any touch handling uses them.
@@ -141,7 +141,7 @@ public class TwoCtrlManager : MonoBehaviour
             // Id -1 marks the scale tween on the held tile, so later code can kill it with
             // DOTween.Kill(-1) without touching the neighbour tweens, which are keyed by tile
             // name.
-            moveChess.transform.DOScale(ORIGINALSIZE, 0.1f).SetId(-1);
+            moveChess.transform.DOScale(PRESSED_SIZE, 0.1f).SetId(-1);
             GameProgress.GetInstance().IsReady = false;
         }
         else
@@ -190,7 +190,7 @@ public class TwoCtrlManager : MonoBehaviour
                 // valid neighbour plays the sound again.
                 if(nowChess == moveChess)
                 {
-                    isGreaterNow = false;
+                    hoverSoundPlayed = false;
                     nowChess = null;
                     lastChess = null;
 
@@ -210,7 +210,7 @@ public class TwoCtrlManager : MonoBehaviour
                                     DOTween.Kill(TwoInitManager.Instance.ChessArray[i, j].name);
                                 }
                                 particlePool.DespawnAt(TwoInitManager.Instance.ChessArray[i,j].transform.position);
-                                TwoInitManager.Instance.ChessArray[i,j].transform.localScale = CLONESIZE;
+                                TwoInitManager.Instance.ChessArray[i,j].transform.localScale = NORMAL_SIZE;
                                 TwoInitManager.Instance.UpdateSprite(TwoInitManager.Instance.ChessArray[i,j]);
                             }
                         }
@@ -230,7 +230,7 @@ public class TwoCtrlManager : MonoBehaviour
                         {
                             DOTween.Kill(lastChess.name);
                         }
-                        lastChess.transform.localScale = CLONESIZE;
+                        lastChess.transform.localScale = NORMAL_SIZE;
                         TwoInitManager.Instance.UpdateSprite(lastChess);
 
                         lastChess = nowChess;
@@ -238,9 +238,9 @@ public class TwoCtrlManager : MonoBehaviour
 
                     // Plays the hover sound only on the first valid neighbour in a drag, not again
                     // when switching between neighbours.
-                    if(!isGreaterNow)
+                    if(!hoverSoundPlayed)
                     {
-                        isGreaterNow = true;
+                        hoverSoundPlayed = true;
                         TwoUIManager.Instance.PlayOperationClip(0);
                     }
                     
@@ -251,7 +251,7 @@ public class TwoCtrlManager : MonoBehaviour
                     if(!particlePool.IsActiveAt(nowChess.transform.position))
                     {
                         SetColorAndLayer(nowChess, chessY, Y_ColorCode);
-                        nowChess.transform.DOScale(ORIGINALSIZE, 0.1f).SetId(nowChess.name);
+                        nowChess.transform.DOScale(PRESSED_SIZE, 0.1f).SetId(nowChess.name);
                         particlePool.DespawnAt(moveChess.transform.position);
                         //將周圍變成1倍
                         for(int i = 0; i < TwoInitManager.Instance.ChessArray.GetLength(0); i++)
@@ -267,7 +267,7 @@ public class TwoCtrlManager : MonoBehaviour
                                         DOTween.Kill(TwoInitManager.Instance.ChessArray[i, j].name);
                                     }
                                     particlePool.DespawnAt(TwoInitManager.Instance.ChessArray[i,j].transform.position);
-                                    TwoInitManager.Instance.ChessArray[i,j].transform.localScale = CLONESIZE;
+                                    TwoInitManager.Instance.ChessArray[i,j].transform.localScale = NORMAL_SIZE;
                                     TwoInitManager.Instance.UpdateSprite(TwoInitManager.Instance.ChessArray[i,j]);
                                 }
                             }
@@ -296,7 +296,7 @@ public class TwoCtrlManager : MonoBehaviour
                                     DOTween.Kill(TwoInitManager.Instance.ChessArray[i, j].name);
                                 }
                                 particlePool.DespawnAt(TwoInitManager.Instance.ChessArray[i,j].transform.position);
-                                TwoInitManager.Instance.ChessArray[i,j].transform.localScale = CLONESIZE;
+                                TwoInitManager.Instance.ChessArray[i,j].transform.localScale = NORMAL_SIZE;
                                 TwoInitManager.Instance.UpdateSprite(TwoInitManager.Instance.ChessArray[i,j]);
                             }
                         }
@@ -340,7 +340,7 @@ public class TwoCtrlManager : MonoBehaviour
             {
                 for(int j = 0; j < TwoInitManager.Instance.ChessArray.GetLength(1); j++)
                 {
-                    TwoInitManager.Instance.ChessArray[i,j].transform.localScale = CLONESIZE;
+                    TwoInitManager.Instance.ChessArray[i,j].transform.localScale = NORMAL_SIZE;
                     TwoInitManager.Instance.UpdateSprite(TwoInitManager.Instance.ChessArray[i,j]);
                 }
             }
@@ -377,8 +377,8 @@ public class TwoCtrlManager : MonoBehaviour
                             DOTween.Kill(lastChess.name);
                         }
 
-                        lastChess.transform.localScale = CLONESIZE;
-                        moveChess.transform.localScale = CLONESIZE;
+                        lastChess.transform.localScale = NORMAL_SIZE;
+                        moveChess.transform.localScale = NORMAL_SIZE;
                     }
                 }
                 else //如果沒有移動到，表示最後卡片只在拖移區域而已
@@ -387,20 +387,20 @@ public class TwoCtrlManager : MonoBehaviour
                     {
                         DOTween.Kill(-1);
                     }
-                    moveChess.transform.localScale = CLONESIZE;
+                    moveChess.transform.localScale = NORMAL_SIZE;
                     //將所有卡片還原
                     for(int i = 0; i < TwoInitManager.Instance.ChessArray.GetLength(0); i++)
                     {
                         for(int j = 0; j < TwoInitManager.Instance.ChessArray.GetLength(1); j++)
                         {
-                            if(TwoInitManager.Instance.ChessArray[i, j].transform.localScale != CLONESIZE
+                            if(TwoInitManager.Instance.ChessArray[i, j].transform.localScale != NORMAL_SIZE
                                 && TwoInitManager.Instance.ChessArray[i, j].name != moveChess.name)
                             {
                                 if(DOTween.IsTweening(TwoInitManager.Instance.ChessArray[i,j].name))
                                 {
                                     DOTween.Kill(TwoInitManager.Instance.ChessArray[i,j].name);
                                 }
-                                TwoInitManager.Instance.ChessArray[i, j].transform.localScale = CLONESIZE;
+                                TwoInitManager.Instance.ChessArray[i, j].transform.localScale = NORMAL_SIZE;
                                 TwoInitManager.Instance.UpdateSprite(TwoInitManager.Instance.ChessArray[i,j]);
                             }
                         }
@@ -426,7 +426,7 @@ public class TwoCtrlManager : MonoBehaviour
             // inactive, so RemovalFunction2 treats it as the hole to refill.
             Tweener tweener = clone.transform.DOScale(Vector3.zero, 0.2f).OnComplete(()=>{
 
-                clone.transform.localScale = CLONESIZE;
+                clone.transform.localScale = NORMAL_SIZE;
 
                 chessPool.Despawn(clone);
 
@@ -461,11 +461,11 @@ public class TwoCtrlManager : MonoBehaviour
             DOTween.Kill(-1);
         }
 
-        moveChess.transform.localScale = CLONESIZE;
+        moveChess.transform.localScale = NORMAL_SIZE;
 
         GameObject clone = CreateClone(moveChess);
 
-        clone.transform.localScale = ORIGINALSIZE;
+        clone.transform.localScale = PRESSED_SIZE;
 
         TwoUIManager.Instance.PlayOperationClip(1);
 
@@ -526,13 +526,12 @@ public class TwoCtrlManager : MonoBehaviour
     /// </summary>
     void CombineLogic(GameObject a, GameObject b)
     {
-        int num = a.GetComponent<Chess>().RealNum;
-        int combineNum = num*2;
+        int combineNum = a.GetComponent<Chess>().RealNum * 2;
         a.GetComponent<Chess>().RealNum = combineNum;
 
-        a.transform.localScale = CLONESIZE;
+        a.transform.localScale = NORMAL_SIZE;
         TwoInitManager.Instance.UpdateSprite(a);
-        b.transform.localScale = CLONESIZE;
+        b.transform.localScale = NORMAL_SIZE;
         chessPool.Despawn(b);
 
         int magnification = 1;
@@ -578,10 +577,8 @@ public class TwoCtrlManager : MonoBehaviour
     /// cell, so the hole moves up one row per step until it reaches y=0. There a new tile spawns
     /// and falls in.
     /// </summary>
-    void RemovalFunction2(int chessXIndex)
+    void RemovalFunction2(int x)
     {
-        int x = chessXIndex;
-
         for(int y = TwoInitManager.Instance.ChessArray.GetLength(1)-1; y > -1; y --)
         {
             //檢查空位
@@ -643,12 +640,9 @@ public class TwoCtrlManager : MonoBehaviour
 
     void ChessFallEffect(GameObject clone, GameObject target)
     {
-        GameObject originObj = clone;
-        GameObject moveTarget = target;
+        clone.transform.DOMove(target.transform.position, 0.2f).OnComplete(()=>{
 
-        clone.transform.DOMove(moveTarget.transform.position, 0.2f).OnComplete(()=>{
-
-            OriginBack(originObj, moveTarget);
+            OriginBack(clone, target);
 
         });
     }

@@ -80,13 +80,13 @@ public class TwoInitManager: CommonInitManager
             // New pieces all start on the Start_y row at per-column depths StartMoveZ[j] so the
             // drop animation can move them into place; restored pieces are placed straight on
             // their grid cell.
-            GameObject chess = Instantiate(Prefab, new Vector3(Start_x + 2.1f * i, Start_y, StartMoveZ[j]), Quaternion.identity);
+            GameObject chess = Instantiate(Prefab, new Vector3(Start_x + ColSpace * i, Start_y, StartMoveZ[j]), Quaternion.identity);
             ChessBoardUtil.SetupPiece(i, j, ChessArray, chess, this.transform);
             InitNum(chess);
         }
         else
         {
-            GameObject chess = Instantiate(Prefab, new Vector3(Start_x + 2.1f * i, Start_y - 2.1f * j, Prefab.transform.position.z), Quaternion.identity);
+            GameObject chess = Instantiate(Prefab, new Vector3(Start_x + ColSpace * i, Start_y - RowSpace * j, Prefab.transform.position.z), Quaternion.identity);
             ChessBoardUtil.SetupPiece(i, j, ChessArray, chess, this.transform);
         }
         
