@@ -375,14 +375,12 @@ public class GameProgress
 		}
 		CalbeTor.TrackEvent.Track(key, valueKey, times + "");
 		string eventName = "PlayTimes_" + GetInstance().CurrentMode;
-		string label = EntrySource;
-		LantaraSetup.instance.TrackEvent(eventName, label);
+		LantaraSetup.instance.TrackEvent(eventName, EntrySource);
 	}
 
 	public static void ReportWatchVideo(string rewardType)  //事件上报
 	{
-		string key = "WatchRewardVideo";
-		CalbeTor.TrackEvent.Track(key, "Type", rewardType + "");
+		CalbeTor.TrackEvent.Track("WatchRewardVideo", "Type", rewardType);
 		string eventName = "VideoReward_";
 		string mode = GetInstance().CurrentMode.ToString();
 		// The match is by prefix, so any suffix after these words still maps to the same event.
@@ -406,8 +404,7 @@ public class GameProgress
 
 	public static void ReportUseProp(string propType)  //事件上报
 	{
-		string key = "UseProp";
-		CalbeTor.TrackEvent.Track(key, "Type", propType);
+		CalbeTor.TrackEvent.Track("UseProp", "Type", propType);
 		string eventName = "UseProps_";
 		string mode = GetInstance().CurrentMode.ToString();
 		if (propType.StartsWith("Scissors"))
@@ -531,23 +528,23 @@ public class GameProgress
 		{
 			return 1f;
 		}
-		return (float)RoundScore / ((float)target * 1f);
+		return (float)RoundScore / (float)target;
 	}
 
 	public float GetCrazyTimeProgress()
 	{
 		// The bonus phase lasts 30 seconds. Any nonzero progress is shown 0.1 ahead, and above 0.9
 		// it is shown as full. For example, 15 s gives 0.6.
-		float num = this.CrazyTimeElapsed / 30f;
-		if (num > 0.9f)
+		float progress = this.CrazyTimeElapsed / CommonUIManager.CrazyTimeSeconds;
+		if (progress > 0.9f)
 		{
 			return 1f;
 		}
-		if (num > 0f)
+		if (progress > 0f)
 		{
-			return num + 0.1f;
+			return progress + 0.1f;
 		}
-		return num;
+		return progress;
 	}
 
 	public void AddRoundScore(Mode mode, CommonUIManager uiManager, int score)
@@ -556,13 +553,13 @@ public class GameProgress
 		// dropped.
 		if (CrazyTimeElapsed == 0f)
 		{
-			int num = score;
-			int num2 = GetMaxGain(mode);
-			if (num > num2)
+			int gain = score;
+			int maxGain = GetMaxGain(mode);
+			if (gain > maxGain)
 			{
-				num = num2;
+				gain = maxGain;
 			}
-			this.RoundScore += num;
+			this.RoundScore += gain;
 			// The score is saved on every gain, so the progress is not lost if the app is closed.
 			SaveRoundScore(mode, this.RoundScore);
 			uiManager.UpdateProgressColors();
@@ -597,47 +594,46 @@ public class GameProgress
 
 	private int GetStatTimer(GameProgress.Mode mode)
 	{
-		string text = StatTimerKeys[(int)mode];
-		if (!PlayerPrefs.HasKey(text))
+		string key = StatTimerKeys[(int)mode];
+		if (!PlayerPrefs.HasKey(key))
 		{
-			PlayerPrefs.SetInt(text, 0);
+			PlayerPrefs.SetInt(key, 0);
 		}
-		return PlayerPrefs.GetInt(text);
+		return PlayerPrefs.GetInt(key);
 	}
 
 	public void SaveStatTimer(Mode mode, int seconds)
 	{
-		string text2 = StatTimerKeys[(int)mode];
-		PlayerPrefs.SetInt(text2, seconds);
+		PlayerPrefs.SetInt(StatTimerKeys[(int)mode], seconds);
 	}
 
 	public void ReportTimer(GameProgress.Mode mode, int seconds, bool isGameOver)
 	{
 		// This reports at second 1, then at every whole 5 minutes (300 s, 600 s, …). Game over
 		// sends the whole minutes played.
-		int num = seconds / 60;
-		string text = "Timer_" + mode;
+		int minutes = seconds / 60;
+		string timerEvent = "Timer_" + mode;
 		string valueKey = "Times";
 		if (isGameOver)
 		{
-			TrackEvent.Track("Over_" + mode, valueKey, num.ToString());
+			TrackEvent.Track("Over_" + mode, valueKey, minutes.ToString());
 			Debug.Log("--report game over");
 		}
 		else
 		{
 			if (seconds == 1)
 			{
-				TrackEvent.Track(text, valueKey, seconds.ToString());
+				TrackEvent.Track(timerEvent, valueKey, seconds.ToString());
 				Debug.Log("--report 1s");
 			}
 			else
 			{
-				if (num % 5 == 0 && seconds % 60 == 0)
+				if (minutes % 5 == 0 && seconds % 60 == 0)
 				{
-					TrackEvent.Track(text, valueKey, num.ToString());
+					TrackEvent.Track(timerEvent, valueKey, minutes.ToString());
 					Debug.LogFormat("--report {0}", new object[]
 					{
-						num
+						minutes
 					});
 				}
 			}

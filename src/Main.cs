@@ -29,7 +29,7 @@ public class Main : MonoBehaviour
     /// Filled in Awake with the distinct icon colors: index 0 is the selected color, index 1 the
     /// unselected one.
     /// </summary>
-    List<Color> list = new List<Color>(2);
+    List<Color> iconColors = new List<Color>(2);
 
     static bool sFirstLaunch = true;
 
@@ -57,13 +57,13 @@ public class Main : MonoBehaviour
 
         Application.targetFrameRate = 60;
         // Collects the distinct colors of the mode icons in scene order. set_current_image uses
-        // list[0] as the highlight color and list[1] for every other icon, so the scene must start
-        // with at least two differently colored icons, the first one highlighted.
+        // iconColors[0] as the highlight color and iconColors[1] for every other icon, so the scene
+        // must start with at least two differently colored icons, the first one highlighted.
         foreach (Image img in Image)
         {
-            if (list.IndexOf(img.color) == -1)
+            if (iconColors.IndexOf(img.color) == -1)
             {
-                list.Add(img.color);
+                iconColors.Add(img.color);
             }
         }
 
@@ -152,19 +152,12 @@ public class Main : MonoBehaviour
             PlayerPrefs.SetInt("TotalFreash", 3);
             PlayerPrefs.SetInt("TotalPut", 3);
 
-            string ID = string.Empty;
-            ID = Configuration.LEADERBOARD_ID[0];
-            Leaderboard.instance.ReportScore(0, ID);
-            ID = Configuration.LEADERBOARD_ID[1];
-            Leaderboard.instance.ReportScore(0, ID);
-            ID = Configuration.LEADERBOARD_ID[2];
-            Leaderboard.instance.ReportScore(0, ID);
-            ID = Configuration.LEADERBOARD_ID[3];
-            Leaderboard.instance.ReportScore(0, ID);
-            ID = Configuration.LEADERBOARD_ID[4];
-            Leaderboard.instance.ReportScore(0, ID);
-            ID = Configuration.LEADERBOARD_ID[5];
-            Leaderboard.instance.ReportScore(0, ID);
+            Leaderboard.instance.ReportScore(0, Configuration.LEADERBOARD_ID[0]);
+            Leaderboard.instance.ReportScore(0, Configuration.LEADERBOARD_ID[1]);
+            Leaderboard.instance.ReportScore(0, Configuration.LEADERBOARD_ID[2]);
+            Leaderboard.instance.ReportScore(0, Configuration.LEADERBOARD_ID[3]);
+            Leaderboard.instance.ReportScore(0, Configuration.LEADERBOARD_ID[4]);
+            Leaderboard.instance.ReportScore(0, Configuration.LEADERBOARD_ID[5]);
             GameProgress.GetInstance().CurrentMode = GameProgress.Mode.PlusOne;
         }
         else
@@ -173,21 +166,14 @@ public class Main : MonoBehaviour
             // so the mode is already set here.
             GetCompleteNum();
 
-            string ID = string.Empty;
-            ID = Configuration.LEADERBOARD_ID[0];
             // Each leaderboard index must match the same mode's best-score key used in
             // GetCompleteNum, in mode order 1 to 6.
-            Leaderboard.instance.ReportScore(PlayerPrefs.GetInt("Model1BestScore"), ID);
-            ID = Configuration.LEADERBOARD_ID[1];
-            Leaderboard.instance.ReportScore(PlayerPrefs.GetInt("Model2BestScore"), ID);
-            ID = Configuration.LEADERBOARD_ID[2];
-            Leaderboard.instance.ReportScore(PlayerPrefs.GetInt("Model3BestScore"), ID);
-            ID = Configuration.LEADERBOARD_ID[3];
-            Leaderboard.instance.ReportScore(PlayerPrefs.GetInt("ModeSevenBest"), ID);
-            ID = Configuration.LEADERBOARD_ID[4];
-            Leaderboard.instance.ReportScore(PlayerPrefs.GetInt("ModeTenBest"), ID);
-            ID = Configuration.LEADERBOARD_ID[5];
-            Leaderboard.instance.ReportScore(PlayerPrefs.GetInt("ModeTwonBest"), ID);
+            Leaderboard.instance.ReportScore(PlayerPrefs.GetInt("Model1BestScore"), Configuration.LEADERBOARD_ID[0]);
+            Leaderboard.instance.ReportScore(PlayerPrefs.GetInt("Model2BestScore"), Configuration.LEADERBOARD_ID[1]);
+            Leaderboard.instance.ReportScore(PlayerPrefs.GetInt("Model3BestScore"), Configuration.LEADERBOARD_ID[2]);
+            Leaderboard.instance.ReportScore(PlayerPrefs.GetInt("ModeSevenBest"), Configuration.LEADERBOARD_ID[3]);
+            Leaderboard.instance.ReportScore(PlayerPrefs.GetInt("ModeTenBest"), Configuration.LEADERBOARD_ID[4]);
+            Leaderboard.instance.ReportScore(PlayerPrefs.GetInt("ModeTwonBest"), Configuration.LEADERBOARD_ID[5]);
         }
     }
     //打开设置页
@@ -214,33 +200,33 @@ public class Main : MonoBehaviour
             case GameProgress.Mode.PlusOne:
                 // Counts the game before the scene loads, so the stats on this menu include the
                 // game about to start.
-                GetRecordNumber("SaveModel1Panel", "Count", "Model1PlayCount");
+                CountNewGame("SaveModel1Panel", "Count", "Model1PlayCount");
                 GameProgress.ReportEntryMode("01");
                 SceneManager.LoadScene("Model1");
                 break;
             case GameProgress.Mode.MatchTwo:
-                GetRecordNumber("SaveModel2Panel", "Count", "Model2PlayCount");
+                CountNewGame("SaveModel2Panel", "Count", "Model2PlayCount");
                 GameProgress.ReportEntryMode("02");
                 SceneManager.LoadScene("Model2");
                 break;
             case GameProgress.Mode.AddThree:
-                GetRecordNumber("SaveModel3Panel", "Count", "Model3PlayCount");
+                CountNewGame("SaveModel3Panel", "Count", "Model3PlayCount");
                 GameProgress.ReportEntryMode("03");
                 SceneManager.LoadScene("Model3");
                 break;
             case GameProgress.Mode.MergeSeven:
-                GetRecordNumber("ModeSevenInit", "Count", "ModeSevenCount");
+                CountNewGame("ModeSevenInit", "Count", "ModeSevenCount");
                 GameProgress.ReportEntryMode("07");
                 SceneManager.LoadScene("Model7");
                 break;
             case GameProgress.Mode.MakeTen:
-                GetRecordNumber("ModeTenInit", "Count", "ModeTenCount");
+                CountNewGame("ModeTenInit", "Count", "ModeTenCount");
                 GameProgress.ReportEntryMode("10");
                 // MakeTen and TwoN share one scene, which tells them apart by CurrentMode.
                 SceneManager.LoadScene("OtherMode");
                 break;
             case GameProgress.Mode.TwoN:
-                GetRecordNumber("ModeTwonInit", "Count", "ModeTwonCount");
+                CountNewGame("ModeTwonInit", "Count", "ModeTwonCount");
                 GameProgress.ReportEntryMode("20");
                 SceneManager.LoadScene("OtherMode");
                 break;
@@ -257,8 +243,7 @@ public class Main : MonoBehaviour
         }
 
         BtnMusicManager.Instance.PlayClickSound();
-        int needValue = (int)GameProgress.GetInstance().CurrentMode;
-        who_too_choose_mode(true, needValue);
+        StepMode(true, (int)GameProgress.GetInstance().CurrentMode);
         if (GameProgress.GetInstance().Language == 1)
         {
             select_model_text("加一", "配二", "合三", "融七", "串十", "2N");
@@ -276,8 +261,7 @@ public class Main : MonoBehaviour
             return;
         }
         BtnMusicManager.Instance.PlayClickSound();
-        int needValue = (int)GameProgress.GetInstance().CurrentMode;
-        who_too_choose_mode(false, needValue);
+        StepMode(false, (int)GameProgress.GetInstance().CurrentMode);
         if (GameProgress.GetInstance().Language == 1)
         {
             select_model_text("加一", "配二", "合三", "融七", "串十", "2N");
@@ -287,21 +271,21 @@ public class Main : MonoBehaviour
             select_model_text("Plus One", "Match Two", "Add Three", "Merge Seven", "Make Ten", "2N");
         }
     }
-    private void who_too_choose_mode(bool whoIsLeftBtn, int needValue)
+    private void StepMode(bool isLeftBtn, int currentMode)
     {
-        // The caller passes the current mode as needValue, so this comparison always holds when
+        // The caller passes the current mode as currentMode, so this comparison always holds when
         // called from the arrow handlers.
-        if ((int)GameProgress.GetInstance().CurrentMode == needValue)
+        if ((int)GameProgress.GetInstance().CurrentMode == currentMode)
         {
-            if (whoIsLeftBtn)//left btn
+            if (isLeftBtn)//left btn
             {
                 // Mode values are 1 to 6, and the selected mode is also saved under the "Mode" key
                 // so the next launch restores it through GetSaveMode. Stepping left from 2 lands
                 // on PlusOne (1), the first mode, so the left button is disabled there.
-                GameProgress.GetInstance().CurrentMode = (GameProgress.Mode)(needValue - 1);
-                PlayerPrefs.SetInt("Mode", needValue - 1);
+                GameProgress.GetInstance().CurrentMode = (GameProgress.Mode)(currentMode - 1);
+                PlayerPrefs.SetInt("Mode", currentMode - 1);
 
-                if (needValue == 2)
+                if (currentMode == (int)GameProgress.Mode.MatchTwo)
                 {
                     LeftBtn.interactable = false;
                 }
@@ -315,10 +299,10 @@ public class Main : MonoBehaviour
                 // Stepping right from 5 lands on TwoN (6), the last mode, so the right button is
                 // disabled there. The callers return early at the ends, so the value never leaves
                 // the range 1 to 6.
-                GameProgress.GetInstance().CurrentMode = (GameProgress.Mode)(needValue + 1);
-                PlayerPrefs.SetInt("Mode", needValue + 1);
+                GameProgress.GetInstance().CurrentMode = (GameProgress.Mode)(currentMode + 1);
+                PlayerPrefs.SetInt("Mode", currentMode + 1);
 
-                if (needValue == 5)
+                if (currentMode == (int)GameProgress.Mode.MakeTen)
                 {
                     RightBtn.interactable = false;
                 }
@@ -335,36 +319,36 @@ public class Main : MonoBehaviour
     /// Restores the saved mode and its label. A stored value outside 1 to 6 matches no case, which
     /// leaves the mode text and both buttons unchanged.
     /// </summary>
-    private void GetSaveMode(string mode, string plus1, string match2, string add3, string merge7, string make10, string p2N)
+    private void GetSaveMode(string modeKey, string plus1, string match2, string add3, string merge7, string make10, string p2N)
     {
-        if (PlayerPrefs.HasKey(mode))
+        if (PlayerPrefs.HasKey(modeKey))
         {
-            switch (PlayerPrefs.GetInt(mode))
+            switch (PlayerPrefs.GetInt(modeKey))
             {
-                case 1:
+                case (int)GameProgress.Mode.PlusOne:
                     ModeTxt.text = plus1;
                     GameProgress.GetInstance().CurrentMode = GameProgress.Mode.PlusOne;
                     // Only the end modes disable an arrow. Both arrows are expected to start
                     // enabled in the scene.
                     LeftBtn.interactable = false;
                     break;
-                case 2:
+                case (int)GameProgress.Mode.MatchTwo:
                     ModeTxt.text = match2;
                     GameProgress.GetInstance().CurrentMode = GameProgress.Mode.MatchTwo;
                     break;
-                case 3:
+                case (int)GameProgress.Mode.AddThree:
                     ModeTxt.text = add3;
                     GameProgress.GetInstance().CurrentMode = GameProgress.Mode.AddThree;
                     break;
-                case 4:
+                case (int)GameProgress.Mode.MergeSeven:
                     ModeTxt.text = merge7;
                     GameProgress.GetInstance().CurrentMode = GameProgress.Mode.MergeSeven;
                     break;
-                case 5:
+                case (int)GameProgress.Mode.MakeTen:
                     ModeTxt.text = make10;
                     GameProgress.GetInstance().CurrentMode = GameProgress.Mode.MakeTen;
                     break;
-                case 6:
+                case (int)GameProgress.Mode.TwoN:
                     ModeTxt.text = p2N;
                     GameProgress.GetInstance().CurrentMode = GameProgress.Mode.TwoN;
                     RightBtn.interactable = false;
@@ -433,22 +417,22 @@ public class Main : MonoBehaviour
         switch (GameProgress.GetInstance().CurrentMode)
         {
             case GameProgress.Mode.PlusOne:
-                SaveToMyPrefs("Model1BestScore", "Model1MaxNum", "Model1PlayCount");
+                ShowModeStats("Model1BestScore", "Model1MaxNum", "Model1PlayCount");
                 break;
             case GameProgress.Mode.MatchTwo:
-                SaveToMyPrefs("Model2BestScore", "Model2MaxNum", "Model2PlayCount");
+                ShowModeStats("Model2BestScore", "Model2MaxNum", "Model2PlayCount");
                 break;
             case GameProgress.Mode.AddThree:
-                SaveToMyPrefs("Model3BestScore", "Model3MaxNum", "Model3PlayCount");
+                ShowModeStats("Model3BestScore", "Model3MaxNum", "Model3PlayCount");
                 break;
             case GameProgress.Mode.MergeSeven:
-                SaveToMyPrefs("ModeSevenBest", "ModeSevenNumber", "ModeSevenCount");
+                ShowModeStats("ModeSevenBest", "ModeSevenNumber", "ModeSevenCount");
                 break;
             case GameProgress.Mode.MakeTen:
-                SaveToMyPrefs("ModeTenBest", "ModeTenNumber", "ModeTenCount");
+                ShowModeStats("ModeTenBest", "ModeTenNumber", "ModeTenCount");
                 break;
             case GameProgress.Mode.TwoN:
-                SaveToMyPrefs("ModeTwonBest", "ModeTwonNumber", "ModeTwonCount");
+                ShowModeStats("ModeTwonBest", "ModeTwonNumber", "ModeTwonCount");
                 break;
         }
     }
@@ -460,20 +444,20 @@ public class Main : MonoBehaviour
         {
             if (i == index)
             {
-                Image[i].color = list[0];
+                Image[i].color = iconColors[0];
             }
             else
             {
-                Image[i].color = list[1];
+                Image[i].color = iconColors[1];
             }
         }
     }
 
-    void SaveToMyPrefs(string key, string KeyMax, string complete)
+    void ShowModeStats(string bestScoreKey, string maxNumberKey, string playCountKey)
     {
-        get_best_score_and_max_number(key, MaxScoreTxt);
-        get_best_score_and_max_number(KeyMax, MaxNumberTxt);
-        get_best_score_and_max_number(complete, CompleteTxt);
+        get_best_score_and_max_number(bestScoreKey, MaxScoreTxt);
+        get_best_score_and_max_number(maxNumberKey, MaxNumberTxt);
+        get_best_score_and_max_number(playCountKey, CompleteTxt);
         // Runs after both texts are set, so the font sizing sees the new digits.
         TextFontScaler.ApplyScoreFontSizes(MaxScoreTxt, MaxNumberTxt);
     }
@@ -501,28 +485,28 @@ public class Main : MonoBehaviour
     }
     /// <summary>
     /// Counts only when the panel key reads 0 or is missing. "Count" is one total shared by all
-    /// modes, while Count3 is the per-mode play count shown as games played. For example, a first
-    /// PlusOne game sets "Count" and "Model1PlayCount" to 1.
+    /// modes, while playCountKey is the per-mode play count shown as games played. For example, a
+    /// first PlusOne game sets "Count" and "Model1PlayCount" to 1.
     /// </summary>
-    void GetRecordNumber(string model, string Count, string Count3)
+    void CountNewGame(string savePanelKey, string totalCountKey, string playCountKey)
     {
-        if (PlayerPrefs.GetInt(model) == 0)
+        if (PlayerPrefs.GetInt(savePanelKey) == 0)
         {
-            if (!PlayerPrefs.HasKey(Count))
+            if (!PlayerPrefs.HasKey(totalCountKey))
             {
-                PlayerPrefs.SetInt(Count, 1);
+                PlayerPrefs.SetInt(totalCountKey, 1);
             }
             else
             {
-                PlayerPrefs.SetInt(Count, PlayerPrefs.GetInt(Count) + 1);
+                PlayerPrefs.SetInt(totalCountKey, PlayerPrefs.GetInt(totalCountKey) + 1);
             }
-            if (!PlayerPrefs.HasKey(Count3))
+            if (!PlayerPrefs.HasKey(playCountKey))
             {
-                PlayerPrefs.SetInt(Count3, 1);
+                PlayerPrefs.SetInt(playCountKey, 1);
             }
             else
             {
-                PlayerPrefs.SetInt(Count3, PlayerPrefs.GetInt(Count3) + 1);
+                PlayerPrefs.SetInt(playCountKey, PlayerPrefs.GetInt(playCountKey) + 1);
             }
         }
     }

@@ -166,14 +166,14 @@ public class TwoModeUIManager : CommonUIManager {
     }
 
     /// <summary>
-    /// iii must be a valid index into ClipArray. The clip plays only when Sound is exactly 1; a
-    /// missing key reads as 0, so it stays silent until the preference is set.
+    /// clipIndex must be a valid index into ClipArray. The clip plays only when Sound is exactly 1;
+    /// a missing key reads as 0, so it stays silent until the preference is set.
     /// </summary>
-    public void PlayOperationClip(int iii)
+    public void PlayOperationClip(int clipIndex)
     {
         if (PlayerPrefs.GetInt("Sound") == 1)
         {
-            OprationMusicManager.GetComponent<AudioSource>().clip = ClipArray[iii];
+            OprationMusicManager.GetComponent<AudioSource>().clip = ClipArray[clipIndex];
             OprationMusicManager.GetComponent<AudioSource>().Play();
         }
     }
@@ -182,14 +182,14 @@ public class TwoModeUIManager : CommonUIManager {
     /// 显示第一次教学
     /// </summary>
     /// <param name="initKey">判断是否是第一次进入的key</param>
-    /// <param name="getBast">获取最好成绩的key</param>
+    /// <param name="bestKey">获取最好成绩的key</param>
     /// <param name="savePanelKey">判断是否存储过游戏key</param>
-    /// <param name="saveSccior">存储分数的key</param>
-    /// <param name="sccior">初始化撤销次数的key</param>
-    /// <param name="savePutOff">初始化刷新次数的key</param>
-    /// <param name="putOff">读取撤销次数的key</param>
-    /// <param name="saveFreash">读取刷新次数的key</param>
-    private void InitModePanel(string initKey, string getBast, string savePanelKey, string saveSccior, string sccior, string savePutOff, string putOff, string saveFreash)
+    /// <param name="scoreKey">存储分数的key</param>
+    /// <param name="newScissorKey">初始化撤销次数的key</param>
+    /// <param name="newRefreshKey">初始化刷新次数的key</param>
+    /// <param name="savedScissorKey">读取撤销次数的key</param>
+    /// <param name="savedRefreshKey">读取刷新次数的key</param>
+    private void InitModePanel(string initKey, string bestKey, string savePanelKey, string scoreKey, string newScissorKey, string newRefreshKey, string savedScissorKey, string savedRefreshKey)
     {
         // A missing key reads as 0, so the teaching panel shows on the first visit. Writing 1
         // afterwards sends later visits straight to the board.
@@ -206,23 +206,23 @@ public class TwoModeUIManager : CommonUIManager {
 
             PlayerPrefs.SetInt(initKey, 1);
         }
-        BestScoreTxt.text = PlayerPrefs.GetInt(getBast).ToString();
+        BestScoreTxt.text = PlayerPrefs.GetInt(bestKey).ToString();
 
         //判断是否存储过游戏
         if (PlayerPrefs.GetInt(savePanelKey) == 1)
         {
             // Restore path: the score and both tool counts come from the saved keys.
-            ScoreTxt.text = PlayerPrefs.GetInt(saveSccior).ToString();
-            RefreshToolButtons(PlayerPrefs.GetInt(putOff), PlayerPrefs.GetInt(saveFreash));
+            ScoreTxt.text = PlayerPrefs.GetInt(scoreKey).ToString();
+            RefreshToolButtons(PlayerPrefs.GetInt(savedScissorKey), PlayerPrefs.GetInt(savedRefreshKey));
             GameProgress.GetInstance().LoadRound(GameProgress.GetInstance().CurrentMode);
         }
         else
         {
             // Fresh game: the score starts at 0 and each tool gets 2 uses.
-            PlayerPrefs.SetInt(saveSccior, 0);
-            ScoreTxt.text = PlayerPrefs.GetInt(saveSccior).ToString();
-            PlayerPrefs.SetInt(sccior, 2);
-            PlayerPrefs.SetInt(savePutOff, 2);
+            PlayerPrefs.SetInt(scoreKey, 0);
+            ScoreTxt.text = PlayerPrefs.GetInt(scoreKey).ToString();
+            PlayerPrefs.SetInt(newScissorKey, 2);
+            PlayerPrefs.SetInt(newRefreshKey, 2);
 
             GameProgress.GetInstance().ResetRound(GameProgress.GetInstance().CurrentMode);
         }
@@ -237,24 +237,24 @@ public class TwoModeUIManager : CommonUIManager {
     /// <summary>
     /// Shows the text and the image together; HideSumNumber hides both.
     /// </summary>
-    public void ShowSumNumber(int i, Sprite o)
+    public void ShowSumNumber(int sum, Sprite sprite)
     {
-        SumNumberImg.sprite = o;
-        SumNumberTxt.text = i.ToString();
+        SumNumberImg.sprite = sprite;
+        SumNumberTxt.text = sum.ToString();
         SumNumberTxt.gameObject.SetActive(true);
         SumNumberImg.gameObject.SetActive(true);
     }
 
     /// <summary>
-    /// Praise tiers by i, with nothing shown below the lowest tier. MakeTen: 5 gives good, 6 cool,
-    /// 7 or more wonderful; since i is an int, each of the first two ranges holds a single value.
-    /// TwoN: 7–8 good, 9–10 cool, 11 or more wonderful.
+    /// Praise tiers by chainCount, with nothing shown below the lowest tier. MakeTen: 5 gives good,
+    /// 6 cool, 7 or more wonderful; since chainCount is an int, each of the first two ranges holds a
+    /// single value. TwoN: 7–8 good, 9–10 cool, 11 or more wonderful.
     /// </summary>
-    public void PlayModeScoreEffect(int i)
+    public void PlayModeScoreEffect(int chainCount)
     {
         if (GameProgress.GetInstance().CurrentMode == GameProgress.Mode.MakeTen)
         {
-            if (i >= 5 && i < 6)
+            if (chainCount >= 5 && chainCount < 6)
             {
                 if (PlayerPrefs.GetInt("Sound") == 1)
                 {
@@ -269,7 +269,7 @@ public class TwoModeUIManager : CommonUIManager {
                 Good.GetComponentInChildren<Image>().sprite = Resources.Load<Sprite>("Sprites/English/good");
             }
 
-            else if (i >= 6 && i < 7)
+            else if (chainCount >= 6 && chainCount < 7)
             {
                 if (PlayerPrefs.GetInt("Sound") == 1)
                 {
@@ -281,7 +281,7 @@ public class TwoModeUIManager : CommonUIManager {
                 Good.GetComponentInChildren<Image>().sprite = Resources.Load<Sprite>("Sprites/English/cool");
             }
 
-            else if (i >= 7)
+            else if (chainCount >= 7)
             {
                 if (PlayerPrefs.GetInt("Sound") == 1)
                 {
@@ -295,7 +295,7 @@ public class TwoModeUIManager : CommonUIManager {
         }
         else if (GameProgress.GetInstance().CurrentMode == GameProgress.Mode.TwoN)
         {
-            if (i >= 7 && i < 9)
+            if (chainCount >= 7 && chainCount < 9)
             {
                 if (PlayerPrefs.GetInt("Sound") == 1)
                 {
@@ -306,7 +306,7 @@ public class TwoModeUIManager : CommonUIManager {
                 Good.GetComponentInChildren<Image>().sprite = Resources.Load<Sprite>("Sprites/English/good");
             }
 
-            else if (i >= 9 && i < 11)
+            else if (chainCount >= 9 && chainCount < 11)
             {
                 if (PlayerPrefs.GetInt("Sound") == 1)
                 {
@@ -318,7 +318,7 @@ public class TwoModeUIManager : CommonUIManager {
                 Good.GetComponentInChildren<Image>().sprite = Resources.Load<Sprite>("Sprites/English/cool");
             }
 
-            else if (i >= 11)
+            else if (chainCount >= 11)
             {
                 if (PlayerPrefs.GetInt("Sound") == 1)
                 {

@@ -180,21 +180,21 @@ public class TwoUIManager : CommonUIManager
         Restart("SaveModel2Panel", "Model2PlayCount", "Count");
     }
 
-    public void PlayOperationClip(int iii)
+    public void PlayOperationClip(int clipIndex)
     {
         if (PlayerPrefs.GetInt("Sound") == 1)
         {
-            OprationMusicManager.GetComponent<AudioSource>().clip = ClipArray[iii];
+            OprationMusicManager.GetComponent<AudioSource>().clip = ClipArray[clipIndex];
             OprationMusicManager.GetComponent<AudioSource>().Play();
         }
     }
 
     //显示评价的语音
-    public void PlayTwoScoreEffect(int j)
+    public void PlayTwoScoreEffect(int mergedValue)
     {
         // Tiers: 512–1023 gives good, 1024–2047 cool, 2048 and up wonderful. Below 512 nothing is
         // shown or played.
-        if (j >= 512 && j <= 1023)
+        if (mergedValue >= 512 && mergedValue <= 1023)
         {
             if (PlayerPrefs.GetInt("Sound") == 1)
             {
@@ -205,7 +205,7 @@ public class TwoUIManager : CommonUIManager
             Good.GetComponentInChildren<Image>().sprite = Resources.Load<Sprite>("Sprites/English/good");
         }
 
-        else if (j >= 1024 && j <= 2047)
+        else if (mergedValue >= 1024 && mergedValue <= 2047)
         {
             if (PlayerPrefs.GetInt("Sound") == 1)
             {
@@ -217,7 +217,7 @@ public class TwoUIManager : CommonUIManager
             Good.GetComponentInChildren<Image>().sprite = Resources.Load<Sprite>("Sprites/English/cool");
         }
 
-        else if (j >= 2048)
+        else if (mergedValue >= 2048)
         {
             if (PlayerPrefs.GetInt("Sound") == 1)
             {
